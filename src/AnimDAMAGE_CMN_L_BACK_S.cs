@@ -1,0 +1,56 @@
+using UnityEngine;
+
+/// <summary>
+/// Light damage state that plays common motion 2001. It sets no hit effect.
+/// </summary>
+public class AnimDAMAGE_CMN_L_BACK_S : AnimBase
+{
+    private enum STEP
+	{
+		START,
+		END,
+	};
+
+	private string motName;
+
+    public override AnimBase.eANIMNO getAnimNo()
+	{
+		return eANIMNO.DAMAGE_CMN_L_BACK_S;
+	}
+
+    public override void Init()
+	{
+		base.Init();
+
+		Utility.setFLAG( ref Owner.mAnmF, (uint)(ChrMotionDefine.eFLAG.EXCLUDE_MOTION | ChrMotionDefine.eFLAG.MOVE_STOP ));
+		Owner.MOVE_SET_FRONT( 0.0f, 0.0f );
+		Owner.CHRWAIT_SET_STIFFWATCH( ChrDefine.eSTIFF.DMG );
+
+		motName = Owner.convMotNoToChrCmn( 2001 );
+	}
+
+	public override void Exec()
+	{
+		base.Exec();
+
+		// START repeats until an Animator is cached.
+		switch((STEP)AnimStep) {
+		case STEP.START:
+			{
+				Animator anim = cachedAnimator;
+				if( anim == null )
+					break;
+			}
+			startAnimator( motName, 0, 2001, 1f );
+			Owner.MotHokanFrame = 0.3f;
+			NextStep(AnimStep+1);
+			break;
+		case STEP.END:
+			// Hands back to AnimReqName once the STIFFDMG wait ends.
+			if( !Owner.isAnmWait(ChrDefine.eAnmWait.STIFFDMG) ){
+				Owner.animReq( AnimReqName );
+			}
+			break;
+		}
+	}
+}

@@ -1,0 +1,81 @@
+using UnityEngine;
+
+/// <summary>
+/// Upward smash knockback. It matches SMASH except for the clip, and the trail effect follows the
+/// movement direction.
+/// </summary>
+public class AnimDAMAGE_CMN_SMASH_UP : AnimBase
+{
+    private enum STEP
+	{
+		START,
+		WAIT_TAKEON,
+	};
+
+    public override AnimBase.eANIMNO getAnimNo()
+	{
+		return eANIMNO.DAMAGE_CMN_SMASH_UP;
+	}
+
+    public override void Init()
+	{
+		base.Init();
+
+		Utility.setFLAG( ref Owner.mAnmF, (uint)(ChrMotionDefine.eFLAG.EXCLUDE_MOTION | ChrMotionDefine.eFLAG.CTRL_TAKEONX) | 0x20);
+		Owner.CHRCTRL_SET_TAKEONTYPE( ChrMotionDefine.eCtrlTakeOnType.KIRIKOMI_FRONT );
+		Owner.setYtoJoint( ChrDefine.eJoint.J_HIP );
+
+		// Destroys any earlier smash effect first, so a repeated hit never leaves a stray one.
+		if (Owner.mSmashEff != null) {
+			Destroy (Owner.mSmashEff);
+			Owner.mSmashEff = null;
+		}
+
+		// Life ratio: below 0.3 gives effect _02, below 0.6 gives _01, anything else gives _00.
+		// For example, 20 of 100 life gives 0.2, which picks _02. A zero mMaxLife gives a
+		// non-finite ratio.
+		float hpP = (float)Owner.mStatus.mLife / (float)Owner.mStatus.mMaxLife;
+
+		if (hpP< 0.3f) {
+			Owner.mSmashEff = App.LocalSystem<EffectSystem>.Instance.CreateEffectBase( "eff_cm_0500_02", Owner.gameObject, ChrDefine.eJoint.J_NULL, true );
+		}else if(hpP < 0.6f) {
+			Owner.mSmashEff = App.LocalSystem<EffectSystem>.Instance.CreateEffectBase( "eff_cm_0500_01", Owner.gameObject, ChrDefine.eJoint.J_NULL, true );
+		}else {
+			Owner.mSmashEff = App.LocalSystem<EffectSystem>.Instance.CreateEffectBase( "eff_cm_0500_00", Owner.gameObject, ChrDefine.eJoint.J_NULL, true );
+		}
+		if (Owner.mSmashEff != null) {
+			App.LocalSystem<EffectSystem>.Instance.SetEffectWithAnm( ref Owner.mSmashEff, Owner );
+		}
+	}
+
+	public override void Exec()
+	{
+		base.Exec();
+
+		// START advances even without an Animation component. WAIT_TAKEON waits for the take-on
+		// control.
+		switch((STEP)AnimStep) {
+		case STEP.START:
+			{
+				Animation anim = GetComponent<Animation>();
+				if( anim != null )
+					startMotion( "cmn_dmg_Kiri_up", 0.0f, -1, 1f );
+			}
+			NextStep(AnimStep+1);
+			break;
+		case STEP.WAIT_TAKEON:
+			break;
+		}
+
+		// Skips tiny moves, where the direction angle would be unstable.
+		if ( (Owner.mSmashEff!=null) && Vector3.Distance(Owner.transform.position, Owner.mPosOld) > 0.0001f ) {
+			float dis = Mathf.Atan2 (Owner.transform.position.y - Owner.mPosOld.y, Owner.transform.position.x - Owner.mPosOld.x);
+
+			float deg = 0;
+			// Converts radians to degrees. For example, π/4 gives 45 degrees.
+			deg = dis * 57.29578f;
+
+			Owner.mSmashEff.transform.rotation = Quaternion.Euler(deg, -5156.62f, Owner.mSmashEff.transform.rotation.z);
+		}
+	}
+}

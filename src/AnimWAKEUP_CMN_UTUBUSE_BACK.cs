@@ -1,0 +1,98 @@
+using UnityEngine;
+using App;
+
+/// <summary>
+/// 起き上がりアニメ
+/// </summary>
+public class AnimWAKEUP_CMN_UTUBUSE_BACK : AnimBase
+{
+	/// <summary>
+	/// Init locks input; Exec starts the motion and movement; PostExec waits for the motion to end
+	/// and then releases the locks.
+	/// </summary>
+	enum STEP
+	{
+		START = 0,
+		END,
+	}
+	
+	ChrDefine.eEND_ANIM end;
+	string motName = string.Empty;
+
+	public override AnimBase.eANIMNO getAnimNo(){ return AnimBase.eANIMNO.WAKEUP_CMN_UTUBUSE_BACK; }
+	
+	/// <summary>
+	/// 初期化
+	/// </summary>
+	public override void Init()
+	{
+		base.Init();
+		
+		// 無敵にする
+		Utility.setFLAG(ref Owner.mAnmF,ChrDefine.ANMF_GETUP_MOTION);
+		
+		// プレイヤー操作禁止
+		Utility.orFLAG(ref Owner.mNotF,(uint)(CharacterCore.NOTF.USE_e | CharacterCore.NOTF.USE_q | CharacterCore.NOTF.WAKEUP_AUTOMOVE));
+		
+		// 強制移動禁止
+		Owner.MOVE_STOP(true,true);
+		
+		motName = CharacterCore.convMotNoToChrCmn(Owner,2018);//起き上がり（うつ伏せから）
+	}
+	
+	/// <summary>
+	/// アクション実行
+	/// </summary>
+	public override void Exec()
+	{
+		base.Exec();
+		
+		STEP step = (STEP)this.AnimStep;
+		switch( step )
+		{
+		case STEP.START:
+		{
+			Animator animator = cachedAnimator;
+			if ( animator == null) {
+				// With no Animator, neither the motion nor the movement starts until a later
+				// frame.
+				return;
+			}
+			
+			startAnimator(motName,0,2018);
+			// Movement is set once, when the motion starts, from the back wake-up speed and
+			// acceleration.
+			Owner.MOVE_SET_FRONT(this.Owner.mStatus.Param.mBackWakeupSpd, this.Owner.mStatus.Param.mBackWakeupAcl);
+			Owner.MotHokanFrame = 0.3f;
+			
+			this.NextStep(this.AnimStep + 1);
+		}
+		break;
+		}
+	}
+	
+	/// <summary>
+	/// 実行後処理
+	/// </summary>
+	public override void PostExec()
+	{
+		base.PostExec();
+		
+		STEP step = (STEP)this.AnimStep;
+		switch( step )
+		{
+		case STEP.END:
+			if( isAnimatorEnd(motName) == true )
+			{
+				// 無敵終了
+				Owner.CHRATK_ENDANM(end);
+				// プレイヤー操作禁止解除
+				Utility.clrFLAG(ref Owner.mNotF,(uint)(CharacterCore.NOTF.USE_e | CharacterCore.NOTF.USE_q | CharacterCore.NOTF.WAKEUP_AUTOMOVE));
+				//受身後すぐに攻撃可能だとダメージが入りわかりにくいので、1秒受身後の攻撃禁止
+				Owner.SET_NDMGTIMER(LocalSystem<ActionSystem>.Instance.mGameParameter.mUkemiNDmgFrame);
+			}
+			break;
+		}
+	}
+	
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+using AstDbg;
+using Zenlavan;
+using App.WebAPI;
+
+namespace App
+{
+    namespace Scene
+    {
+        /// <summary>
+        /// Debug scene type under App.Scene; adds nothing to AppDbg.Debug.
+        /// </summary>
+        public class Debug : AppDbg.Debug
+        {
+        }
+    }
+}

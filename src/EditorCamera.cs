@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component kept as a marker type.
+/// </summary>
+public class EditorCamera : MonoBehaviour {
+}

@@ -1,0 +1,9 @@
+namespace SmartBeat
+{
+    /// <summary>
+    /// Declares no members, so it adds no state or behaviour.
+    /// </summary>
+    public class SmartBeatIOSBinding
+    {
+    }
+}
