@@ -6,7 +6,6 @@ using App;
 using UnityEngine;
 using UnityEngine.EventSystems;
 
-using Logic.Event;
 
 using UnityEngine.UI;
 

@@ -490,7 +490,7 @@ public partial class ActionSystemUI
         {
             int chrNo = CharacterSystem.mPlayerNo;
             ActionSystem actSys = App.LocalSystem<ActionSystem>.Instance;
-            CharacterSmash smash = actSys.mSmashModeParameter;
+            SmashModeParameter smash = actSys.mSmashModeParameter;
             CharacterCore core = actSys.GetChrCoreList()[chrNo];
             UnityEngine.AnimatorStateInfo rootStateInfo = mRootAnimator.GetCurrentAnimatorStateInfo(0);
             UnityEngine.AnimatorStateInfo stateInfo_00 = mNumAnimator_00.GetCurrentAnimatorStateInfo(0);

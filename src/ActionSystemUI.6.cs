@@ -14,13 +14,6 @@ public partial class ActionSystemUI
 {
 	public partial class ActionUI_ContinueWindow : ActionSystemUI.ActionUI_Base
 	{
-		public enum WINDOW_TYPE
-		{
-			NORMAL,
-			SHOP,
-			RETIRE
-		}
-
 		private void OnButtonThreeNo()
 		{
 			App.SoundPlayer.OK();

@@ -7,7 +7,6 @@ using UnityEngine.EventSystems;
 using App;
 using App.WebAPI;
 using Zenlavan;
-using Zenlavan.Asset;
 using App.MasterData;
 
 public partial class ActionSystemUI
@@ -29,30 +28,6 @@ public partial class ActionSystemUI
 				SPATK2,
 				SPATK3,
 				EXATK
-			}
-
-			/// <summary>
-			/// Steps of the second result category. A touch during CARD_DISP or GAUGE_UPDATE jumps
-			/// to GAUGE_UPDATE_SKIP. Every other step ignores touches.
-			/// </summary>
-			public enum eCATEGORY2_STEP
-			{
-				// カード表示
-				CARD_DISP = 0,
-				// ゲージ more
-				GAUGE_UPDATE,
-				// ゲージ skip
-				GAUGE_UPDATE_SKIP,
-				// ゲージ skip disp
-				GAUGE_UPDATE_SKIP_DISP,
-				// 次へ表示
-				NEXT_DISP,
-				// フレンド昇格ゲージ
-				FRIEND_PROMOTION,
-				// フレンド昇格ゲージ disp
-				FRIEND_PROMOTION_DISP,
-				// 次へタッチ待ち
-				NEXT_WAIT
 			}
 
 			/// <summary>

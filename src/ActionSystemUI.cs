@@ -193,7 +193,7 @@ public partial class ActionSystemUI
 				// stay unset.
 				if(mBattleUIObj == null)
 				{
-					Debug.LogError("!!! ---- mBattleUIObj is null ----!!!");
+					UnityEngine.Debug.LogError("!!! ---- mBattleUIObj is null ----!!!");
 					return new Zenlavan.CoroutineManager.Break();
 				}
 

@@ -15,6 +15,7 @@ public partial class ActionSystemUI
             IN,     // PAUSE画面移行中
             DISP,   // PAUSE画面表示中
             OUT,    // PAUSE画面から戻り中
+            NORMAL = HIDE,
         }
 
         class InOutArrow

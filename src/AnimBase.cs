@@ -1842,7 +1842,28 @@ public class AnimBase: MonoBehaviour
         TDOWN_CMN_BOSSCOUNTER,
         TDOWN_CATEGORY_END,
 
-        NUM
+        NUM,
+
+        // 範囲の境界と共通モーションの別名
+        STAND = IDLE,
+        NEUTRAL = IDLE,
+        CMN_NOACT = IDLE,
+        CMN_ESCAPE = ESCAPE,
+        JUMP_STAND = JUMP,
+        DAMAGE_FIRST = DAMAGE_CATEGORY_START,
+        DAMAGE_DMIN = DOWN_CMN_AOMUKE,
+        DOWN_FRONT = DAMAGE_CATEGORY_END,
+        RUSHTIME = DAMAGE_CMN_RUSHTIME,
+        CMN_FAINT = DAMAGE_CMN_STUN,
+        THROWESC_CMN_TAKEON = THROWESC,
+        THROWESC_CMN_TAKEONAIR = THROWESC_AIR,
+        ATTACK_MIN = ATTACK_CATEGORY_START,
+        ATKPARRY_MAX = ATTACK_CATEGORY_END,
+        ATK_MIN = ATK_00,
+        ATK_MAX = SKILL_CATEGORY_END,
+        DEMO = PRODUCTION_CATEGORY_START,
+        THROW_MIN = THROW_CATEGORY_START,
+        THROW_CMN_AIRESCAPE_LONG = THROW_CATEGORY_END,
     }
     //
     // ステートから移行できるステートです。デバッグでredirectコマンドを実行した時に戻るところ。
@@ -4220,4 +4241,15 @@ public class AnimBase: MonoBehaviour
         }
     }
     #endregion
+
+    // フラグの別名: アニメから CharacterCore のフラグ名を使う
+    public class AN2F
+    {
+        public const uint MOVE_VEC = 0x00000100u;
+    }
+    public class eAnmF : CharacterCore.eAnmF {}
+    public class eEtcF : CharacterCore.eEtcF {}
+    public class eNotF : CharacterCore.eNotF {}
+    public class ePrgF : CharacterCore.ePrgF {}
+
 }

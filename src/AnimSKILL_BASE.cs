@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using ChrAtkDef;
 using UnityEngine;
 
 /// <summary>

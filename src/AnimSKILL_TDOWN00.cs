@@ -1,4 +1,3 @@
-using ChrAtkDef;
 using UnityEngine;
 
 /// <summary>

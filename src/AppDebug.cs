@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 using App;
+using Debug = App.Debug;
 
 public class AppDebug : App.LocalSystem<AppDebug>
 {

@@ -132,4 +132,56 @@ public partial class AtkCtrl : UnityEngine.MonoBehaviour
 	public const uint THRF_ABSTHROW=			(1<<30);	// 強制投げ
 	public const uint THRF_31=					(1u<<31);
 
+
+	// フラグの別名: 同じフラグは ChrDefine.ANMF などの値を指す
+	public const uint ATK_OPT01 = 0x00020000u;
+	public const uint ATK_OPT02 = 0x00400000u;
+	public class eATR
+	{
+		public const uint ONLY_DMGDWONSIDE = 0x00000001u;
+		public const uint ADV_GUARD = 0x00000002u;
+		public const uint THROW = AtkCtrl.ATRF_THROW;
+		public const uint DMG_NO_G = 0x00008000u;
+		public const uint CNSM_GAUGE = 0x00010000u;
+		public const uint FLAT_0 = 0x00800000u;
+		public const uint NOTSOUSAI = AtkCtrl.ATRF_NSOUSAI;
+		public const uint NOTJUSTGUARD = 0x80000000u;
+	}
+	public class eATK
+	{
+		public const uint SPATK_GROUND = 0x00000001u;
+		public const uint AIR = AtkCtrl.ATKF_AIR;
+		public const uint GROUND = AtkCtrl.ATKF_GROUND;
+		public const uint ADVANCE = 0x02000000u;
+		public const uint HIGHJUMP = 0x20000000u;
+		public const uint DOWNATTACK = 0x80000000u;
+	}
+	public class eATKF
+	{
+		public const uint NO_ADD_KNOCKBACK = 0x00000002u;
+	}
+	public class eTHR
+	{
+		public const uint NO_HIT = 0x00000004u;
+		public const uint HIT_DOWNING_JUMP = 0x00000008u;
+	}
+	public class eTHRF
+	{
+		public const uint NO = 0x01000000u;
+	}
+	public class eFLAG
+	{
+		public const uint NO_HITSTOP = 0x00000008u;
+		public const uint USE_SOUSAI = AtkCtrl.FLAG_SOUSAI;
+	}
+	public class eFlag
+	{
+		public const uint LIFE_FREAM = 0x00000010u;
+	}
+	// calcTdownDamage のフラグ(ChrDefine.TDOWNDMGF)
+	public const uint DAMAGE_NODATA = ChrDefine.TDOWNDMGF.COMBORATE;
+	public const uint DAMAGE_ATK_GAMEGE_NONE = ChrDefine.TDOWNDMGF.NOGAUGE;
+	public const uint DAMAGE_DMG_GAMEGE_NONE = ChrDefine.TDOWNDMGF.NOGAUGET;
+	public const uint DAMAGE_KILL_NONE = ChrDefine.TDOWNDMGF.NODEAD;
+	public const uint DAMAGE_COM_NONE = ChrDefine.TDOWNDMGF.NOHIT;
 }

@@ -1,5 +1,6 @@
 using UnityEngine;
 using App;
+using Debug = App.Debug;
 using System;
 using System.Collections.Generic;
 
@@ -21,6 +22,7 @@ public class CPUCore : MonoBehaviour
 	
 	public enum eATK
 	{
+		ATK_NONE = -1,
 		ATK_A = 0,
 		ATK_B,
 		ATK_C,
@@ -1705,7 +1707,7 @@ public class CPUCore : MonoBehaviour
 		}
 	}
 
-	public bool isChrKamae(bool bTarget)
+	public bool isChrKamae(bool bTarget = false)
 	{
 		CharacterCore tCtrl;
 		if(bTarget)
@@ -1743,7 +1745,7 @@ public class CPUCore : MonoBehaviour
 		return false;
 	}
 	
-	public bool isChrAtkAnime(bool bTarget)
+	public bool isChrAtkAnime(bool bTarget = false)
 	{
 		CharacterCore tCtrl;
 		if(bTarget)
@@ -1779,7 +1781,7 @@ public class CPUCore : MonoBehaviour
 		return true;
 	}
 	
-	public bool isChrAtkBefore(bool bTarget)
+	public bool isChrAtkBefore(bool bTarget = false)
 	{
 		CharacterCore tCtrl;
 		if(bTarget)
@@ -1843,7 +1845,7 @@ public class CPUCore : MonoBehaviour
 		return false;	
 	}
 
-	public bool isChrAtkAfter(bool bTarget)
+	public bool isChrAtkAfter(bool bTarget = false)
 	{
 		CharacterCore tCtrl;
 		if(bTarget)
@@ -1863,7 +1865,7 @@ public class CPUCore : MonoBehaviour
 		return false;	
 	}
 
-	public bool isChrAtkEx(bool bTarget)
+	public bool isChrAtkEx(bool bTarget = false)
 	{
 		CharacterCore tCtrl;
 		if(bTarget)
@@ -1912,7 +1914,7 @@ public class CPUCore : MonoBehaviour
 		}
 		if(tCtrl != null)
 		{
-			if( Utility.tstFLAG( tCtrl.mDmgF, ChrDefine.eANIM_DAMAGE.STUN))
+			if( Utility.tstFLAG( tCtrl.mDmgF, ChrDefine.DMGF.STUN))
 			{
 				return true;
 			}
@@ -1920,7 +1922,7 @@ public class CPUCore : MonoBehaviour
 		return false;
 	}
 
-	public bool isChrChargeEnd(bool bTarget)
+	public bool isChrChargeEnd(bool bTarget = false)
 	{
 		CharacterCore tCtrl;
 		if(bTarget)
@@ -1939,7 +1941,7 @@ public class CPUCore : MonoBehaviour
 		return false;
 	}
 
-	public bool isParalysis(bool bTarget)
+	public bool isParalysis(bool bTarget = false)
 	{
 		CharacterCore tCtrl;
 		if(bTarget)
@@ -1959,7 +1961,7 @@ public class CPUCore : MonoBehaviour
 		return false;
 	}
 	
-	public bool isChrDmg(bool bTarget)
+	public bool isChrDmg(bool bTarget = false)
 	{
 		CharacterCore tCtrl;
 		if(bTarget)
@@ -2132,7 +2134,7 @@ public class CPUCore : MonoBehaviour
 		return false;
 	}
 
-	public bool isChrWall(bool bTarget)
+	public bool isChrWall(bool bTarget = false)
 	{
 		CharacterCore tCtrl;
 		if(bTarget)

@@ -120,6 +120,11 @@ public class CPUArgument {
 
 [System.Serializable]
 public class CPUDataBaseTarget{
+	// AddArgument の番号
+	public enum eARGSETPOS:int {
+		Position = 0,
+	}
+
 	/// <summary>
 	/// FRONT, RIGHT, BACK and LEFT are fixed at 0, 90, 180 and 270; each three-step entry after
 	/// them takes the next integers, e.g. RIGHT_F0 is 1 and LEFT_B0 is 181.

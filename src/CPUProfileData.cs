@@ -496,5 +496,10 @@ public partial class CPUProfileData
 		public float TimeRate;	// u"CHARA_POSITION_SCALERの攻撃割合"
 	}
 
+    [System.Serializable]
+	public struct SkillData
+	{
+	}
+
 
 }

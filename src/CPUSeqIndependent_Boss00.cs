@@ -1,20 +1,8 @@
-using TALVORA.Common;
-using TALVORA.HitCheck;
 
 using App;
-using App.UI;
 
 
-using ChrAttribute = CharacterDefine.ATTRIBUTE;
-using CharacterInstanceInfoTable = TALVORA.Mst.CharacterPresetArray.Param;
-using CHR_CLASS = ChrDefine.eClassType;
-using CharacterGrowDataTable = ParamGrowDataArray.Param;
-using CharacterLevelDataTable = SkillLevelUpArray.Param;
-using CharacterBaseTable = CharacterDataArray.Param;
-using CharacterMasterTable = CharacterMasterArray.Param;
-using AnnounceTable = AnnounceMessageArray.Param;
 
-using ACT_TYPE = DataDefine.BATTLE_TYPE;
 
 /// <summary>
 /// Boss with no changes of its own; every override just calls the base behaviour.

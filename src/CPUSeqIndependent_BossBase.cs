@@ -1,24 +1,12 @@
-using TALVORA.Common;
-using TALVORA.HitCheck;
 
 using App;
-using App.UI;
 
 using System;
 
 using UnityEngine;
 using Zenlavan;
 
-using ChrAttribute = CharacterDefine.ATTRIBUTE;
-using CharacterInstanceInfoTable = TALVORA.Mst.CharacterPresetArray.Param;
-using CHR_CLASS = ChrDefine.eClassType;
-using CharacterGrowDataTable = ParamGrowDataArray.Param;
-using CharacterLevelDataTable = SkillLevelUpArray.Param;
-using CharacterBaseTable = CharacterDataArray.Param;
-using CharacterMasterTable = CharacterMasterArray.Param;
-using AnnounceTable = AnnounceMessageArray.Param;
 
-using ACT_TYPE = DataDefine.BATTLE_TYPE;
 
 /// <summary>
 /// Boss AI: closes in, circles the target, attacks through a coroutine, and changes colour and

@@ -1,6 +1,5 @@
 using System;
 using Zenlavan;
-using UberDebug;
 
 // PS Amplitude3 グルサログル
 public class CPUSeqIndependent_Guru00 : CPUSeqIndependent

@@ -1,4 +1,3 @@
-using UberDebug;
 
 // PS Amplitude3 グルサログル
 public class CPUSeqIndependent_Guru01 : CPUSeqIndependent_Guru00

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Zenlavan;
-using UberDebug;
 
 // PS Amplitude3 警備用
 public class CPUSeqIndependent_Keibi00 : CPUSeqIndependent

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Zenlavan;
-using UberDebug;
 
 // PS Amplitude4 雑魚キャラ用 鉄骨らくがき
 public class CPUSeqIndependent_PL0008 : CPUSeqIndependent

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Zenlavan;
-using UberDebug;
 
 // PS Amplitude3 雑魚キャラ用 カルマス、あなたの仲間です
 public class CPUSeqIndependent_PL0902 : CPUSeqIndependent

@@ -1,7 +1,5 @@
-using Wiz;
 using UnityEngine;
 using Zenlavan;
-using UberDebug;
 
 // レア雑魚
 public class CPUSeqIndependent_Rare00 : CPUSeqIndependent

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Zenlavan;
-using UberDebug;
 
 // PS Amplitude3 汎用シーケンス
 public class CPUSeqIndependent_Syugo00 : CPUSeqIndependent

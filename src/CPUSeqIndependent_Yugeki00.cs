@@ -1,6 +1,5 @@
 using UnityEngine;
 using Zenlavan;
-using UberDebug;
 
 // PS Amplitude3 雑魚キャラ用
 public class CPUSeqIndependent_Yugeki00 : CPUSeqIndependent

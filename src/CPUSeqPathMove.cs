@@ -1,8 +1,5 @@
-using TALVORA.Common;
-using TALVORA.HitCheck;
 
 using App;
-using App.UI;
 
 
 using UnityEngine;
@@ -124,7 +121,7 @@ public class CPUSeqPathMove : CPUSeq
 						// 最後尾に来た場合にターゲットと自分の位置を繋げる.
 						if (mCore.mPath.Curve.isLastIndex(pathWork.Idx) && diffPos.magnitude >= (1.0f))
 						{
-							if (mCore.mPath.Curve.Mode == Utility.Curve.eMODE.Line)
+							if (mCore.mPath.Curve.Mode == Utility.Curve.eMODE.Linear)
 							{
 								mCore.mPath.Curve.SetPos(pathWork.Idx, mCore.mCtrl.transform.position);
 							}

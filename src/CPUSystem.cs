@@ -5,6 +5,12 @@ using System;
 
 public class CPUSystem
 {
+	// CPUが押すボタン(PadCore.coreButton のビット、回避は CPUSeqEscapeHell と同じく 4)
+	public enum eBUTTON : int
+	{
+		JUMP = PadCore.coreButton.isAtkA,
+	}
+
 	// 難易度タイプ.
     public enum DifficultyType : int
 	{

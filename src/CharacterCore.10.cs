@@ -906,6 +906,8 @@ public partial class CharacterCore : MonoBehaviour
 		animator.Update(Delta);
 	}
 
+	public string convMotNoToChrCmn( int motNo ){ return convMotNoToChrCmn( this, motNo ); }
+
 	public static string convMotNoToChrCmn( CharacterCore obj, int motNo ){
 
 		string ret = string.Empty;
@@ -947,6 +949,8 @@ public partial class CharacterCore : MonoBehaviour
 		return ret;
 	}
 
+	public string convMotNoToChr( int motNo ){ return convMotNoToChr( this, motNo ); }
+
 	public static string convMotNoToChr( CharacterCore obj, int motNo )
 	{
 		string ret = string.Empty;
@@ -962,6 +966,8 @@ public partial class CharacterCore : MonoBehaviour
 		ret = obj.mStringWork.ToString();
 		return ret;
 	}
+
+	public string convMotNameToChr( string name ){ return convMotNameToChr( this, name ); }
 
 	public static string convMotNameToChr( CharacterCore obj, string name )
 	{
@@ -994,7 +1000,7 @@ public partial class CharacterCore : MonoBehaviour
 		return MotSpeed;
 	}
 
-	public void CHRATK_ENDANM( ChrDefine.eEND_ANIM type ){
+	public void CHRATK_ENDANM( ChrDefine.eEND_ANIM type = ChrDefine.eEND_ANIM.STAND ){
 
 		switch( type )
 		{

@@ -9,9 +9,9 @@ public partial class CharacterCore : MonoBehaviour
         if (mColAtkList.Count == 0) { return; }
         // The combined mask passes if either ENABLE or HITATK is set, but the next check also
         // requires ENABLE itself.
-        if (!Utility.tstFLAG(mAtkCtrl.Flag, (uint)(AttackControl.eFLAG.ENABLE | AttackControl.eFLAG.HITATK))) { return; }
-        if (!Utility.tstFLAG(mAtkCtrl.Flag, (uint)AttackControl.eFLAG.ENABLE)) { return; }
-        if (Utility.tstFLAG(mAtkCtrl.Flag, (uint)AttackControl.eFLAG.END)) { return; }
+        if (!Utility.tstFLAG(mAtkCtrl.Flag, (uint)(AtkCtrl.FLAG_ENABLE | AtkCtrl.FLAG_HIT))) { return; }
+        if (!Utility.tstFLAG(mAtkCtrl.Flag, (uint)AtkCtrl.FLAG_ENABLE)) { return; }
+        if (Utility.tstFLAG(mAtkCtrl.Flag, (uint)AtkCtrl.FLAG_END)) { return; }
         if (mTargetList.Count > 0)
         {
             AtkHitCheck(ref mTargetList);

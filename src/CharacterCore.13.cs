@@ -968,7 +968,7 @@ public partial class CharacterCore : MonoBehaviour
 
 
     public List<ChrParam.BuffElement> CheckBuff(ChrParam.BuffElement.eBuffType type,
-                                                int owner,
+                                                int owner = -1,
                                                 CharacterCore selfCore = null,
                                                 CharacterCore enemyCore = null,
                                                 AtkCtrl atkCtrl = null,

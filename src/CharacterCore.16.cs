@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Security.Cryptography;
 
 using App;
+using Debug = App.Debug;
 
 
 public partial class CharacterCore : MonoBehaviour
@@ -76,6 +77,31 @@ public partial class CharacterCore : MonoBehaviour
 		public bool mbKengeki;						//!< 剣撃属性
 		public bool mbKengekiGuard;
 		public bool mbJustGuard = false;			//!< ジャストガード
+
+		// mDmgF のフラグの別名
+		public class DMGF
+		{
+			public const uint GUARD_DAMAGING = 0x00000001u;
+			public const uint UNKIKENGEKI = 0x00000002u;
+			public const uint GUARD_BREAK = 0x00000010u;
+			public const uint CRITICAL = 0x00000020u;
+			public const uint BACKSTEP = 0x00000040u;
+			public const uint MOVE_TO_DAMAGER = 0x00000100u;
+			public const uint AIR = 0x00000200u;
+			public const uint FLINCH = 0x00000400u;
+			public const uint NO_DMG_DOWN = 0x00001000u;
+			public const uint NO_DMG_DAMAGING = 0x00004000u;
+			public const uint THROW_FIGHT_BACK = 0x00040000u;
+			public const uint DARK = 0x00080000u;
+			public const uint GUARD_SUCCESS = 0x00200000u;
+			public const uint FALLSTOP = 0x00400000u;
+			public const uint FORCE_STAND = ChrDefine.DMGF.FORCESTAND;
+			public const uint AVOID_DMG = 0x04000000u;
+			public const uint GUARD_DMGDOWN = 0x10000000u;
+			public const uint GUARD_DMGDOWN_GA = 0x20000000u;
+			public const uint ADDGAUGE = 0x40000000u;
+			public const uint ADDGAUGE_ORDINARY = 0x80000000u;
+		}
 
 		public AtkWork()
 		{
@@ -754,7 +780,7 @@ public partial class CharacterCore : MonoBehaviour
 	/// first failure; on success it also writes throw direction, side, position and air state into
 	/// both characters, so it must not be called just to test a throw.
 	/// </summary>
-	public bool isThrowEnable( CharacterCore ChrT, App.AtkCtrl atk )
+	public bool isThrowEnable( CharacterCore ChrT, AtkCtrl atk )
 	{
 		if( atk == null ){ return false; }
 		if( atk.AtkParamThrow == null ){ return false; }

@@ -1,6 +1,5 @@
 using System;
 using App;
-using app;
 using UnityEngine;
 public partial class CharacterCore : MonoBehaviour {
 	//--- ﾓｰｼｮﾝ更新
@@ -61,7 +60,7 @@ public partial class CharacterCore : MonoBehaviour {
 					fltFlg = false;
 				}else if( Utility.tstFLAG( this.mDmgF, (uint)eDMGF.NDAM_UKEMI ) == true ){
 					fltFlg = false;
-				}else if( Utility.tstFLAG( this.mAbility.getAblF(), ( uint )ChrAbility.eABLF.UKEMI ) == true ){	// 覚醒ｽｷﾙによって受身不可
+				}else if( Utility.tstFLAG( this.mAbility.getAblF(), ( uint )ChrDefine.ABLF.NUKEMI ) == true ){	// 覚醒ｽｷﾙによって受身不可
 					fltFlg = false;
 				}else if( this.mStiffUkemi <= -0.0001f ) {
 					fltFlg = false;

@@ -1,11 +1,11 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using AnimData;
-using Collision;
-using ChrParam;
+using static Collision;
+using static ChrParam;
 using App;
 using AppDbg;
+using Debug = App.Debug;
 
 
 public partial class CharacterCore : MonoBehaviour

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 using System.Collections.Generic;
-using ActionSystemParameter;
+using static ActionSystemParameter;
 
 
 
@@ -613,7 +613,7 @@ public partial class CharacterCore : MonoBehaviour
 		}
 
 		//ジャストガード
-		if(Utility.tstFLAG(ChrT.mEnableF, ChrDefine.eENM.GUARD))
+		if(Utility.tstFLAG(ChrT.mEnableF, ChrDefine.ENABLEF.JUST_GUARD))
 		{
 			bool isJust = false;
 			if(Utility.tstFLAG(ChrT.mAn2F, ChrDefine.eAN2.JUST))

@@ -1,5 +1,4 @@
 using App;
-using Ryu3DL;
 using System;
 using UnityEngine;
 
@@ -593,7 +592,7 @@ public partial class CharacterCore : MonoBehaviour
         //------------------------------
         // Mk.2にて追加
         // 状態異常設定
-        if(!Utility.tstFLAG(ChrT.mPrgF, 512u) && ChrT.mDmgMaterial != AtkCtrl.eMATERIAL.NORMAL )
+        if(!Utility.tstFLAG(ChrT.mPrgF, 512u) && ChrT.mDmgMaterial != AtkCtrl.eMATERIAL.NONE )
         {
             // Ailments start with an effect strength of 0; a guarded hit never starts an ailment.
             float Effect = 0.0f;

@@ -4,27 +4,10 @@ using System.Collections.Generic;
 
 using App;
 
-using Battle.Knockback;
-using ChrDefine;
-using ChrParam;
-using IdlingData = ActionSystemParameter.IdlingData;
+using static ChrDefine;
+using static ChrParam;
 using Attr = ChrParam.ColInfo.HitAttr.Attr;
 using Def = ChrParam.ColInfo.HitDefend.Def;
-using Flag = ActionSystemParameter.Flag;
-using HitSlow = ChrParam.AtkInfo.HitSlow;
-using GuardAutoFlag = ActionSystemParameter.GuardAutoFlag;
-using AvoidDirectionFlag = ActionSystemParameter.AvoidDirectionFlag;
-using BuffParam = ActionSystemParameter.BuffParam;
-using BuffParamBase = ActionSystemParameter.BuffParamBase;
-using DmgParam = ChrParam.DmgInfo.DmgParam;
-using DMG_INFO = ChrParam.DmgInfo;
-using SeekColSphere = ChrParam.SeekInfo.SeekColSphere;
-using Collision = Zenlavan.Collision;
-using HIT_SPHERE = Zenlavan.Collision.HIT_SPHERE;
-
-#if BUILD_TYPE_DEBUG
-using WorldWind;
-#endif
 
 public partial class CharacterCore : MonoBehaviour
 {
@@ -266,7 +249,7 @@ public partial class CharacterCore : MonoBehaviour
     }
 
 
-    public bool atkExecHitSlow( AtkCtrl Atk , AtkParam atkParam , CharacterCore ChrT , AtkWork Work ) {
+    public bool atkExecHitSlow( AtkCtrl Atk , AtkParam atkParam , CharacterCore ChrT , AtkWork Work = null ) {
         bool	fexec = false;
         float	hit_stop = Mathf.Ceil( atkParam.getAtkParamList(LifeState).HitSlow );
 

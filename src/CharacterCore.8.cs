@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Collision;
+using static Collision;
 
 // キャラクターの基本
 public partial class CharacterCore : MonoBehaviour

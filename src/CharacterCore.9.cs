@@ -427,7 +427,7 @@ public partial class CharacterCore : MonoBehaviour {
 		}
 
 		// 滑る地面
-		if (Utility.tstFLAG(mEtcF, (uint)CObjDefine.eEtcF.ICE_FLOOR)) {
+		if (Utility.tstFLAG(mEtcF, (uint)ChrDefine.ETCF.ICEFLOOR)) {
 			// On the first icy frame the carried movement is seeded with this frame's movement, so
 			// sliding starts from the current velocity rather than from zero.
 			if (!mbIceFloor) {
@@ -446,8 +446,8 @@ public partial class CharacterCore : MonoBehaviour {
 		// The ice flag is latched into mbIceFloor and then cleared, so it must be set again every
 		// frame by whatever detects the floor; one frame without it ends the slide and the next
 		// icy frame reseeds.
-		mbIceFloor = Utility.tstFLAG(mEtcF, (uint)CObjDefine.eEtcF.ICE_FLOOR);
-		Utility.clrFLAG(ref mEtcF, (uint)CObjDefine.eEtcF.ICE_FLOOR);
+		mbIceFloor = Utility.tstFLAG(mEtcF, (uint)ChrDefine.ETCF.ICEFLOOR);
+		Utility.clrFLAG(ref mEtcF, (uint)ChrDefine.ETCF.ICEFLOOR);
 
 		// 移動単位を小さくする
 		vMove.x = Utility.ToRound(vMove.x, 3);

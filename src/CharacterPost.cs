@@ -204,7 +204,7 @@ public class CharacterPost : MonoBehaviour
 
         // The rebuild waits for READY so that fighters still being set up are not sorted as
         // reserves and left out of collision.
-        if (((CharacterList.Count != chrCoreList.Count) || bCharaCountFlg) && ActionSystem.Instance.GSTEP >= ActionSystem.STEP.READY)
+        if (((CharacterList.Count != chrCoreList.Count) || bCharaCountFlg) && ActionSystem.Instance.GSTEP >= ActionSystem.GStep.READY)
         {
             ReserveCharacterList.Clear();
             CharacterList.Clear();

@@ -5,8 +5,9 @@ using System;
 using Zenlavan;
 
 using App;
+using Debug = App.Debug;
 using App.MasterData;
-using ActionSystemParameter;
+using static ActionSystemParameter;
 
 public class CharacterSystem : LocalSystem<CharacterSystem> {
 

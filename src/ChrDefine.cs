@@ -554,6 +554,7 @@ public class ChrDefine
 	/// 空中受身処理タイプ
 	/// </summary>
 	public enum eAIRUKEMITYPE {
+		NONE = -1	,
 		MANUAL = 0	,
 		SPOT	,
 		FRONT		,
@@ -600,6 +601,7 @@ public class ChrDefine
 	/// </summary>
 	public enum eKENGEKI_STATUS
 	{
+		NONE = -1	,
 		WAIT = 0	,
 		ATTACK		,
 		GUARD		,
@@ -613,7 +615,8 @@ public class ChrDefine
 		// 以下、被弾専用
 		FLINCH	,
 		DAMAGE	,
-		DOWN
+		DOWN ,
+		CANT_ALL
 	};
 
 	#region 操作ボタン 汎用対応
@@ -676,7 +679,8 @@ public class ChrDefine
 		/// <summary>
 		/// NUM is 16, the button count with NONE excluded.
 		/// </summary>
-		NUM
+		NUM ,
+		MAX = NUM
 	};
 	#endregion
 
@@ -1643,4 +1647,240 @@ public class ChrDefine
 													ChrDefine.ET2F.ESCAPECANCEL
 													));	
 	};
+
+	// フラグの別名: 同じフラグは ChrDefine.ANMF などの値を指す
+	public const uint ANMF_GETUP_MOTION = 0x00400000u;
+	public const uint ANMF_INVINCIBLE_MOTION = 0x00800000u;
+	public class eANM
+	{
+		public const uint STAND = ChrDefine.ANMF.STAND;
+		public const uint SQUAT = ChrDefine.ANMF.SIT;
+		public const uint AIR = 0x00000004u;
+		public const uint LAND = 0x00000010u;
+		public const uint LANDA = 0x00000080u;
+		public const uint JUMP_UP = 0x00000400u;
+		public const uint UKEMI_UP = 0x00008000u;
+		public const uint JUMP_DOWN = 0x00800000u;
+		public const uint JUMP_LAND = 0x01000000u;
+		public const uint CRCH = 0x02000000u;
+		public const uint GUARD_NO = 0x04000000u;
+	}
+	public class eANIM
+	{
+		public const uint JUMP = ChrDefine.ANMF.JUMP;
+		public const uint DASH = ChrDefine.ANMF.DASH;
+		public const uint ATK = ChrDefine.ANMF.ATTACK;
+		public const uint GUARD_ON = ChrDefine.ANMF.GUARD;
+		public const uint HD_EXA = 0x00008000u;
+		public const uint DOWN = ChrDefine.ANMF.DOWN;
+		public const uint DOWN_ID_END = 0x08000000u;
+		public const uint UKEMI = ChrDefine.ANMF.UKEMI;
+	}
+	public class ePRG
+	{
+		public const uint DAMAGE = ChrDefine.PRGF.DAMAGE;
+		public const uint GUARD = ChrDefine.PRGF.GUARD;
+		public const uint BOOSTUP = 0x00000400u;
+		public const uint BURST_HARD = 0x00002000u;
+		public const uint DASH = 0x00004000u;
+		public const uint GRAVITY = 0x00008000u;
+		public const uint RAPID_CANCEL = 0x00020000u;
+		public const uint SENSE = 0x08000000u;
+		public const uint BURST = 0x10000000u;
+		public const uint JUMP = 0x40000000u;
+	}
+	public class ePROGRESS
+	{
+		public const uint FLOAT = ChrDefine.PRGF.FLOAT;
+		public const uint ATTACK_HIT = ChrDefine.PRGF.HIT;
+		public const uint FALL = ChrDefine.PRGF.FALL;
+		public const uint MYHIT = 0x40000000u;
+	}
+	public class eNOT
+	{
+		public const uint NO_DAMAGE = ChrDefine.NOTF.DMG;
+		public const uint NO_HIGH = ChrDefine.NOTF.HDMG;
+		public const uint NO_MID = ChrDefine.NOTF.MDMG;
+		public const uint NO_LOW = ChrDefine.NOTF.LDMG;
+		public const uint NO_ATTACK = ChrDefine.NOTF.ATTACK;
+		public const uint ALL_DAMAGE = 0x00010000u;
+	}
+	public class An2F
+	{
+		public const uint ANM_CRASH = 0x00000080u;
+		public const uint HELL_INSTALL_DAMAGE = 0x00000200u;
+	}
+	public class Anm_FLAG
+	{
+		public const uint CHR_CHANGE_LOG_OUT = 0x00000004u;
+	}
+	public class Chr_FLAG
+	{
+		public const uint LOG_OUT = 0x00020000u;
+	}
+	public class DmgF
+	{
+		public const uint DMF_KEEP_TUITATU = 0x00000001u;
+		public const uint DMF_NO_DOWNTOWN = 0x00000020u;
+		public const uint DMF_VIRUS = 0x00000200u;
+	}
+	public class ECND_ENEMY
+	{
+		public const uint ENEMY_FLAG_MID_ZAKO = ChrDefine.ENEMYF.STRONG;
+		public const uint ENEMY_FLAG_RARE = ChrDefine.ENEMYF.RARE;
+		public const uint ENEMY_FLAG_DEATH = 0x00000008u;
+	}
+	public class ECOND_STS
+	{
+		public const uint CHARACTER_FLAG_DEAD = ChrDefine.CHRF.DEAD;
+		public const uint CHARACTER_FLAG_ROLLING = 0x00040000u;
+	}
+	public class EnemyF
+	{
+		public const uint BOSS = ChrDefine.ENEMYF.BOSS;
+		public const uint MIDDLE = ChrDefine.ENEMYF.STRONG;
+		public const uint SMALL = 0x00000020u;
+	}
+	public class EtcF
+	{
+		public const uint NC_NOPOS_Y = 0x00001000u;
+	}
+	public class No2F
+	{
+		public const uint ZANZOU_BEHIT = 0x00000400u;
+		public const uint NG_GRAB_ESCAPE = 0x00000800u;
+	}
+	public class NotF
+	{
+		public const uint MUTEKI_XX = 0x00020000u;
+		public const uint DOWNTOWN_XX = 0x00080000u;
+		public const uint FUNSANCHU = 0x00400000u;
+	}
+	public class eAN2
+	{
+		public const uint JUST = ChrDefine.AN2F.JUSTGUARD;
+		public const uint ATK = 0x00000400u;
+	}
+	public class eANMFLAG
+	{
+		public const uint KENKI_DISABLE = 0x00000010u;
+	}
+	public class eAblF
+	{
+		public const uint NOBLOCK3 = 0x00000004u;
+		public const uint NOJUMP = ChrDefine.ABLF.NJUMP;
+	}
+	public class eAnimSituation
+	{
+		public const uint NO_ITEMGET = 0x00000080u;
+		public const uint BARRIER = 0x00000400u;
+	}
+	public class eAnmFlag
+	{
+		public const uint SKILLPLAY = 0x00008000u;
+	}
+	public class eCHARACTER
+	{
+		public const uint TEMP = 0x00000040u;
+		public const uint DEBUG_STOP = 0x00080000u;
+	}
+	public class eCHR
+	{
+		public const uint REQ_FRAME_RESET = 0x00000100u;
+		public const uint PLAYER = ChrDefine.CHRF.PLAYABLE;
+	}
+	public class eChrF
+	{
+		public const uint IS_PASSIVE_ABILITY_DECIDE = 0x00100000u;
+	}
+	public class eChrFlag
+	{
+		public const uint DEATH = ChrDefine.CHRF.DEAD;
+		public const uint ESCAPE = 0x00200000u;
+		public const uint CLOSS = 0x00400000u;
+	}
+	public class eDMG
+	{
+		public const uint DMG_GUARD = 0x00000400u;
+		public const uint IGNORE = 0x00010000u;
+	}
+	public class eETC
+	{
+		public const uint ATEMI = 0x00002000u;
+		public const uint HELLFLOOR = ChrDefine.ETCF.HELL_FLOOR;
+	}
+	public class eEnemy
+	{
+		public const uint BOSS = ChrDefine.ENEMYF.BOSS;
+		public const uint LEADER = 0x00000010u;
+	}
+	public class eFLAG
+	{
+		public const uint DEATH_NG = 0x00800000u;
+		public const uint DEATH_END_NG = 0x01000000u;
+		public const uint NO_COM_MAX = 0x02000000u;
+		public const uint ADV = 0x04000000u;
+	}
+	public class eNO2
+	{
+		public const uint NO_ATK = 0x00002000u;
+		public const uint NO_DAMAGE_RING = 0x00004000u;
+	}
+	public class ePR2
+	{
+		public const uint SOUSAI = ChrDefine.PR2F.SOUSAI;
+		public const uint NO_HITSTOP = 0x00000040u;
+	}
+	public class ePRG_UPDATE_ANMF
+	{
+		public const uint FORCE = 0x00000400u;
+		public const uint HITACT = 0x00004000u;
+	}
+	public class AnimF
+	{
+		public const uint FALL = 0x00000004u;
+		public const uint AIR_FALL = 0x00010000u;
+		public const uint SPGUARD = 0x00020000u;
+		public const uint D_THROW_BACK = 0x00400000u;
+		public const uint D_IAIGIRI_BACK = 0x00800000u;
+		public const uint D_NTDOWN = 0x01000000u;
+		public const uint FORCED = 0x02000000u;
+		public const uint SPARMOR = 0x04000000u;
+		public const uint STUN = ChrDefine.ANMF.STIFF;
+	}
+	public class Et2F
+	{
+		public const uint NO_STUNCHARGE_DOWN = 0x00000010u;
+		public const uint STUN_EFFECT = 0x00100000u;
+		public const uint STUN_HIT_FADEOUT = 0x00400000u;
+		public const uint IS_KANO_DAMAGE = 0x00800000u;
+		public const uint ATTACHED_START = 0x01000000u;
+		public const uint CUSTOM_IN_MODULE = 0x04000000u;
+	}
+	public class Pr2F
+	{
+		public const uint TIME_HIT_BONUS = 0x00000080u;
+	}
+	// 着地の指定(mAnmNoTakeon): 負の値は eTAKEON
+	public enum eTAKEON_TYPE
+	{
+		FALL = eTAKEON.DEFAULT,
+		FORCE = eTAKEON.FLOATOFF,
+	}
+	public const int TAKEON_JUMPFALL = (int)eTAKEON.DEFAULT;
+	public const int TAKEON_CONTINUE = (int)eTAKEON.NONE;
+
+	// バフアイコンの分類
+	public enum eSTATUS
+	{
+		NONE = -1,
+		UP,
+		DOWN,
+	}
+
+	// 状態異常
+	public enum eAILMENT
+	{
+		PARALYSIS = 0,
+	}
 }

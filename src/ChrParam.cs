@@ -3013,6 +3013,42 @@ public bool					NPRECLEAR;				// 前回当たっていたらキャンセル
 			DMG_UP,						// プレイヤーダメージ補正(乱鶴円舞)
 			DMG_CUT,					// プレイヤーダメージ軽減(紅乱鶴)
 			ZOMBIE,						// ゾンビ時の処理
+			// アイコン分類(ActionSystemUI.checkBuffIcon)の番号
+			ATTACK_UP = 1,		// ちから↑
+			RIGIDITY_DEFENSE_UP = 2,		// 姿勢↑
+			KNOCKDOWN_DEFENSE_UP = 3,		// ダウン防御↑
+			DEFENSE_UP = 4,		// 防御↑
+			SPEED_UP = 5,		// 移動速度↑
+			GENERAL_DEFENSE_UP = 6,		// 全防御↑
+			RECOVERY = 7,		// 絆回復
+			SUPER_ARMOR = 8,		// スーパーアーマー
+			UNRIVALED_POWER = 9,		// 超絶火事場
+			KENKI_GAUGE_BOOST = 51,		// 絆腹ブースト
+			SUPER_ARMOR_EX = 52,		// スーパーアーマーEX
+			NO_ANTIAIR = 53,		// 対空無効
+			FORCED_INVALIDATION = 54,		// 強制詠み無効
+			VALOR_DEBUFF_NULLIFIER = 55,		// 剛力消去
+			SHARED_TRANSFER_ACTION_NOT_ALLOWED = 56,		// 共状態表示不可
+			FORCED_EXECUTION = 57,		// 強制発動
+			DAMAGE_MINUS_RATIO = 101,		// ダメージを減少
+			RIGIDITY_DEFENSE_DOWN = 102,		// 姿勢↓
+			KNOCKDOWN_DEFENSE_DOWN = 103,		// ダウン防御↓
+			DEFENSE_DOWN = 104,		// 防御↓
+			SPEED_DOWN = 105,		// 移動速度↓
+			REVERSAL_SPEED_DOWN = 107,		// 反転移動速度↓
+			KENKI_GAUGE_DRAIN = 151,		// 絆腹減少
+			SUPER_ARMOR_BREAK = 152,		// スーパーアーマー解除
+			AIR_JUMP_ACTION_NOT_ALLOWED = 153,		// 空ジャンプ不可
+			AIR_DASH_ACTION_NOT_ALLOWED = 154,		// 空中ダッシュ不可
+			REVERSAL_SPEED = 155,		// 反転移動
+			ANTIAIR = 157,		// 対空可能
+			NIL = 268,
+			EX_INACTIVATE = 251,		// 強制技封印解除
+			SHARED_ATTACK_DAMAGE_UP = 58,
+			KENKI_DAMAGE = 59,
+			SHARED_CATALYZE_IGNITION_COST_DOWN = 60,
+			SHARED_CATALYZE_GAUGE_INCREASE = 61,
+			EX_RELEASE_BLOCK = 252,
 		}
 
 		public eBuffType		mBuffType;		// バフ種類構造体(種類変更時は再指定必要)
@@ -3053,7 +3089,7 @@ public bool					NPRECLEAR;				// 前回当たっていたらキャンセル
 		/// This constructor does not set mIsPassiveBuff or mCardId, so they keep the C# defaults of
 		/// false and 0. The parameterless constructor sets them to false and -1.
 		/// </summary>
-		public BuffElement( eBuffType type, float frame, float coeff, int count, int owner )
+		public BuffElement( eBuffType type, float frame, float coeff, int count, int owner = -1 )
 		{
 			mBuffType		= type;
 			mBuffFrame		= frame;
@@ -3739,4 +3775,36 @@ public bool					NPRECLEAR;				// 前回当たっていたらキャンセル
 
 
 	}
+
+	// 当たり判定の攻撃属性(AtkCtrl の AtrF/AtkF)と防御側フラグ(AtkCtrl.Flag)
+	public class ColInfo
+	{
+		public class HitAttr
+		{
+			public class Attr
+			{
+				public const uint CMN_ASSIST = 0x00000004u;
+				public const uint THROW = AtkCtrl.ATRF_THROW;
+				public const uint CMN_ORDINARY = 0x00000010u;
+				public const uint EXECEPT = 0x00000010u;
+				public const uint AVOIDABLE = 0x00000020u;
+				public const uint CTH_NG = 0x00000020u;
+				public const uint NO_GI_DMG = 0x00000040u;
+				public const uint NO_GI_KNOCK = 0x00000080u;
+				public const uint GUARD_DMG_DOWN = 0x00000100u;
+				public const uint GUARDABLE = 0x00000200u;
+				public const uint NO_ANY_DMG_KNOCK_S = 0x00000400u;
+				public const uint SPARMOR_NOT = 0x00000800u;
+				public const uint NOTKENGEKI = AtkCtrl.ATRF_NOTKENGEKI;
+			}
+		}
+		public class HitDefend
+		{
+			public class Def
+			{
+				public const uint KO_THROW = 0x00000020u;
+			}
+		}
+	}
+
 }

@@ -355,11 +355,11 @@ public class ChrStatus : MonoBehaviour
 				if(info.mIsBurst == 1){
 					// Chr is dereferenced here without a check, so the online path requires a
 					// CharacterCore.
-					Utility.orFLAG(ref Chr.mEnableF, (uint)ChrDefine.eEnableF.BURST);
+					Utility.orFLAG(ref Chr.mEnableF, (uint)ChrDefine.ENABLEF.BURST);
 				}
 
 				if(info.mIsJustGuard == 1){
-					Utility.orFLAG(ref Chr.mEnableF, (uint)ChrDefine.eEnableF.JUST_GUARD);
+					Utility.orFLAG(ref Chr.mEnableF, (uint)ChrDefine.ENABLEF.JUST_GUARD);
 				}
 			}
 			//KENKI

@@ -169,11 +169,11 @@ public class ItemCore : MonoBehaviour {
 					break;
 
 				case ItemData.eItemType.SPD_UP_ATK:
-					core.mStatus.startMPTimer(MultiPurposeTimer.ePURPOSECATEGORY.BUFF, (int)MultiPurposeTimer.eBUFFSERIAL.ATK_SPD_UP, (int)MultiPurposeTimer.ePRIORITY.BUFF_NORMAL, param.mItemFrame, core, 0f, true, param.mItemCoeff, param.mItemCount, false, true, false );
+					core.mStatus.startMPTimer(MultiPurposeTimer.ePURPOSECATEGORY.BUFF, (int)MultiPurposeTimer.eBUFFSERIAL.ATKSPD_UP, (int)MultiPurposeTimer.ePRIORITY.BUFF_NORMAL, param.mItemFrame, core, 0f, true, param.mItemCoeff, param.mItemCount, false, true, false );
 					break;
 
 				case ItemData.eItemType.SPD_UP_MOVE:
-					core.mStatus.startMPTimer(MultiPurposeTimer.ePURPOSECATEGORY.BUFF, (int)MultiPurposeTimer.eBUFFSERIAL.MOVE_SPD_UP, (int)MultiPurposeTimer.ePRIORITY.BUFF_NORMAL, param.mItemFrame, core, 0f, true, param.mItemCoeff, param.mItemCount, false, true, false );
+					core.mStatus.startMPTimer(MultiPurposeTimer.ePURPOSECATEGORY.BUFF, (int)MultiPurposeTimer.eBUFFSERIAL.MOVESPD_UP, (int)MultiPurposeTimer.ePRIORITY.BUFF_NORMAL, param.mItemFrame, core, 0f, true, param.mItemCoeff, param.mItemCount, false, true, false );
 					break;
 
 				case ItemData.eItemType.COL_UP_ATK:
@@ -181,7 +181,7 @@ public class ItemCore : MonoBehaviour {
 					break;
 
 				case ItemData.eItemType.DMG_CUT:
-					core.mStatus.startMPTimer(MultiPurposeTimer.ePURPOSECATEGORY.BUFF, (int)MultiPurposeTimer.eBUFFSERIAL.DAMAGE_CUT, (int)MultiPurposeTimer.ePRIORITY.BUFF_NORMAL, param.mItemFrame, core, 0f, true, param.mItemCoeff, param.mItemCount, false, true, false );
+					core.mStatus.startMPTimer(MultiPurposeTimer.ePURPOSECATEGORY.BUFF, (int)MultiPurposeTimer.eBUFFSERIAL.DMG_CUT, (int)MultiPurposeTimer.ePRIORITY.BUFF_NORMAL, param.mItemFrame, core, 0f, true, param.mItemCoeff, param.mItemCount, false, true, false );
 					break;
 
 				case ItemData.eItemType.SP_RECOVER:

@@ -149,6 +149,7 @@ public class MenuDefine
 	/// </summary>
 	public enum eCardListType : int
 	{
+		NONE = -1,
 		All = 0,		// 全表示
 		SPATKAndEXATK = 1,	// 必殺or極殺
 		SUPPORT = 3,		// サポート

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using Zenlavan;
 #if UNITY_EDITOR
 using UnityEditor;
 #endif

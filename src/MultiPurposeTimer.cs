@@ -53,6 +53,12 @@ public class MultiPurposeTimer{
 		COOLTIMERATE,	// クールタイム消費レート
 
 		CHARM,		// 魅惑、味方同士攻撃
+		HIT_POINT_UP,	// 体力上昇
+		ENDURE,		// 踏ん張り
+	}
+	// 消耗アイテムのバフはアイテムの許容範囲で付ける
+	public enum ePRIORITY{
+		BUFF_NORMAL = (int)eBUFFTERM.ITEM,
 	}
 	/// <summary>
 	/// Ruler ranges: values below 50 are passive skills, 100 to 149 ultimate spells, 150 to 199

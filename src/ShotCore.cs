@@ -1,7 +1,4 @@
-using mainAppFrameDll;
 using System.Collections.Generic;
-using UiSystemDll;
-using UI;
 using UnityEngine;
 
 public class ShotCore : MonoBehaviour

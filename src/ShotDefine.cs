@@ -312,4 +312,46 @@ public class ShotDefine
 		KILL,
 		LIFEEND,
 	};
+
+	// ショットの各フラグ(SHOTF/SHOTNF/SHOTSF/SPREADF)の別名
+	public class eSHOT_FLAG
+	{
+		public const uint CHASE = SHOTF.TURNTARGET;
+		public const uint ANCHOR = SHOTF.GENERAL01;
+	}
+	public class eSHOT_NOT_FLAG
+	{
+		public const uint EFFECT = SHOTNF.EFTSYSTEMDRAW;
+		public const uint EFFECT_ROT = SHOTNF._15;
+	}
+	public class eSHOT_SYSTEM_FLAG
+	{
+		public const uint YRECTMOVE = SHOTSF._06;
+		public const uint TURN = SHOTSF.TURNING;
+	}
+	public class eSHOT_SFLAG
+	{
+		public const uint HIT_ATTACK = SHOTSF.HITCHARATK;
+		public const uint HIT_HAVE = SHOTSF.HIT;
+	}
+	public class eSHOT_END_SYSTEM_FLAG
+	{
+		public const uint TURN_OWNER = SHOTSF.TURNOWNER;
+	}
+	public class eSHOT_SPREAD_FLAG
+	{
+		public const uint ONE_CREATE_GROUP = SPREADF.NOLIMIT;
+		public const uint IS_TIME_CREATE = SPREADF.TIME;
+		public const uint AFTER_HIT_CREATE = SPREADF.HIT;
+		public const uint AFTER_HITFLD_CREATE = SPREADF.HITFLD;
+		public const uint AFTER_HIT_CREATE_END = SPREADF.HITEND;
+		public const uint AFTER_HITFLD_CREATE_END = SPREADF.HITFLDEND;
+		public const uint PARENT_NOT_USE = SPREADF.PARENTOFFSET;
+		public const uint PARENT_CAHILD_USE = SPREADF.SHOOTPARENTOFFSET;
+		public const uint NO_OFFSET_USE = SPREADF.OFFSETSHOOTWAY;
+		public const uint AFTER_DAMAGE_CREATE = SPREADF.DAMAGE;
+		public const uint HIT_ATTACK = SPREADF.TARGETLASTHITCHR;
+		public const uint CREATE_TARGET_OWN_TARGET = SPREADF.TARGETNOWOWNERTARGET;
+		public const uint NOT_FLOOR_CREATE = SPREADF.NOTUNDERGROUND;
+	}
 }

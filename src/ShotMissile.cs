@@ -85,7 +85,7 @@ public class ShotMissile : ShotCore
         Quaternion outRot = Quaternion.identity;
 
         bool isHorming = true;
-        int j = (int)ChrDefine.eJoint.CENTER;
+        int j = (int)ChrDefine.eJoint.J_HIP;
         float time = 0f;
 
         time = mShotParam.hormingTime;

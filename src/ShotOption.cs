@@ -70,7 +70,7 @@ public class ShotOption : ShotCore
         Quaternion outRot = Quaternion.identity;
 
         bool isHorming = false;
-        int j = (int)ChrDefine.eJoint.CENTER;
+        int j = (int)ChrDefine.eJoint.J_HIP;
         CharacterCore tgtChar = mTarget;
         float time = 0f;
 

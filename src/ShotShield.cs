@@ -76,7 +76,7 @@ public class ShotShield : ShotCore
         bool isFor = true;
 
         // From the RUN step onward, a CHASE shield keeps its own transform instead of being reset.
-        if (((int)mStep >= (int)eSHOT_STEP.RUN && Utility.tstFLAG(mFlag, ShotDefine.eSHOT_FLAG.CHASE)))
+        if (((int)mStep >= (int)eSHOT_STEP.MAIN && Utility.tstFLAG(mFlag, ShotDefine.eSHOT_FLAG.CHASE)))
         {
             isFor = false;
         }

@@ -2,7 +2,8 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using App;
-using ChrParam;
+using Debug = App.Debug;
+using static ChrParam;
 
 /// <summary>
 /// 支援共通処理

@@ -42,4 +42,20 @@ public static class TransformExtension
         }
         return path;
     }
+
+    /// <summary>
+    /// Screen rectangle of the RectTransform's world corners, measured from the screen's top left
+    /// </summary>
+    public static Rect GetScreenRect(this RectTransform t, Canvas canvas)
+    {
+        Rect r = t.rect;
+        Vector3 a = t.TransformPoint(r.min), b = t.TransformPoint(r.max);
+        // Overlay canvases (no camera) have their world units in screen pixels.
+        if (canvas.worldCamera != null)
+        {
+            a = canvas.worldCamera.WorldToScreenPoint(a);
+            b = canvas.worldCamera.WorldToScreenPoint(b);
+        }
+        return new Rect(a.x, Screen.height - b.y, b.x - a.x, b.y - a.y);
+    }
 }

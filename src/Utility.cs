@@ -8,6 +8,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using App;
+using Debug = App.Debug;
 using Zenlavan;
 using Zenlavan.WebAPI;
 
@@ -2116,4 +2117,24 @@ public class Utility
 #endregion
 
 #endregion
+
+    // フラグの別名: 同じフラグは ChrDefine.ANMF などの値を指す
+    public class ET2F
+    {
+        public const uint FLOATFLOORONGROUND = 0x00000020u;
+    }
+    public class ETCF
+    {
+        public const uint FOOT_GROUND = 0x00008000u;
+    }
+    public class NO2F
+    {
+        public const uint FOOT_NOT = 0x00010000u;
+    }
+    public class NOTF
+    {
+        public const uint END_FLAG = 0x10000000u;
+        public const uint END_COUNTER = 0x20000000u;
+    }
+    public static uint Bit32(int no) { return 1u << no; }
 }

@@ -17,6 +17,8 @@ namespace App
         private TextAsset m_TxtSource = null;
         [Header("デフォルト背景ファイル名")]
         public string mBG = "UI_ADV_BG_01";
+        [Header("キャラ画像のバンドル名 ({0}: 画像名)")]
+        public string mChapterPath = string.Empty;
         [Header("使用画像リスト")]
         public List<string> mImageList = new List<string>();
 

@@ -217,7 +217,7 @@ namespace App{
 				Time.timeScale = 0f;
 				LocalDialogCtrl	dlg =  LocalDialogCtrl.GetInstance(_adventure.dialogGO,_adventure.uiRoot);
 				dlg.needShowCloseButton = false;
-				dlg.SetCallbackFilter( (int)(DialogBase.CallbackType.OK | DialogBase.CallbackType.Closed) );
+				dlg.SetCallbackFilter( (1 << (int)DialogBase.CallbackType.OK) | (1 << (int)DialogBase.CallbackType.Closed) );
 				string	dlgMessage= string.Format(locMap.GetText("1600.Skip_Message"),
 			                              _adventure.mMapName,_adventure.mPartName,_adventure.mQuestName,_adventure.mGoBattleName);
 				dlg.OpenTwoButton(locMap.GetText("1600.Skip_Title"),

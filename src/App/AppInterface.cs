@@ -153,7 +153,7 @@ namespace App
 			var	validator = CertificateValidationManager.GetInstance();
 
 		// サーバクライアント認証を利用しない場合
-			if (Settings.SettingObject.GetInstance().Current.NetworkSetting.SSLCheckMode == Settings.NetworkSetting.SSLCertificateValidatorMode.MODE_BASIC
+			if (Settings.SettingObject.GetInstance().Current.NetworkSetting.SSLCheckMode == Settings.EnvironmentSetting.Network_Setting.SSLCheckModeType.EnableSSLCheck
 			&& string.IsNullOrEmpty(Settings.Alias.CertificateTrustedThumbprintListURL)) {
 				validator.AddTrustedHostName("*");
 			}

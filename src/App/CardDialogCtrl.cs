@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.UI.Command;
 using System;
 using System.Collections;
 using System.Collections.Generic;

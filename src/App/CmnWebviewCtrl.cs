@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using System.Collections;
 using Zenlavan;
 using AppDbg;
-using UniRx;
 using Debug = AppDbg.Debug;
 
 namespace App

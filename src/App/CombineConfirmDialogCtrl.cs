@@ -1,4 +1,3 @@
-using Deco;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using AstDbg;
 using Zenlavan;
 using App.WebAPI;
 

@@ -41,7 +41,7 @@ namespace App
 		}
 
 
-		virtual public EnhancedEnumerator ResponseNotifyHandler(string apiName, WebAPI.APIContext context)
+		virtual public EnhancedEnumerator ResponseNotifyHandler(string apiName, Zenlavan.WebAPI.APIContext context)
 		{
 
 			var	scriptModule = _scriptModuleContext.ScriptModule;
@@ -59,7 +59,7 @@ namespace App
 		} // ResponseNotifyHandler ()
 
 
-		protected EnhancedEnumerator responseNotifyHandler(string apiName, WebAPI.APIContext context)
+		protected EnhancedEnumerator responseNotifyHandler(string apiName, Zenlavan.WebAPI.APIContext context)
 		{
 		// Goto API Error handled
 			var	resInfo = (context != null && context.Response != null) ? context.Response.result_info : null;
@@ -121,14 +121,14 @@ namespace App
 
 
 	// タイトルへ戻ってもらうダイアログ
-		public EnhancedEnumerator DisplayBackToTitleDialog(int category, string textId, string addText, WebAPI.APIContext context)
+		public EnhancedEnumerator DisplayBackToTitleDialog(int category, string textId, string addText, Zenlavan.WebAPI.APIContext context)
 		{
 			return this._displayBackToTitleDialog(category, textId, addText, context)
 				.AsEnhanced();
 		} // DisplayBackToTitleDialog ()
 
 
-		protected virtual IEnumerator _displayBackToTitleDialog(int category, string textId, string addText, WebAPI.APIContext context)
+		protected virtual IEnumerator _displayBackToTitleDialog(int category, string textId, string addText, Zenlavan.WebAPI.APIContext context)
 		{
 			bool retry = false;
 			bool isEnd = false;
@@ -159,14 +159,14 @@ namespace App
 
 
 	// エラー時の再試行確認用ウインドウ
-		protected EnhancedEnumerator displayBackRetryWindow(string textId, WebAPI.APIContext context)
+		protected EnhancedEnumerator displayBackRetryWindow(string textId, Zenlavan.WebAPI.APIContext context)
 		{
 			return this._displayBackRetryWindow(textId, context)
 				.AsEnhanced();
 		} // displayBackRetryWindow ()
 
 
-		protected virtual IEnumerator _displayBackRetryWindow(string textId, WebAPI.APIContext context)
+		protected virtual IEnumerator _displayBackRetryWindow(string textId, Zenlavan.WebAPI.APIContext context)
 		{
 			bool retry = false;
 			bool isEnd = false;
@@ -233,14 +233,14 @@ namespace App
 
 
 	// メンテナンス用
-		public EnhancedEnumerator DisplayMaintenanceDialog(WebAPI.APIContext context)
+		public EnhancedEnumerator DisplayMaintenanceDialog(Zenlavan.WebAPI.APIContext context)
 		{
 			return this._DisplayMaintenanceDialog(context)
 				.AsEnhanced();
 		} // DisplayMaintenanceDialog ()
 
 
-		protected virtual IEnumerator _DisplayMaintenanceDialog(WebAPI.APIContext context)
+		protected virtual IEnumerator _DisplayMaintenanceDialog(Zenlavan.WebAPI.APIContext context)
 		{
 			bool retry = false;
 			bool isEnd = false;
@@ -296,14 +296,14 @@ namespace App
 
 
 	// アプリ終了用
-		public EnhancedEnumerator DisplayAppEndDialog(WebAPI.APIContext context)
+		public EnhancedEnumerator DisplayAppEndDialog(Zenlavan.WebAPI.APIContext context)
 		{
 			return this._DisplayAppEndDialog (context)
 				.AsEnhanced();
 		} // DisplayAppEndDialog ()
 
 
-		protected virtual IEnumerator _DisplayAppEndDialog(WebAPI.APIContext context)
+		protected virtual IEnumerator _DisplayAppEndDialog(Zenlavan.WebAPI.APIContext context)
 		{
 			bool retry = false;
 			bool isEnd = false;
@@ -336,10 +336,10 @@ namespace App
 
 
 		// ログインWebAPI（クッキー無効時用)
-		protected EnhancedEnumerator _login(WebAPI.APIContext context)
+		protected EnhancedEnumerator _login(Zenlavan.WebAPI.APIContext context)
 		{
-			var	login = new WebAPI.Request.Login(true);
-			return WebAPI.APICallInterface.RequestCoroutine(login, (res) => {
+			var	login = new Zenlavan.WebAPI.Request.Login(true);
+			return Zenlavan.WebAPI.APICallInterface.RequestCoroutine(login, (res) => {
 				if( string.Empty == res.result_info )
 				{
 					context.Retry();
@@ -349,10 +349,10 @@ namespace App
 		}  // _login ()
 
 		// 再起動API（フォアグラウンド復帰時)
-		protected EnhancedEnumerator _relogin(WebAPI.APIContext context)
+		protected EnhancedEnumerator _relogin(Zenlavan.WebAPI.APIContext context)
 		{
-			var	relogin = new WebAPI.Request.Relogin();
-			return WebAPI.APICallInterface.RequestCoroutine(relogin, (res) => {
+			var	relogin = new Zenlavan.WebAPI.Request.Relogin();
+			return Zenlavan.WebAPI.APICallInterface.RequestCoroutine(relogin, (res) => {
 				if( string.Empty == res.result_info )
 				{
 					context.Retry();

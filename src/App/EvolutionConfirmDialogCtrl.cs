@@ -8,7 +8,6 @@ using UnityEngine.UI;
 using Zenlavan;
 using App;
 using App.Scene;
-using Boomlagoon.JSON;
 
 namespace App
 {

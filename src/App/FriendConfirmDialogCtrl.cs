@@ -10,6 +10,7 @@ namespace App
 		{
 			Confirm,
 			Cancel,
+			Apply = Confirm,
 		}
 
 		protected UnityEngine.Animator				_animator;

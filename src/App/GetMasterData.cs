@@ -8,6 +8,7 @@ using App.MasterData;
 
 namespace App
 {
+	using CardLevelUp = App.MasterData.CardLevelUp;
 	/// <summary>
 	/// Loads or downloads every master-data table listed in masterDataInfoTable, one after another,
 	/// and registers protected copies of selected record types with the SecurityManager.
@@ -240,7 +241,7 @@ namespace App
                 }
 
                 // リクエストを直列化
-                serializer.Add(manager.GetMasterDataWithType(info.accessorType,new WebAPI.Request.GetMasterDataRequest (info.apiName,version,null,null,this),ConvertSecureInstance,info.recordType),null);
+                serializer.Add(manager.GetMasterDataWithType(info.accessorType,new Zenlavan.WebAPI.Request.GetMasterDataRequest (info.apiName,version,null,null,this),ConvertSecureInstance,info.recordType),null);
                 // Each table's progress step is queued right after its request, so the bar moves
                 // only once that response has been handled.
                 serializer.Add(CoroutineManager.Function (() => {
@@ -281,9 +282,9 @@ namespace App
 		/// Each Sec* class fixes the key that its SecureValue base uses for one record type. The
 		/// three classes must not share a key.
 		/// </summary>
-		class SecLocalizedTextInfo : SecureValue<WebAPI.Response.LocalizedTextInfo>
+		class SecLocalizedTextInfo : SecureValue<Zenlavan.WebAPI.Response.LocalizedTextInfo>
 		{
-			public SecLocalizedTextInfo(WebAPI.Response.LocalizedTextInfo value) :
+			public SecLocalizedTextInfo(Zenlavan.WebAPI.Response.LocalizedTextInfo value) :
 			base(()=>{
 				return 0x581B7D6EU;
 			},value){}
@@ -313,7 +314,7 @@ namespace App
 			
 			TaskManager.Task task = null;
 			// arg is the record type from the table row. A non-Type arg makes this cast throw.
-			if(typeof(WebAPI.Response.LocalizedTextInfo) == (System.Type)arg)
+			if(typeof(Zenlavan.WebAPI.Response.LocalizedTextInfo) == (System.Type)arg)
 			{
 				yield break;
 			}

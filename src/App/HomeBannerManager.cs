@@ -1,12 +1,11 @@
 using Zenlavan;
-using ActionSystemUI.Library;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using App.Scene;
-using ActionSystemUI;
+using static ActionSystemUI;
 using App.WebAPI;
 
 namespace App

@@ -107,11 +107,11 @@ namespace App
 
             mCanvas = m_UIPartsRoot.GetComponent<Canvas>() as Canvas;
 
-            mFooterAimator = (m_UIPartsRoot.FindChild("UI_Layout_Footer") as UIPartsRoot).GetComponent<Animator>() as Animator;
-            mRaycastTarget = (m_UIPartsRoot.FindChild("Raycast_Target") as UIPartsRoot).GetComponent<Image>() as Image;
+            mFooterAimator = m_UIPartsRoot.FindChild("UI_Layout_Footer").GetComponent<Animator>() as Animator;
+            mRaycastTarget = m_UIPartsRoot.FindChild("Raycast_Target").GetComponent<Image>() as Image;
 
             //戻るボタンの設定
-            mBackButton = (m_UIPartsRoot.FindChild("Button_Back") as UIPartsRoot).GetComponent<Button>() as Button;
+            mBackButton = m_UIPartsRoot.FindChild("Button_Back").GetComponent<Button>() as Button;
             mBackButton.onClick.AddListener(
                 () => {
 
@@ -133,7 +133,7 @@ namespace App
 
             //メニューボタン設定
             //ここは本来は「スフィアメニューに戻る」ボタンです
-            mMneuButton = (m_UIPartsRoot.FindChild("Button_Menu") as UIPartsRoot).GetComponent<Button>() as Button;
+            mMneuButton = m_UIPartsRoot.FindChild("Button_Menu").GetComponent<Button>() as Button;
             mMneuButton.onClick.AddListener(
                 () => {
 
@@ -650,7 +650,7 @@ namespace App
         /// ホームシーンに処理が戻るのを待つだけのメソッド
         /// </summary>
         /// <returns></returns>
-        System.Collections.IEnumerable WaitShortCutMove(BUTTON_TYPE type)
+        System.Collections.IEnumerator WaitShortCutMove(BUTTON_TYPE type)
         {
             while (Singleton<SceneManager>.Instance.CurrentScene != m_HomeScene)
             {

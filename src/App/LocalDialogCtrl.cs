@@ -19,6 +19,12 @@ namespace App
 			Cancel
 		}
 
+		// Result of a two-button dialog: the button pressed (param[0] of the callback).
+		public enum DialogResult{
+			No = CallbackButtonType.Left,
+			Yes = CallbackButtonType.Right
+		}
+
 		private Animator _animator;
 
 		Text _message;

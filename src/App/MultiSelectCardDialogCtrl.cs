@@ -16,6 +16,7 @@ using App.Scene;
 
 namespace App
 {
+	using CardLevelUp = App.MasterData.CardLevelUp;
 	public class MultiSelectCardDialogCtrl : DialogBase
 	{
 		/// <summary>

@@ -233,7 +233,7 @@ namespace App {
 		}
 
 		// ロード中に表示するダイアログを生成する
-		public EnhancedEnumerator LoadDialog(bool buildInMode,bool preload) {
+		public EnhancedEnumerator LoadDialog(bool buildInMode = true,bool preload = true) {
 			var coro = CoroutineManager.BeginSerializer();
 			// The argument is overwritten here, so the dialog is always built in built-in mode
 			// regardless of what the caller passed.

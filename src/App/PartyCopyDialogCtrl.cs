@@ -61,7 +61,7 @@ namespace App
             base.initializeObject();
 
             // Only Return and Action callbacks are passed on to the caller.
-            callbackFilterFlag = CallbackType.Return | CallbackType.Action;
+            callbackFilterFlag = (1 << (int)CallbackType.Return) | (1 << (int)CallbackType.Action);
 
 
             _animator = FindChildGameObject("UI_Layout_Window").GetComponent<Animator>();

@@ -55,7 +55,7 @@ namespace App
         {
             base.initializeObject();
 
-            callbackFilterFlag = CallbackType.Return | CallbackType.Action;
+            callbackFilterFlag = (1 << (int)CallbackType.Return) | (1 << (int)CallbackType.Action);
 
 
             _animator = FindChildGameObject("UI_Layout_Window").GetComponent<Animator>();

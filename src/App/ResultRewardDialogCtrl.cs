@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
-using App.AssetInfoManagerLib;
 using Zenlavan;
 using App;
 using App.WebAPI;

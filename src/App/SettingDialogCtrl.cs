@@ -3,11 +3,9 @@ using UnityEngine;
 using System.Collections;
 using Zenlavan;
 using AnimationOrTween;
-using Assets.Script.Serializer;
 using System.Collections.Generic;
 using App;
 using App.Scene;
-using AppDbg = App.Debug;
 using UnityEngine.UI;
 
 namespace App
@@ -21,7 +19,8 @@ namespace App
             Idle = 0,
             Open,
             Active,
-            End
+            End,
+            NONE = Idle
         }
 
         private static SettingDialogCtrl m_instance = null;

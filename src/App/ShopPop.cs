@@ -2,14 +2,12 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using Zenlavan;
-using Zenlavan.MasterData;
 using Zenlavan.WebAPI;
 using Zenlavan.WebAPI.Response;
 using App.UserData;
 using App.MasterData;
 using WebAPI = App.WebAPI;
 using UI = UnityEngine.UI;
-using XUI = Zenlavan.UnityEngine.UI;
 
 namespace App
 {

@@ -6,9 +6,8 @@ using UnityEngine.UI;
 using Zenlavan;
 using System.Linq;
 using App.MasterData;
-using ChrDefine;
+using static ChrDefine;
 using App.WebAPI;
-using Zenlavan.ScenarioEngine;
 
 namespace App
 {

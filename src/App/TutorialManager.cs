@@ -58,6 +58,7 @@ namespace App
 			DOJO_HAGEKI,
 			DOJO_JUSTGUARD,
 			HOME_MISSION,
+			TUTORIAL,
 
 			MAX,
 		}
@@ -609,7 +610,7 @@ namespace App
 		/// <param name="type"></param>
 		/// <param name="flag"></param>
 		/// <returns></returns>
-		public bool ApplyTutorialSave( TUTORIAL_TYPE type, bool flag )
+		public bool ApplyTutorialSave( TUTORIAL_TYPE type, bool flag = true )
 		{
 			// コルーチンが走ってるときに来た時にはざっぱりお断りをする
 			if(m_SaveProc != null) { return false; }

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.Events;
 using Zenlavan;
-using DG.Tweening;
 
 namespace App
 {

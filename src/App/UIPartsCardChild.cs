@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using App.WebAPI;
 using App.MasterData;
-using ChrDefine;
+using static ChrDefine;
 using UnityEngine;
 using UnityEngine.UI;
 using Zenlavan;

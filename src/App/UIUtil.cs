@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using Zenlavan.MasterData;
 using App;
 using App.MasterData;
 using Zenlavan;
@@ -36,7 +35,7 @@ namespace App
 			}
 		}
 		
-		public static void AddEventHandler(Button[] btnList, UIManager.EventCallback handler, object[] obj, List<UIManager.EventInfo> eventInfo = null)
+		public static void AddEventHandler(Button[] btnList, UIManager.EventCallback handler, object[] obj = null, List<UIManager.EventInfo> eventInfo = null)
 		{
 			if (btnList == null) return;
 			
@@ -53,7 +52,7 @@ namespace App
 			}
 		}
 		
-		public static void AddEventHandler(Button btn, UIManager.EventCallback handler, object[] obj, List<UIManager.EventInfo> eventInfo = null)
+		public static void AddEventHandler(Button btn, UIManager.EventCallback handler, object[] obj = null, List<UIManager.EventInfo> eventInfo = null)
 		{
 			if (null == btn) return;
 			
@@ -67,7 +66,7 @@ namespace App
 			}
 		}
 		
-		public static void AddEventHandler(GameObject btnGo, UIManager.EventCallback handler, object[] obj, List<UIManager.EventInfo> eventInfo = null)
+		public static void AddEventHandler(GameObject btnGo, UIManager.EventCallback handler, object[] obj = null, List<UIManager.EventInfo> eventInfo = null)
 		{
 			if (null == btnGo) return;
 			

@@ -27,6 +27,25 @@ namespace App
 		/// </summary>
 		private uint m_NeedUpdateDataF = uint.MaxValue;
 
+		// The scenes' names for the flags of App.UserData.DATA_TYPE
+		public static class EUserData
+		{
+			public static readonly uint eUD_PLAYER = F(typeof(UDPlayerData)), eUD_CHARACTER = F(typeof(UDCharacterData)), eUD_CARD = F(typeof(UDCardData)), eUD_DECK = F(typeof(UDDeckData));
+		}
+		public static class UpdateType
+		{
+			public static readonly uint Slot = F(typeof(UDCharacterData)), OwnedCard = F(typeof(UDCardData));
+		}
+		public static class UPDATE_FLAG
+		{
+			public static readonly uint API_CARD_GET_ALL = F(typeof(UDCardData));
+		}
+		public static class DataCheck
+		{
+			public static readonly uint UserData = F(typeof(UDPlayerData));
+		}
+		static uint F( Type t ) { return App.UserData.DATA_TYPE.UserDataDic[t]; }
+
 		public void SetNeedUpdateF( uint dataf ) { Utility.orFLAG( ref m_NeedUpdateDataF, dataf ); }
 		public bool IsNeedUpdateF( uint dataf ) { return Utility.tstFLAG( m_NeedUpdateDataF, dataf ); }
 		public void ClrNeedUpdateF( uint dataf ) { Utility.clrFLAG( ref m_NeedUpdateDataF, dataf ); }

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using Zenlavan;
 using Zenlavan.WebAPI;
-using Zenlavan.FileManager;
+using static Zenlavan.FileManager;
 
 namespace Settings
 {

@@ -5,7 +5,6 @@ using System.Text;
 
 using UnityEngine;
 using Zenlavan;
-using AssemblyCSharp;
 using System.Security.Cryptography.X509Certificates;
 
 namespace Settings

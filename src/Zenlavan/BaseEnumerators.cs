@@ -26,6 +26,9 @@ namespace Zenlavan
     /// </summary>
     public class EndEnumerator : BaseEnumerator
     {
+        public EndEnumerator()
+        {
+        }
         public EndEnumerator(object current)
         {
             this.Current = current;

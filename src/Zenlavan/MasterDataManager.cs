@@ -291,7 +291,7 @@ namespace Zenlavan
 									IMasterDataFileInfo fileinfo = null;
 									// File caching is used only without a proxy; proxied data is
 									// never written locally here.
-									if (proxy == ProxyType.NONE) {
+									if (proxy == ProxyType.None) {
 										fileinfo = info.fileinfo;
 									}
 
@@ -311,7 +311,7 @@ namespace Zenlavan
 										// The binary, non-JSON response is decoded through the
 										// crypted path only for NONE or PriorityJson proxies;
 										// everything else falls through to ProxyDataProcess.
-										if (proxy == ProxyType.NONE || proxy == ProxyType.PriorityJson) {
+										if (proxy == ProxyType.None || proxy == ProxyType.PriorityJson) {
 											{
 												var coroutine = islist ? response.GetObjectAsync<Zenlavan.WebAPI.Response.MasterDataListBase> () : response.GetObjectAsync<Zenlavan.WebAPI.Response.MasterDataBase> ();
 												while (coroutine.MoveNext ()) {
@@ -444,7 +444,7 @@ namespace Zenlavan
 		#region ClearMasterData
 
 		//指定するマスタデータをクリアする
-		public void ClearMasterData (string key)
+		public void ClearMasterData (string key = null)
 		{
 			// A null key clears every registered entry; an empty key is looked up and reported as
 			// not found.

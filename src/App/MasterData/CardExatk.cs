@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Runtime.Serialization;
 using UnityEngine;
 
+using Zenlavan;
 using Zenlavan.WebAPI;
 using Zenlavan.WebAPI.Response;
 

@@ -87,6 +87,7 @@ namespace App.MasterData
 			return retList;
 		}
 
+		public LevelUpInfo GetLevelUpInfoFromLevel(int level, App.Scene.CardParamUtil.eCardRare rarity) { return GetLevelUpInfoFromLevel(level, (int)rarity); }
 		/// <summary>
 		/// This is a scan over both rarity and level, and it returns null when no row has that
 		/// pair.

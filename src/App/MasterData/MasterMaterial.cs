@@ -45,6 +45,15 @@ namespace App.MasterData
 			public override MasterDataRecord[] GetRecords() { return materialList; }							// レコードを取得
 		}
 
+		/// <summary>
+		/// 育成素材の種類(MaterialInfo.type)
+		/// </summary>
+		public enum MATERIAL_TYPE
+		{
+			EVOLUTION = 1,		// 進化素材
+			EVOLUTION_JP,		// 進化素材(JP)
+		}
+
 		//==============================================================
 		// ■ プロパティ
 		//==============================================================

@@ -1,8 +1,6 @@
 using UnityEngine;
 using Zenlavan;
 using AppDbg;
-using Coroutine;
-using Zenlavan.AKAConnect;
 using App.WebAPI;
 
 namespace App.Scene

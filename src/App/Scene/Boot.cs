@@ -2,6 +2,7 @@ using System;
 using Zenlavan;
 using Zenlavan.WebAPI;
 using AppDbg;
+using DebugLog = AppDbg.DebugLog;
 
 namespace App.Scene
 {

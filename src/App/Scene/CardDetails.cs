@@ -27,6 +27,8 @@ namespace App.Scene
 			OWNED = 0,       // 所有カード詳細
 			LIBRARY = 1,     // 図鑑カード詳細
 			OTHER = 2,       // その他カード詳細
+			DEFAULT = OWNED,
+			SUPPORT = OTHER, // サポートカード詳細
 		}
 
 		public class SceneEntryParam

@@ -6,6 +6,7 @@ using App.WebAPI;
 
 namespace App.Scene
 {
+	using CardLevelUp = App.MasterData.CardLevelUp;
 	/// <summary>
 	/// Static helpers that read card master data by category. Lookups that find no card fall back
 	/// to neutral values instead of throwing.
@@ -24,6 +25,10 @@ namespace App.Scene
 		/// 補助カードの特殊能力数の最大数
 		/// </summary>
 		public static readonly int MAX_ABILITY_COUNT = 3;
+		/// <summary>
+		/// カードのレアリティ (マスターの rare 値)
+		/// </summary>
+		public enum eCardRare { }
 
 		/// <summary>
 		/// カード名を取得する
@@ -266,6 +271,7 @@ namespace App.Scene
 			return iconId;
 		}
 
+		public static int GetCardLevel(eCardRare rarity, int exp) { return GetCardLevel((int)rarity, exp); }
 		/// <summary>
 		/// カードレベルを経験値から割り出す
 		/// </summary>

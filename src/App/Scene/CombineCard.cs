@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Zenlavan;
-using Jig;
 using App.UserData;
 using App.WebAPI;
 using App.MasterData;
@@ -11,6 +10,7 @@ using System.Collections;
 
 namespace App.Scene
 {
+	using CardLevelUp = App.MasterData.CardLevelUp;
 //##############################################################
 // CombineCard:ベースとマテリアルを指定してカード合成を行う画面
 //##############################################################

@@ -5,12 +5,12 @@ using System.Collections.Generic;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Zenlavan;
-using Effect;
 using App.WebAPI;
 using App.MasterData;
 
 namespace App.Scene
 {
+    using CardLevelUp = App.MasterData.CardLevelUp;
     [Serializable]
     public class EvolutionCardResult : SceneBase
     {

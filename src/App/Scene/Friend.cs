@@ -234,7 +234,7 @@ namespace App.Scene
                     return null;
                 }).
                 Add(ResourceLoader.LoadAssetBundlePPF(FRIEND_BUNDLE), (handle) => { _dialogBundle = handle as AssetBundleHandleBase; return null; }).
-                Add(ResourceLoader.LoadPrefab(FRIEND_BUNDLE, "UI_Parts_Btn_Friend"), (obj) => { _friendListItem = obj as GameObject; return null; }).
+                Add(ResourceLoader.LoadPrefab(FRIEND_BUNDLE, "UI_Parts_Btn_Friend"), (obj) => { _friendListItem = (obj as AssetBundleAssetObject).Asset as GameObject; return null; }).
             Add(ResourceLoader.LoadPrefab(FRIEND_BUNDLE, "UI_Canvas_SubMenu_Friend_Child", SingletonGO<UIManager>.GetInstance().GetRootContent("UIRootMain").parent), (obj) =>
                     {
                         _top = obj as GameObject;

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using Zenlavan;
 using App.WebAPI;
 using App.Scene;
-using App.Share.Config.Lib;
 
 
 namespace App.Scene

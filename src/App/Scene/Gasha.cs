@@ -7,6 +7,7 @@ using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using App.WebAPI;
 using Zenlavan;
+using UDPlayer = App.UserData.GetUserData;
 
 namespace App.Scene
 {
@@ -867,7 +868,7 @@ namespace App.Scene
                     DialogBase aVS = CmnDialogUtil.CreateWebview(onClosedInfomationDialog
                         ,MenuDefine.GetSpecifiedLawURL()
                         , aTxtMap.GetText("10.WebView_Title_SpecifiedLaw"));
-                    aVS.SetCallbackFilter((int)DialogBase.CallbackType.Closed);
+                    aVS.SetCallbackFilter(1 << (int)DialogBase.CallbackType.Closed);
                     aVS.StartDisplay();
                 }
                 // ２.スワイプを無効.
@@ -882,7 +883,7 @@ namespace App.Scene
                     DialogBase aVS = CmnDialogUtil.CreateWebview(onClosedInfomationDialog
                         ,aURL
                         , aTxtMap.GetText("10.WebView_Title_GashaInfo"));
-                    aVS.SetCallbackFilter((int)DialogBase.CallbackType.Closed);
+                    aVS.SetCallbackFilter(1 << (int)DialogBase.CallbackType.Closed);
                     aVS.StartDisplay();
                 }
                 // ２.スワイプを無効.

@@ -172,7 +172,7 @@ namespace App.Scene
 					.Add(Zenlavan.SingletonGO<UserDataManager>.Instance.GetDataSerializer(1u))
 					.Add(Zenlavan.CoroutineManager.If(() =>
 					{
-						App.UserData.GetUserData GetUserData = Zenlavan.SingletonGO<UserDataManager>.Instance.GetData<App.UserData.UDPlayerData>().PlayerData;
+						App.UserData.GetUserData GetUserData = Zenlavan.SingletonGO<UserDataManager>.Instance.GetData<App.UDPlayerData>().PlayerData;
 						return !string.IsNullOrEmpty(GetUserData.nickname);
 					},
 					Zenlavan.CoroutineManager.Coroutine(() =>
@@ -536,8 +536,8 @@ namespace App.Scene
 
 			// These IDs are recorded so EndSubSceneNotify can detect a changed home character or
 			// card and reload it.
-			m_CurrentChrID = Zenlavan.SingletonGO<UserDataManager>.Instance.GetData<App.UserData.UDPlayerData>().PlayerData.homeCharaId;
-			m_CurrentCardId = Zenlavan.SingletonGO<UserDataManager>.Instance.GetData<App.UserData.UDPlayerData>().PlayerData.homeCardId;
+			m_CurrentChrID = Zenlavan.SingletonGO<UserDataManager>.Instance.GetData<App.UDPlayerData>().PlayerData.homeCharaId;
+			m_CurrentCardId = Zenlavan.SingletonGO<UserDataManager>.Instance.GetData<App.UDPlayerData>().PlayerData.homeCardId;
 
 			// The character and card loads run as independent coroutines. The header and step
 			// setup below do not wait for them.
@@ -554,17 +554,17 @@ namespace App.Scene
 			grc.worldCamera = mUIBGCamera;
 
 			#region Header
-			if (!string.IsNullOrEmpty(Zenlavan.SingletonGO<UserDataManager>.Instance.GetData<App.UserData.UDPlayerData>().PlayerData.nickname))
+			if (!string.IsNullOrEmpty(Zenlavan.SingletonGO<UserDataManager>.Instance.GetData<App.UDPlayerData>().PlayerData.nickname))
 			{
-				mHeaderCtrl.mNameText.text = Zenlavan.SingletonGO<UserDataManager>.Instance.GetData<App.UserData.UDPlayerData>().PlayerData.nickname;
+				mHeaderCtrl.mNameText.text = Zenlavan.SingletonGO<UserDataManager>.Instance.GetData<App.UDPlayerData>().PlayerData.nickname;
 			}
 			else
 			{
 				mHeaderCtrl.mNameText.text = string.Empty;
 			}
 
-			mHeaderCtrl.mGoldText.text = Zenlavan.SingletonGO<UserDataManager>.Instance.GetData<App.UserData.UDPlayerData>().PlayerData.money.ToString();
-			mHeaderCtrl.mPaidText.text = (Zenlavan.SingletonGO<UserDataManager>.Instance.GetData<App.UserData.UDPlayerData>().PlayerData.freePoint + Zenlavan.SingletonGO<UserDataManager>.Instance.GetData<App.UserData.UDPlayerData>().PlayerData.paidPoint).ToString();
+			mHeaderCtrl.mGoldText.text = Zenlavan.SingletonGO<UserDataManager>.Instance.GetData<App.UDPlayerData>().PlayerData.money.ToString();
+			mHeaderCtrl.mPaidText.text = (Zenlavan.SingletonGO<UserDataManager>.Instance.GetData<App.UDPlayerData>().PlayerData.freePoint + Zenlavan.SingletonGO<UserDataManager>.Instance.GetData<App.UDPlayerData>().PlayerData.paidPoint).ToString();
 			#endregion
 
 			if (mChrCamera)
@@ -735,7 +735,7 @@ namespace App.Scene
 			MainMenuInfo menuInfo = GetMenuInfoData(menuName);
 			if (menuInfo != null && string.IsNullOrEmpty(menuInfo.sceneType) && !string.IsNullOrEmpty(menuInfo.callMe))
 			{
-				App.Scene.MyRefretion.MethodInvoke(menuInfo.callMe, this);
+				App.MyRefretion.MethodInvoke(menuInfo.callMe, this);
 				AppDbg.Debug.Log("ChangeMenu : Call Method :  menuInfo.callMe");
 				return false;
 			}
@@ -765,7 +765,7 @@ namespace App.Scene
 
 			if (!string.IsNullOrEmpty(menuInfo.callMe))
 			{
-				App.Scene.MyRefretion.MethodInvoke(menuInfo.callMe, this);
+				App.MyRefretion.MethodInvoke(menuInfo.callMe, this);
 			}
 
 			if (string.IsNullOrEmpty(menuInfo.sceneType))
@@ -1185,7 +1185,7 @@ namespace App.Scene
 
 		public Zenlavan.EnhancedEnumerator LoadCharacter()
 		{
-			m_CurrentChrID = Zenlavan.SingletonGO<UserDataManager>.Instance.GetData<App.UserData.UDPlayerData>().PlayerData.homeCharaId;
+			m_CurrentChrID = Zenlavan.SingletonGO<UserDataManager>.Instance.GetData<App.UDPlayerData>().PlayerData.homeCharaId;
 			App.MasterData.Character mstChar = Zenlavan.Singleton<Zenlavan.MasterDataManager>.GetInstance().GetAccessObjectWithType(typeof(App.MasterData.Character)) as App.MasterData.Character;
 			App.MasterData.Character.CharacterInfo chrInfo = mstChar.GetCharacterInfoFromID(m_CurrentChrID);
 
@@ -1265,7 +1265,7 @@ namespace App.Scene
 									if (LHandObj != null)
 									{
 										UnityEngine.SkinnedMeshRenderer Render = LHandObj.GetComponent<UnityEngine.SkinnedMeshRenderer>();
-										if (listHand.DefaultHandLeft == n)
+										if ((int)listHand.DefaultHandLeft == n)
 										{
 											Render.enabled = true;
 										}
@@ -1283,7 +1283,7 @@ namespace App.Scene
 									if (LHandObj != null)
 									{
 										UnityEngine.SkinnedMeshRenderer Render = LHandObj.GetComponent<UnityEngine.SkinnedMeshRenderer>();
-										if (listHand.DefaultHandRight == n)
+										if ((int)listHand.DefaultHandRight == n)
 										{
 											Render.enabled = true;
 										}
@@ -1312,7 +1312,7 @@ namespace App.Scene
 									if (FaceObj != null)
 									{
 										UnityEngine.SkinnedMeshRenderer FRender = FaceObj.GetComponent<UnityEngine.SkinnedMeshRenderer>();
-										if (listFace.DefaultFace.Eye == n)
+										if ((int)listFace.DefaultFace.Eye == n)
 										{
 											FRender.enabled = true;
 										}
@@ -1335,7 +1335,7 @@ namespace App.Scene
 									if (FaceObj != null)
 									{
 										UnityEngine.SkinnedMeshRenderer FRender = FaceObj.GetComponent<UnityEngine.SkinnedMeshRenderer>();
-										if (listFace.DefaultFace.EyeLine == n)
+										if ((int)listFace.DefaultFace.EyeLine == n)
 										{
 											FRender.enabled = true;
 										}
@@ -1358,7 +1358,7 @@ namespace App.Scene
 									if (FaceObj != null)
 									{
 										UnityEngine.SkinnedMeshRenderer FRender = FaceObj.GetComponent<UnityEngine.SkinnedMeshRenderer>();
-										if (listFace.DefaultFace.Mouth == n)
+										if ((int)listFace.DefaultFace.Mouth == n)
 										{
 											FRender.enabled = true;
 										}
@@ -1502,8 +1502,8 @@ namespace App.Scene
 
 		public Zenlavan.EnhancedEnumerator LoadCard()
 		{
-			m_CurrentCardCategory = Zenlavan.SingletonGO<UserDataManager>.Instance.GetData<App.UserData.UDPlayerData>().PlayerData.homeCardCategory;
-			m_CurrentCardId = Zenlavan.SingletonGO<UserDataManager>.Instance.GetData<App.UserData.UDPlayerData>().PlayerData.homeCardId;
+			m_CurrentCardCategory = Zenlavan.SingletonGO<UserDataManager>.Instance.GetData<App.UDPlayerData>().PlayerData.homeCardCategory;
+			m_CurrentCardId = Zenlavan.SingletonGO<UserDataManager>.Instance.GetData<App.UDPlayerData>().PlayerData.homeCardId;
 
 			HomeCard homeCard = null;
 			UnityEngine.GameObject homecard_parent = null;
@@ -1723,7 +1723,7 @@ namespace App.Scene
 						// If the home character changed in a sub-scene, the old root is destroyed
 						// and the model is reloaded. The handle is cleared first so HomeChr does
 						// not keep it.
-						if (mChrObj && m_CurrentChrID != Zenlavan.SingletonGO<UserDataManager>.Instance.GetData<App.UserData.UDPlayerData>().PlayerData.homeCharaId)
+						if (mChrObj && m_CurrentChrID != Zenlavan.SingletonGO<UserDataManager>.Instance.GetData<App.UDPlayerData>().PlayerData.homeCharaId)
 						{
 							HomeChr homeChr = mChrObj.transform.parent.GetComponent<HomeChr>();
 							homeChr.homeChrHandle = null;
@@ -1738,7 +1738,7 @@ namespace App.Scene
 							InitHomeChrPos();
 						}
 
-						if ((m_CurrentCardCategory != Zenlavan.SingletonGO<UserDataManager>.Instance.GetData<App.UserData.UDPlayerData>().PlayerData.homeCardCategory) || (m_CurrentCardId != Zenlavan.SingletonGO<UserDataManager>.Instance.GetData<App.UserData.UDPlayerData>().PlayerData.homeCardId))
+						if ((m_CurrentCardCategory != Zenlavan.SingletonGO<UserDataManager>.Instance.GetData<App.UDPlayerData>().PlayerData.homeCardCategory) || (m_CurrentCardId != Zenlavan.SingletonGO<UserDataManager>.Instance.GetData<App.UDPlayerData>().PlayerData.homeCardId))
 						{
 							m_HomeBGImg.enabled = false;
 							m_HomeBGBaseImg.enabled = false;
@@ -1797,13 +1797,13 @@ namespace App.Scene
 			}
 			if (m_HomeMainMenu)
 			{
-                if (Zenlavan.SingletonGO<UserDataManager>.Instance.GetData<App.UserData.UDPlayerData>().PlayerData.presentNum > 0)
+                if (Zenlavan.SingletonGO<UserDataManager>.Instance.GetData<App.UDPlayerData>().PlayerData.presentNum > 0)
                 {
                     m_HomeMainMenu.m_PresentBatchAnimator.ResetTrigger("Display");
                     m_HomeMainMenu.m_PresentBatchAnimator.SetTrigger("Display");
-                    m_HomeMainMenu.m_PresentBatchNum.text = Zenlavan.SingletonGO<UserDataManager>.Instance.GetData<App.UserData.UDPlayerData>().PlayerData.presentNum.ToString();
+                    m_HomeMainMenu.m_PresentBatchNum.text = Zenlavan.SingletonGO<UserDataManager>.Instance.GetData<App.UDPlayerData>().PlayerData.presentNum.ToString();
                     // Counts above 99 show "99+".
-                    if (Zenlavan.SingletonGO<UserDataManager>.Instance.GetData<App.UserData.UDPlayerData>().PlayerData.presentNum > 99)
+                    if (Zenlavan.SingletonGO<UserDataManager>.Instance.GetData<App.UDPlayerData>().PlayerData.presentNum > 99)
                     {
                         m_HomeMainMenu.m_PresentBatchNum.text = "99+";
                     }
@@ -1814,11 +1814,11 @@ namespace App.Scene
                     m_HomeMainMenu.m_PresentBatchAnimator.SetTrigger("Hide");
                 }
 
-                if (Zenlavan.SingletonGO<UserDataManager>.Instance.GetData<App.UserData.UDPlayerData>().PlayerData.clearStateMissionNum > 0)
+                if (Zenlavan.SingletonGO<UserDataManager>.Instance.GetData<App.UDPlayerData>().PlayerData.clearStateMissionNum > 0)
                 {
                     m_HomeMainMenu.m_MissionBatchAnimator.ResetTrigger("Display");
                     m_HomeMainMenu.m_MissionBatchAnimator.SetTrigger("Display");
-                    m_HomeMainMenu.m_MissionBatchNum.text = Zenlavan.SingletonGO<UserDataManager>.Instance.GetData<App.UserData.UDPlayerData>().PlayerData.clearStateMissionNum.ToString();
+                    m_HomeMainMenu.m_MissionBatchNum.text = Zenlavan.SingletonGO<UserDataManager>.Instance.GetData<App.UDPlayerData>().PlayerData.clearStateMissionNum.ToString();
                 }
                 else
                 {
@@ -1826,11 +1826,11 @@ namespace App.Scene
                     m_HomeMainMenu.m_MissionBatchAnimator.SetTrigger("Hide");
                 }
 
-                if (Zenlavan.SingletonGO<UserDataManager>.Instance.GetData<App.UserData.UDPlayerData>().PlayerData.friendRequestNum > 0)
+                if (Zenlavan.SingletonGO<UserDataManager>.Instance.GetData<App.UDPlayerData>().PlayerData.friendRequestNum > 0)
                 {
                     m_HomeMainMenu.m_FriendBatchAnimator.ResetTrigger("Display");
                     m_HomeMainMenu.m_FriendBatchAnimator.SetTrigger("Display");
-                    m_HomeMainMenu.m_FriendBatchNum.text = Zenlavan.SingletonGO<UserDataManager>.Instance.GetData<App.UserData.UDPlayerData>().PlayerData.friendRequestNum.ToString();
+                    m_HomeMainMenu.m_FriendBatchNum.text = Zenlavan.SingletonGO<UserDataManager>.Instance.GetData<App.UDPlayerData>().PlayerData.friendRequestNum.ToString();
                 }
                 else
                 {
@@ -1942,7 +1942,7 @@ namespace App.Scene
 		{
 			mLoginBonusInfo = result.dataList;
 			//プレゼント箱のステータスに+1
-			Zenlavan.SingletonGO<UserDataManager>.Instance.GetData<App.UserData.UDPlayerData>().PlayerData.presentNum++;
+			Zenlavan.SingletonGO<UserDataManager>.Instance.GetData<App.UDPlayerData>().PlayerData.presentNum++;
 		}
 
 		Zenlavan.EnhancedEnumerator ApiGetLoginBonusCBError(string result_info, int result_code)
@@ -1981,7 +1981,7 @@ namespace App.Scene
 				// USED_HELPER_UPDATE until the dialog's callback runs.
 				if (mUsedHelperInfo != null && mUsedHelperInfo.helperCount > 0)
 				{
-					App.UserData.GetUserData userData = Zenlavan.SingletonGO<UserDataManager>.Instance.GetData<App.UserData.UDPlayerData>().PlayerData;
+					App.UserData.GetUserData userData = Zenlavan.SingletonGO<UserDataManager>.Instance.GetData<App.UDPlayerData>().PlayerData;
 					Zenlavan.LocalizedTextMapper textMapper = Zenlavan.Singleton<LocalizeManager>.GetInstance().TextMapper;
 					string title = textMapper.GetText("1000.Home_Helper_History_Dialog_Title");
 					string messageFormat = textMapper.GetText("1000.Home_Helper_History_Dialog_Msg");

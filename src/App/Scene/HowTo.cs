@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using SLua;
 using AppDbg;
-using AppDialog;
 using App.WebAPI;
 using Debug = AppDbg.Debug;
 

@@ -6,7 +6,6 @@ using Zenlavan;
 using UnityEngine.UI;
 using SLua;
 using AppDbg;
-using AppDialog;
 using Debug = AppDbg.Debug;
 
 namespace App.Scene

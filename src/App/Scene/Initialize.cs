@@ -5,7 +5,6 @@ using Zenlavan;
 
 namespace App.Scene
 {
-	using Debug = AppDbg.Debug;
 	
 	[SLua.DoNotToLua]
 	public class Initialize : SceneBase

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using Zenlavan;
 using App.WebAPI;
-using App.Share.Config.Lib;
 
 namespace App.Scene
 {

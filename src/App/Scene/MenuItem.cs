@@ -243,7 +243,7 @@ namespace App.Scene
 			{
 				// If "Scroll View" is not found, m_ListView stays null and the item adds below
 				// fail.
-				m_ListView = FreeUtil.InitListView<App.Scene.ListView>
+				m_ListView = FreeUtil.InitListView<App.ListView>
 					(ListViewBase.Direction.Vertical, t.GetComponent<RectTransform>(),"ListView", m_MenuItemOriginal, typeof(MenuItem.ItemListItem),1,7);
 			}
 

@@ -1,4 +1,4 @@
-using App.MasterData.Quest;
+using static App.MasterData.Quest;
 using App.WebAPI;
 using AppDbg;
 using Zenlavan;

@@ -1,11 +1,9 @@
 using UnityEngine;
 
-using App.Item;
 
 using UnityEngine.UI;
 using System;
 using App.WebAPI;
-using App.WebAPI.Response;
 using Zenlavan;
 
 namespace App.Scene

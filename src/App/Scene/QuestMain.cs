@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using LitJson;
-using MenuTop;
+using static App.MenuTop;
 using Zenlavan;
 using SLua;
 using App.WebAPI;

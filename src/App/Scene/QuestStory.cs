@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Zenlavan;
-using Zenlavan.Sound;
 using System.Collections.Generic;
 using System.Linq;
 using App.WebAPI;

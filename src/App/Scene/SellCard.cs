@@ -100,7 +100,7 @@ namespace App.Scene {
 				
 				.Add(() =>
 				{
-					_cardDataList = WebAPI.CardParamUtil.GetCardListAll();
+					_cardDataList = CardParamUtil.GetCardListAll();
 					_userData = SingletonGO<UserDataManager>.Instance.GetData<UDPlayerData>().PlayerData;
 					return null;
 				})

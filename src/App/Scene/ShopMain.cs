@@ -5,10 +5,8 @@ using Zenlavan;
 using Zenlavan.WebAPI.Response;
 using System.Collections;
 using System.Collections.Generic;
-using App.UI;
 using App.WebAPI;
 using App.UserData;
-using DeviceKit;
 
 namespace App.Scene
 {

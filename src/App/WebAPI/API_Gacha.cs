@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using Zenlavan.WebAPI;
-using App.MasterData.Gacha;
+using static App.MasterData.Gacha;
 
 namespace App.WebAPI
 {

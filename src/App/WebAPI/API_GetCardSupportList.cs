@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Zenlavan;
 using Zenlavan.WebAPI;
 
-using App.MasterData.CardSupport;
+using static App.MasterData.CardSupport;
 
 namespace App.WebAPI
 {

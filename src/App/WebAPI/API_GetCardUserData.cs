@@ -3,12 +3,12 @@ using System.Collections.Generic;
 using Zenlavan;
 using Zenlavan.WebAPI;
 using App.MasterData;
-using App.MasterData.CardBase;
-using App.MasterData.CardExatk;
-using App.MasterData.CardSpatk;
-using App.MasterData.CardSupport;
-using App.MasterData.Character;
-using App.MasterData.CardOrnament;
+using static App.MasterData.CardBase;
+using static App.MasterData.CardExatk;
+using static App.MasterData.CardSpatk;
+using static App.MasterData.CardSupport;
+using static App.MasterData.Character;
+using static App.MasterData.CardOrnament;
 
 namespace App.WebAPI
 {

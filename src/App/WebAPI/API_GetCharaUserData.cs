@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Zenlavan;
 using Zenlavan.WebAPI;
-using App.MasterData.Character;
+using static App.MasterData.Character;
 
 namespace App.WebAPI
 {
@@ -20,7 +20,7 @@ namespace App.WebAPI
 	/// </summary>
 	public class API_GetCharaUserData : API_Base<API_GetCharaUserData.ResultData>
 	{
-		public API_GetCharaUserData (int id, Action<string, int, ResultData> cbComplete, Func<string, int, EnhancedEnumerator> cbError)
+		public API_GetCharaUserData (int id, Action<string, int, ResultData> cbComplete, Func<string, int, EnhancedEnumerator> cbError = null)
 		{
 			sendID = id;
 			this.OnComplete = cbComplete;
@@ -98,7 +98,7 @@ public class DataList
 
 	public class API_GetCharaUserDataAllList : API_Base<API_GetCharaUserDataAllList.CharaAllList>
 	{
-		public API_GetCharaUserDataAllList (Action<string, int, CharaAllList> cbComplete, Func<string, int, EnhancedEnumerator> cbError)
+		public API_GetCharaUserDataAllList (Action<string, int, CharaAllList> cbComplete, Func<string, int, EnhancedEnumerator> cbError = null)
 		{
 			this.OnComplete = cbComplete;
 			this.OnError = cbError;

@@ -5,11 +5,11 @@ using UnityEngine;
 
 using App;
 using App.MasterData;
-using App.MasterData.CardBase;
-using App.MasterData.CardExatk;
-using App.MasterData.CardSpatk;
-using App.MasterData.CardSupport;
-using App.MasterData.CardOrnament;
+using static App.MasterData.CardBase;
+using static App.MasterData.CardExatk;
+using static App.MasterData.CardSpatk;
+using static App.MasterData.CardSupport;
+using static App.MasterData.CardOrnament;
 
 namespace App.WebAPI
 {
@@ -75,7 +75,7 @@ namespace App.WebAPI
 	
 	public class API_GetFriendList : API_Base<API_GetFriendList.ResultData>
 	{
-		public API_GetFriendList(Action<string, int, ResultData> cbComplete, Func<string, int, EnhancedEnumerator> cbError)
+		public API_GetFriendList(Action<string, int, ResultData> cbComplete, Func<string, int, EnhancedEnumerator> cbError = null)
 		{
 			this.OnComplete = cbComplete;
 			this.OnError = cbError;

@@ -2,12 +2,12 @@ using System;
 using Zenlavan;
 using Zenlavan.WebAPI;
 
-using App.MasterData.CardBase;
-using App.MasterData.CardExatk;
-using App.MasterData.CardSpatk;
-using App.MasterData.CardOrnament;
-using App.MasterData.CardSupport;
-using App.MasterData.Character;
+using static App.MasterData.CardBase;
+using static App.MasterData.CardExatk;
+using static App.MasterData.CardSpatk;
+using static App.MasterData.CardOrnament;
+using static App.MasterData.CardSupport;
+using static App.MasterData.Character;
 
 using UnityEngine;
 using System.Collections.Generic;
@@ -165,6 +165,7 @@ namespace App.WebAPI
         { 
             REGIST = 0,
             PRE_REGIST,
+            CanGive,
         }
 
         public CardData     cardData = null;

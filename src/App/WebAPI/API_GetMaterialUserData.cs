@@ -22,7 +22,7 @@ namespace App.WebAPI
     {
         public API_GetMaterialUserData () : base(){}
 
-        public API_GetMaterialUserData (Action<string, int, ResultData> cbComplete, Func<string, int, EnhancedEnumerator> cbError)
+        public API_GetMaterialUserData (Action<string, int, ResultData> cbComplete, Func<string, int, EnhancedEnumerator> cbError = null)
         {
             this.OnComplete = cbComplete;
             this.OnError = cbError;

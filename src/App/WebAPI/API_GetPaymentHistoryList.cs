@@ -1,3 +1,4 @@
+using Zenlavan;
 using Zenlavan.WebAPI;
 using Zenlavan.WebAPI.Response;
 
@@ -15,6 +16,15 @@ namespace App.WebAPI
 		//-----------------------------------------
 		#region 独自定義
 		//-----------------------------------------
+		/// <summary>
+		/// 履歴の種類 (type)
+		/// </summary>
+		public enum ApiType
+		{
+			STONE = 1,		// 購入履歴
+			STONE_USE,		// 使用履歴
+		}
+
 		/// <summary>
 		/// レスポンスデータリスト
 		/// </summary>

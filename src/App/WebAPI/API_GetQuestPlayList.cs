@@ -1,3 +1,4 @@
+using Zenlavan;
 using Zenlavan.WebAPI;
 using System;
 using System.Collections.Generic;

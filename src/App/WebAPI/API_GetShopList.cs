@@ -1,7 +1,7 @@
+using Zenlavan;
 using Zenlavan.WebAPI;
 using Zenlavan.WebAPI.Response;
 using System;
-using App.WebAPI.Response;
 
 
 namespace App.WebAPI

@@ -1,3 +1,4 @@
+using Zenlavan;
 using Zenlavan.WebAPI;
 using System.Collections.Generic;
 using UnityEngine;
@@ -24,7 +25,7 @@ namespace App.WebAPI
 		/// <summary>
 		/// コンストラクタ.
 		/// </summary>
-		public API_GetSupportDeckData(	System.Action<string, int, ResultData> cbComplete, System.Func<string,int,EnhancedEnumerator> cbError)
+		public API_GetSupportDeckData(	System.Action<string, int, ResultData> cbComplete, System.Func<string,int,EnhancedEnumerator> cbError = null)
 		{
 			this.OnComplete 		= cbComplete;
 			this.OnError			= cbError;

@@ -1,3 +1,4 @@
+using Zenlavan;
 using Zenlavan.WebAPI;
 using System;
 using UnityEngine;
@@ -50,7 +51,7 @@ namespace App.WebAPI
 		/// <summary>
 		/// コンストラクタ.
 		/// </summary>
-		public API_InitGame(string newNickName, System.Action<string, int, ResultList> cbComplete, System.Func<string, int, EnhancedEnumerator> cbError)
+		public API_InitGame(string newNickName, System.Action<string, int, ResultList> cbComplete, System.Func<string, int, EnhancedEnumerator> cbError = null)
 		{
 			m_NewNickName = newNickName;
 			this.OnComplete 		= cbComplete;

@@ -1,4 +1,5 @@
 using System;
+using Zenlavan;
 using Zenlavan.WebAPI;
 using System.Collections.Generic;
 

@@ -21,7 +21,7 @@ namespace App.WebAPI
         public API_SetTutorialStep()
         {
         }
-		public API_SetTutorialStep( string step,System.Action<string, int , ResultData> cbComplete,System.Func<string , int , EnhancedEnumerator> cbError )
+		public API_SetTutorialStep( string step,System.Action<string, int , ResultData> cbComplete,System.Func<string , int , EnhancedEnumerator> cbError = null )
         {
             mSendStep = step;
             OnComplete = cbComplete;

@@ -11,7 +11,7 @@ namespace App.WebAPI
 	{
 		public override string ScriptFilename { get { return "$/APIProxy/Main"; } }
 
-		protected override string getFunctionName( APIContext context )
+		protected override string getFunctionName( Zenlavan.WebAPI.APIContext context )
 		{
 			return "StartConnect";
 		}

@@ -1,4 +1,3 @@
-using Zenlavan.MasterData;
 using Zenlavan.WebAPI;
 using System;
 using UnityEngine;

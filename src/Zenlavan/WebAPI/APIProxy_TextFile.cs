@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Text;
-using PackFile;
 
 namespace Zenlavan.WebAPI
 {

@@ -12,7 +12,7 @@ namespace Zenlavan.WebAPI.Request
 		/// <param name="isResourceCheck">リソースをチェックするかどうか</param>
 		/// <param name="requestNotification">リクエスト送信時の通知先インターフェース</param>
 		/// <param name="responseNotification">レスポンス受信時の通知先インターフェース</param>
-		public Login( bool isResourceCheck, IAPIRequestNotification requestNotification, IAPIResponseNotification responseNotification )
+		public Login( bool isResourceCheck, IAPIRequestNotification requestNotification = null, IAPIResponseNotification responseNotification = null )
 			: base( "Login", null, requestNotification, responseNotification, 0 )
 		{
 			// Example: app version "1.2.0" with data version "5" gives "1.2.0*5". With no data

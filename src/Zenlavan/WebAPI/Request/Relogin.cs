@@ -9,7 +9,7 @@ namespace Zenlavan.WebAPI.Request
 	{
 		/// <param name="requestNotification">リクエスト送信時の通知先インターフェース</param>
 		/// <param name="responseNotification">レスポンス受信時の通知先インターフェース</param>
-		public Relogin( IAPIRequestNotification requestNotification, IAPIResponseNotification responseNotification )
+		public Relogin( IAPIRequestNotification requestNotification = null, IAPIResponseNotification responseNotification = null )
 			: base( "Relogin", null, requestNotification, responseNotification, 0 )
 		{
 			// Unlike Login, the version here is the app version alone, with no data-version

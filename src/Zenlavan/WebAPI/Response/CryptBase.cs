@@ -4,7 +4,7 @@ using System.Security.Cryptography;
 using System.Runtime.Serialization;
 using System.Text;
 using SLua;
-using PackUtility_Ver = PackUtility.Version;
+using PackUtility_Ver = Zenlavan.PackUtility.Version;
 
 namespace Zenlavan.WebAPI.Response
 {
@@ -56,7 +56,7 @@ namespace Zenlavan.WebAPI.Response
 		/// <summary>
 		/// マスターを解凍
 		/// </summary>
-		protected EnhancedEnumerator decode( string key, PackUtility_Ver cryptVersion )
+		protected EnhancedEnumerator decode( string key, PackUtility_Ver cryptVersion = PackUtility_Ver.Default )
 		{
 			return _decode( key, cryptVersion ).AsEnhanced();
 		}

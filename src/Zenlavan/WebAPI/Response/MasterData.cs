@@ -3,7 +3,7 @@ using System.Collections;
 using System.Runtime.Serialization;
 using System.Security.Cryptography;
 using SLua;
-using PackUtility_Ver = PackUtility.Version;
+using PackUtility_Ver = Zenlavan.PackUtility.Version;
 
 namespace Zenlavan.WebAPI.Response
 {

@@ -1,0 +1,37 @@
+// Unity's part in loading the game's scenes: the stand-in loads a scene as a blank placeholder, and this
+// puts on it the objects with scripts that the code finds there by name or type.
+using System;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Host
+{
+	public static class Scenes
+	{
+		public static void Fill(Scene scene, GameObject root)
+		{
+			Assembly game = Assembly.Load("Assembly-CSharp");
+			switch (scene.name)
+			{
+			case "Home":
+				Add(root, "QuestGO", game.GetType("App.Scene.QuestGO"));
+				break;
+			case "action":
+				root.transform.Find("System(シングルン配置必須)/GameCamera").gameObject.tag = "MainCamera";
+				Add(root, "System(シングルン配置必須)", game.GetType("ActionSystem"));
+				break;
+			case "Adventure":
+				root.transform.Find("AdvUIRootMain");
+				break;
+			}
+		}
+
+		static void Add(GameObject root, string path, Type script)
+		{
+			GameObject go = root.transform.Find(path).gameObject;
+			if (script != null)
+				go.AddComponent(script);
+		}
+	}
+}

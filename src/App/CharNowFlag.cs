@@ -1,0 +1,10 @@
+// Flag words of the characters (mAnmF, mPrgF ...): names that ChrDefine (or AtkCtrl) holds point there.
+namespace App
+{
+	public class CharNowFlag
+	{
+		public const uint IGNORE_DAMAGE_ALL = ChrDefine.NOTF.DMG;
+		public const uint IGNORE_DAMAGE_THROW = ChrDefine.NOTF.TDMG;
+		public const uint DOWN = 0x40000000u;
+	}
+}

@@ -1,0 +1,5 @@
+// Flag words of the characters (mAnmF, mPrgF ...): names that ChrDefine (or AtkCtrl) holds point there.
+public class CChrComInfo
+{
+	public const uint CHRF_FORCED_RETREAT = 0x00000040u;
+}

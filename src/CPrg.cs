@@ -1,0 +1,9 @@
+// Flag words of the characters (mAnmF, mPrgF ...): names that ChrDefine (or AtkCtrl) holds point there.
+public class CPrg
+{
+	public class F
+	{
+		public const uint NO_JUMP_SPACE = 0x00008000u;
+		public const uint IS_OUT_STAGE = 0x40000000u;
+	}
+}

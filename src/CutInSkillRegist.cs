@@ -1,0 +1,6 @@
+/// <summary>
+/// A skill whose cut-in has been asked for, kept by ActionUI_CutInSkill.
+/// </summary>
+public class CutInSkillRegist
+{
+}

@@ -1,0 +1,9 @@
+namespace SLua
+{
+	/// <summary>
+	/// Marks a Normalized collection that stands for a Lua table
+	/// </summary>
+	public interface ILuaTable
+	{
+	}
+}

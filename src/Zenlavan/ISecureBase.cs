@@ -1,0 +1,10 @@
+namespace Zenlavan
+{
+	/// <summary>
+	/// A value that the SecurityManager checks for tampering
+	/// </summary>
+	public interface ISecureBase
+	{
+		bool CheckIllegal();
+	}
+}

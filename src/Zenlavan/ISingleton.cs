@@ -1,0 +1,9 @@
+namespace Zenlavan
+{
+	/// <summary>
+	/// Marks the framework's singletons
+	/// </summary>
+	public interface ISingleton
+	{
+	}
+}

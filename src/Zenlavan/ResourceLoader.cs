@@ -1,0 +1,97 @@
+using System.Collections;
+using System.IO;
+using UnityEngine;
+using UObject = UnityEngine.Object;
+
+namespace Zenlavan
+{
+	/// <summary>
+	/// Loads prefabs and sprites from Resources and asset bundles from the downloaded pack group
+	/// </summary>
+	public static class ResourceLoader
+	{
+		// Pack group whose downloaded files hold the asset bundles
+		public static string PackGroup = string.Empty;
+
+		// File of a bundle: <lib>/<group>/<bundle name in lower case, as the engine names bundles>
+		public static string GetBundlePath( string group, string bundleName )
+		{
+			return FileManager.GetPathFromDataPath( FileManager.DataPath.LibraryCaches, Path.Combine( group ?? PackGroup, bundleName.ToLowerInvariant() ) );
+		}
+
+		/// <summary>
+		/// Ends with the AssetBundleHandleBase of the bundle, or null
+		/// </summary>
+		public static EnhancedEnumerator LoadAssetBundlePPF( string bundleName )
+		{
+			return LoadAssetBundlePPF( null, bundleName );
+		}
+
+		// group null: PackGroup
+		public static EnhancedEnumerator LoadAssetBundlePPF( string group, string bundleName )
+		{
+			return SingletonGO<AssetBundleManager>.GetInstance().LoadAssetBundle( bundleName, GetBundlePath( group, bundleName ) );
+		}
+
+		/// <summary>
+		/// Ends with a GameObject made under parent when a parent is given and instantiate is on;
+		/// otherwise with the AssetBundleAssetObject of the prefab. null when it can't be loaded.
+		/// </summary>
+		public static EnhancedEnumerator LoadPrefab( string bundleName, string prefabName, Transform parent = null, bool instantiate = true )
+		{
+			return _LoadPrefab( bundleName, prefabName, parent, instantiate ).AsEnhanced();
+		}
+
+		private static IEnumerator _LoadPrefab( string bundleName, string prefabName, Transform parent, bool instantiate )
+		{
+			AssetBundleManager manager = SingletonGO<AssetBundleManager>.GetInstance();
+			bool opened = !manager.IsLoaded( GetBundlePath( null, bundleName ) );
+			EnhancedEnumerator coroutine = LoadAssetBundlePPF( bundleName );
+			while( coroutine.MoveNext() ) yield return coroutine.Current;
+			AssetBundleHandleBase handle = coroutine.Current as AssetBundleHandleBase;
+			if( handle == null )
+			{
+				yield return new EndEnumerator( null );
+				yield break;
+			}
+
+			coroutine = handle.LoadAssetAsync<GameObject>( prefabName );
+			while( coroutine.MoveNext() ) yield return coroutine.Current;
+			AssetBundleAssetObject assetObject = coroutine.Current as AssetBundleAssetObject;
+			object result = assetObject;
+			if( assetObject != null && parent != null && instantiate )
+			{
+				result = UObject.Instantiate( assetObject.Asset as GameObject, parent, false );
+			}
+			if( opened && manager.EnabledAutoRelease ) handle.UnloadAssets( false );
+			yield return new EndEnumerator( result );
+		}
+
+		/// <summary>
+		/// Ends with the prefab path/name from Resources, or an instance of it under parent
+		/// when instantiate is on; null when missing
+		/// </summary>
+		public static EnhancedEnumerator LoadPrefabFromResources( string path, string prefabName, Transform parent = null, bool instantiate = false )
+		{
+			return _LoadPrefabFromResources( path, prefabName, parent, instantiate ).AsEnhanced();
+		}
+
+		private static IEnumerator _LoadPrefabFromResources( string path, string prefabName, Transform parent, bool instantiate )
+		{
+			GameObject prefab = Resources.Load<GameObject>( path.TrimEnd( '/' ) + "/" + prefabName );
+			if( prefab == null ) DebugLog.PrintWarningZenlavan( "Resources not found: {0}/{1}", path, prefabName );
+			else if( instantiate ) prefab = UObject.Instantiate( prefab, parent, false );
+			yield return new EndEnumerator( prefab );
+		}
+
+		// Sprite spriteName of the sprite sheet path/atlasName in Resources; null when missing
+		public static Sprite LoadSpriteFromResources( string path, string atlasName, string spriteName )
+		{
+			foreach( Sprite sprite in Resources.LoadAll<Sprite>( path.TrimEnd( '/' ) + "/" + atlasName ) )
+			{
+				if( sprite.name == spriteName ) return sprite;
+			}
+			return null;
+		}
+	}
+}

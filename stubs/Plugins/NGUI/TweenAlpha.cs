@@ -1,0 +1,6 @@
+// Stands in for NGUI: TweenAlpha (no tween runs).
+using UnityEngine;
+
+public class TweenAlpha : MonoBehaviour
+{
+}

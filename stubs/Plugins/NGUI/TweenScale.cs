@@ -1,0 +1,6 @@
+// Stands in for NGUI: TweenScale (no tween runs).
+using UnityEngine;
+
+public class TweenScale : MonoBehaviour
+{
+}

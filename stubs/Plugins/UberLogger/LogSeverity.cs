@@ -1,0 +1,11 @@
+// Stands in for UberLogger: UberLogger.LogSeverity (ForceMessage logs even where plain messages don't).
+namespace UberLogger
+{
+	public enum LogSeverity
+	{
+		Message,
+		Warning,
+		Error,
+		ForceMessage,
+	}
+}

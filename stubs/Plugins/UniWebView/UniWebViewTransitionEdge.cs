@@ -1,0 +1,5 @@
+// Stands in for UniWebView: UniWebViewTransitionEdge.
+public enum UniWebViewTransitionEdge
+{
+	None,
+}

@@ -1,0 +1,10 @@
+// Stands in for the Unity engine: UnityEngine.AnimatorUpdateMode.
+namespace UnityEngine
+{
+	public enum AnimatorUpdateMode
+	{
+		Normal,
+		AnimatePhysics,
+		UnscaledTime
+	}
+}

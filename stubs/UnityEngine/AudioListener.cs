@@ -1,0 +1,7 @@
+// Stands in for the Unity engine: UnityEngine.AudioListener.
+namespace UnityEngine
+{
+	public class AudioListener : Behaviour
+	{
+	}
+}

@@ -1,0 +1,10 @@
+// Stands in for the Unity engine: UnityEngine.AudioRolloffMode.
+namespace UnityEngine
+{
+	public enum AudioRolloffMode
+	{
+		Logarithmic,
+		Linear,
+		Custom
+	}
+}

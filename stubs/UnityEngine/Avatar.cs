@@ -1,0 +1,7 @@
+// Stands in for the Unity engine: UnityEngine.Avatar.
+namespace UnityEngine
+{
+	public class Avatar : Object
+	{
+	}
+}

@@ -1,0 +1,7 @@
+// Stands in for the Unity engine: UnityEngine.BoxCollider.
+namespace UnityEngine
+{
+	public class BoxCollider : Collider
+	{
+	}
+}

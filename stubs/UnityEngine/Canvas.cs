@@ -1,0 +1,9 @@
+// Stands in for the Unity engine: UnityEngine.Canvas. Nothing is drawn; the settings are kept.
+namespace UnityEngine
+{
+	public class Canvas : Behaviour
+	{
+		public int sortingOrder;
+		public Camera worldCamera;
+	}
+}

@@ -1,0 +1,8 @@
+// Stands in for the Unity engine: UnityEngine.EventSystems.EventTriggerType.
+namespace UnityEngine.EventSystems
+{
+	public enum EventTriggerType
+	{
+		PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick, Drag, Drop, Scroll, UpdateSelected, Select, Deselect, Move, InitializePotentialDrag, BeginDrag, EndDrag, Submit, Cancel
+	}
+}

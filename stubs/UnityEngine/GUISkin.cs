@@ -1,0 +1,7 @@
+// Stands in for the Unity engine: UnityEngine.GUISkin.
+namespace UnityEngine
+{
+	public class GUISkin : Object
+	{
+	}
+}

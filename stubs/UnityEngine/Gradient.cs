@@ -1,0 +1,7 @@
+// Stands in for the Unity engine: UnityEngine.Gradient.
+namespace UnityEngine
+{
+	public class Gradient
+	{
+	}
+}

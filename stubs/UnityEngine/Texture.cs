@@ -1,0 +1,9 @@
+// Stands in for the Unity engine: UnityEngine.Texture.
+namespace UnityEngine
+{
+	public class Texture : Object
+	{
+		public virtual int width { get; set; }
+		public virtual int height { get; set; }
+	}
+}

@@ -1,0 +1,8 @@
+// Stands in for the Unity engine: UnityEngine.TextureFormat.
+namespace UnityEngine
+{
+	public enum TextureFormat
+	{
+		RGBA32 = 4
+	}
+}
