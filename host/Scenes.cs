@@ -20,6 +20,7 @@ namespace Host
 			case "action":
 				root.transform.Find("System(シングルン配置必須)/GameCamera").gameObject.tag = "MainCamera";
 				Add(root, "System(シングルン配置必須)", game.GetType("ActionSystem"));
+				Add(root, "pad", game.GetType("PadCore"));
 				break;
 			case "Adventure":
 				root.transform.Find("AdvUIRootMain");

@@ -66,22 +66,9 @@ public partial class ActionSystem
 		bool tutorial = !SingletonGO<TutorialManager>.Instance.ClearCheck(TutorialManager.TUTORIAL_STEP.INGAME_CLEAR);
 		ActSysUI = new ActionSystemUI();
 		ActSysUI.Initialize();
-		ActSysUI.CreateBattleUIAsset(UI_BUNDLE, "UI_Canvas_Battle");
-		ActSysUI.CreateAnnounceUIAsset(UI_BUNDLE, "UI_Canvas_Announce");
-		ActSysUI.CreateCutInExSkillUIAsset(UI_BUNDLE, "UI_Canvas_CutInExSkill");
-		ActSysUI.CreateCutInExNameUIAsset(UI_BUNDLE, "UI_Canvas_CutInExName");
-		if (tutorial)
-		{
-			InGameTutorialSys = new InGameTutorialSystem();
-			ActSysUI.CreateTutorialUIAsset("UI_Canvas_Tutorial_PopUP", "UI/Common/");
-		}
-		else
-		{
-			ActSysUI.CreatePauseUIAsset(UI_BUNDLE, "UI_Canvas_Pause");
-			ActSysUI.CreateContinueUIAsset(UI_BUNDLE, "UI_Canvas_Continue");
-			ActSysUI.CreateResultUIAsset(ActSysUI.mResultWindow.RESULT_BUNDLE_NAME, "UI_Canvas_BattleResult");
-		}
-
+		// 敵ミニゲージ・ヒット数の原型はシーンに置いてある
+		ActSysUI.mEnemyMiniGauge.mBaseEnemyMiniGauge = transform.FindChild("EnemyMiniGauge").gameObject;
+		ActSysUI.mPartsHit.mBasePartsHit = transform.FindChild("PartsHit").gameObject;
 		EnhancedEnumerator load = ResourceLoader.LoadAssetBundlePPF(BATTLE_CMN_BUNDLE);
 		while (load.MoveNext()) yield return load.Current;
 		battleCmnHundle = load.Current as AssetBundleHandleBase;
@@ -102,7 +89,7 @@ public partial class ActionSystem
 		{
 			loadCharacter(enemy.ChrData, new List<ActionSystemParameter.SkillCardData>(enemy.SkillData));
 		}
-		while (!chrSys.CheckCharacterResourceLoadEnd() || !ActSysUI.isLoadUIDoneFinish())
+		while (!chrSys.CheckCharacterResourceLoadEnd())
 		{
 			yield return null;
 		}
@@ -129,6 +116,27 @@ public partial class ActionSystem
 			foreach (SkinnedMeshRenderer mesh in original.GetComponentsInChildren<SkinnedMeshRenderer>()) mesh.enabled = false;
 			if (boss) mSmashModeParameter.BossObject = original;
 			else mSmashModeParameter.OriginalObject[enemy.ChrData.mChrID] = original;
+		}
+		// UIはキャラ(チームのアイコン・ゲージ)を見て組み立てる
+		ActSysUI.CreateBattleUIAsset(UI_BUNDLE, "UI_Canvas_Battle");
+		ActSysUI.CreateAnnounceUIAsset(UI_BUNDLE, "UI_Canvas_Announce");
+		ActSysUI.CreateCutInExSkillUIAsset(UI_BUNDLE, "UI_Canvas_CutInExSkill");
+		ActSysUI.CreateCutInExNameUIAsset(UI_BUNDLE, "UI_Canvas_CutInExName");
+		if (tutorial)
+		{
+			InGameTutorialSys = new InGameTutorialSystem();
+			ActSysUI.CreateTutorialUIAsset("UI_Canvas_Tutorial_PopUP", "UI/Common/");
+		}
+		else
+		{
+			ActSysUI.CreatePauseUIAsset(UI_BUNDLE, "UI_Canvas_Pause");
+			ActSysUI.CreateContinueUIAsset(UI_BUNDLE, "UI_Canvas_Continue");
+			ActSysUI.CreateResultUIAsset(ActSysUI.mResultWindow.RESULT_BUNDLE_NAME, "UI_Canvas_BattleResult");
+		}
+
+		while (!ActSysUI.isLoadUIDoneFinish())
+		{
+			yield return null;
 		}
 		bLoadSetup = true;
 
@@ -200,6 +208,11 @@ public partial class ActionSystem
 	{
 		SmashModeParameter smash = mSmashModeParameter;
 		SmashModeParameter.Substance substance = smash.mSubstance;
+		// 体力の尽きたキャラは倒れる
+		foreach (CharacterCore core in App.LocalSystem<CharacterSystem>.Instance.ChrCtrlList())
+		{
+			if (core != null && core.mStatus.MaxLife > 0 && core.mStatus.Life <= 0) Utility.orFLAG(ref core.mChrF, ChrDefine.ECOND_STS.CHARACTER_FLAG_DEAD);
+		}
 		smash.UpdateEnemyDeadandArrow();
 		if (mQuestMode != QUEST_MODE.BOSS) smash.UpdateFillEnemy();
 		smash.UpdateEnemyAppearCheck();

@@ -106,6 +106,24 @@ namespace UnityEngine
 			}
 		}
 
+		// What a scene or prefab gives a script: its serialized arrays, lists and fields of serializable classes are never null.
+		internal static void FillSerialized(object o, int depth)
+		{
+			for (Type t = o.GetType(); depth < 7 && t != null && t.Assembly != typeof(Object).Assembly && t != typeof(object); t = t.BaseType)
+			{
+				foreach (FieldInfo f in t.GetFields(Fields))
+				{
+					Type ft = f.FieldType;
+					if (f.IsNotSerialized || f.IsLiteral || f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || !ft.IsClass || ft == typeof(string)
+						|| typeof(Object).IsAssignableFrom(ft) || !Serializable(ft) || !ft.IsArray && ft.GetConstructor(Type.EmptyTypes) == null || f.GetValue(o) != null)
+						continue;
+					object v = ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0) : Activator.CreateInstance(ft);
+					FillSerialized(v, depth + 1);
+					f.SetValue(o, v);
+				}
+			}
+		}
+
 		static bool Serializable(Type t)
 		{
 			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t))

@@ -101,6 +101,8 @@ namespace UnityEngine
 			}
 			Component c = (Component)Activator.CreateInstance(componentType, true);
 			c.m_go = this;
+			if (m_placeholder)
+				Cloner.FillSerialized(c, 0);
 			m_components.Add(c);
 			MonoBehaviour mb = c as MonoBehaviour;
 			if (mb != null && live)

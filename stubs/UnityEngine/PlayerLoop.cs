@@ -94,10 +94,14 @@ namespace UnityEngine
 		// Destroys every object and clears the loop's state (for tests).
 		public static void Reset()
 		{
-			foreach (GameObject go in GameObject.s_live.ToArray())
+			// Again while OnDestroy makes objects (a singleton fetched anew), else they would live on unseen.
+			while (GameObject.s_live.Exists(go => go.live && go.m_transform.m_parent == null))
 			{
-				if (go.m_transform.m_parent == null)
-					DestroyNow(go);
+				foreach (GameObject go in GameObject.s_live.ToArray())
+				{
+					if (go.m_transform.m_parent == null)
+						DestroyNow(go);
+				}
 			}
 			GameObject.s_live.Clear();
 			s_behaviours.Clear();
@@ -282,6 +286,12 @@ namespace UnityEngine
 						output.WriteLine("ok");
 						return;
 					}
+				}
+				// A script that takes pointer events itself (no Button) gets the tap.
+				if (w[0] == "press" && EventSystems.EventSystem.Tap(go))
+				{
+					output.WriteLine("ok");
+					return;
 				}
 				output.WriteLine("nothing to " + w[0] + " at " + w[1]);
 				return;

@@ -44,7 +44,7 @@ namespace UnityEngine
 				Uri uri = new Uri(url);
 				if (uri.IsFile)
 				{
-					m_bytes = await File.ReadAllBytesAsync(uri.LocalPath, m_cancel.Token);
+					m_bytes = await File.ReadAllBytesAsync(uri.LocalPath, m_cancel.Token).ConfigureAwait(false);
 					return;
 				}
 				HttpRequestMessage req = new HttpRequestMessage(postData != null ? HttpMethod.Post : HttpMethod.Get, uri);
@@ -58,9 +58,9 @@ namespace UnityEngine
 							req.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
 					}
 				}
-				using (HttpResponseMessage res = await s_client.SendAsync(req, m_cancel.Token))
+				using (HttpResponseMessage res = await s_client.SendAsync(req, m_cancel.Token).ConfigureAwait(false))
 				{
-					m_bytes = await res.Content.ReadAsByteArrayAsync(m_cancel.Token);
+					m_bytes = await res.Content.ReadAsByteArrayAsync(m_cancel.Token).ConfigureAwait(false);
 					if (!res.IsSuccessStatusCode)
 						m_error = (int)res.StatusCode + " " + res.ReasonPhrase;
 				}
@@ -71,9 +71,11 @@ namespace UnityEngine
 			}
 		}
 
+		// Done in a later frame once the reply is in; the frame waits a moment for it, so that frames run
+		// faster than real time (the frames command) don't outrun the network.
 		public bool isDone
 		{
-			get { return m_task.IsCompleted && Time.frameCount != m_frame; }
+			get { return Time.frameCount != m_frame && m_task.Wait(100); }
 		}
 
 		public override bool keepWaiting

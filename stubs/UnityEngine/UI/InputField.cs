@@ -47,7 +47,7 @@ namespace UnityEngine.UI
 
 		internal override string Describe()
 		{
-			return m_Text;
+			return m_Text.Replace("\n", "\\n");
 		}
 	}
 }

@@ -17,7 +17,7 @@ namespace UnityEngine.UI
 
 		internal override string Describe()
 		{
-			return m_Text;
+			return m_Text.Replace("\n", "\\n");
 		}
 	}
 }
