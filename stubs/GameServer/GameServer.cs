@@ -29,6 +29,7 @@ public static class GameServer
 	static HttpListener _listener;
 	static string _dataDir;
 	static JsonData _user;		// GetUserData: InitGame, SetNickname, SetTutorialStep が書き換える
+	static string _userFile;	// _user を保存するファイル (null なら保存しない)
 
 	public static int Port { get; private set; }
 
@@ -40,16 +41,23 @@ public static class GameServer
 		Thread.Sleep( Timeout.Infinite );
 	}
 
-	public static void Start( int port )
+	// userFile: where the player's data is kept between runs (the fixed player's file when it doesn't exist yet)
+	public static void Start( int port, string userFile = null )
 	{
 		_dataDir = Path.Combine( AppContext.BaseDirectory, "data" );
-		_user = JsonMapper.ToObject( File.ReadAllText( Path.Combine( _dataDir, "GetUserData.json" ) ) );
+		_userFile = userFile;
+		_user = JsonMapper.ToObject( File.ReadAllText( userFile != null && File.Exists( userFile ) ? userFile : Path.Combine( _dataDir, "GetUserData.json" ) ) );
 		Port = port;
 		_listener = new HttpListener();
 		_listener.Prefixes.Add( string.Format( "http://127.0.0.1:{0}/", port ) );
 		_listener.Start();
 		var listener = _listener;
 		new Thread( () => serve( listener ) ) { IsBackground = true }.Start();
+	}
+
+	static void saveUser()
+	{
+		if( _userFile != null ) File.WriteAllText( _userFile, _user.ToJson() );
 	}
 
 	public static void Stop()
@@ -139,10 +147,12 @@ public static class GameServer
 			case "SetNickname":
 				_user["nickname"] = form["nickname"];
 				data = loadText( api );
+				saveUser();
 				break;
 			case "SetTutorialStep":
 				_user["tutorialStep"] = form["tutorial_step"];
 				data = loadText( api );
+				saveUser();
 				break;
 			case "PaymentGoogle":
 			case "PaymentApple":

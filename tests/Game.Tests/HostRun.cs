@@ -11,6 +11,21 @@ namespace Game.Tests
 	{
 		static int s_port = 18000 + new Random().Next(1000) * 10;
 
+		const string Window = "UI_Canvas_Window_PopUP(Clone)/UI_Layout_Window/Content/Btn_Set/Btn_Two/UI_Parts_Btn_OK_Child";
+		const string NameOK = "UI_Canvas_Name_PopUP(Clone)/UI_Layout_Window/Content/Btn_Set/Btn_One/UI_Parts_Btn_OK_Child";
+
+		// The typed commands of a first start, from the title to Home: terms and push notifications accepted,
+		// the player named Aki, the tutorial skipped.
+		public static readonly string[] FirstStartToHome = {
+			"wait UI_Canvas_Title(Clone)/Start", "press UI_Canvas_Title(Clone)/Start",
+			"wait UI_Canvas_Contract_PopUP(Clone)/UI_Parts_Btn_OK_Child", "press UI_Canvas_Contract_PopUP(Clone)/UI_Parts_Btn_OK_Child",
+			"wait " + Window, "press " + Window,
+			"wait " + NameOK, "set UI_Canvas_Name_PopUP(Clone)/InputField Aki", "press " + NameOK,
+			"wait " + Window, "press " + Window,
+			"wait Root/Initialize", "wait " + Window, "press " + Window,
+			"wait HomeCardRoot/HomeCardImg",
+		};
+
 		public static string NewRunFolder()
 		{
 			return Directory.CreateTempSubdirectory("game-run-").FullName;
