@@ -14,6 +14,9 @@ namespace Host
 			Assembly game = Assembly.Load("Assembly-CSharp");
 			switch (scene.name)
 			{
+			case "Boot":	// AppInterface.Reboot loads the first scene again
+				BootScene.Make(GameServer.Port);
+				break;
 			case "Home":
 				Add(root, "QuestGO", game.GetType("App.Scene.QuestGO"));
 				break;
@@ -24,6 +27,8 @@ namespace Host
 				break;
 			case "Adventure":
 				root.transform.Find("AdvUIRootMain");
+				Add(root, "AdventureSystem", game.GetType("App.AdventureCommonSetting"));
+				Add(root, "AdventureSystem", game.GetType("App.AdventureSystem"));
 				break;
 			}
 		}

@@ -10,6 +10,7 @@ public partial class ActionSystem
 	private const string UI_BUNDLE = "ui/battle.assetbundle";
 	private const string BATTLE_CMN_BUNDLE = "battle/battlecmn.assetbundle";
 	private const string CPU_PARAM_BUNDLE = "cpu/cpuparam.assetbundle";
+	private const string EFFECT_CMN_BUNDLE = "effects/cmn.assetbundle";
 	private const float ANNOUNCE_TIME = 2.0f;		// 開始・終了演出の長さ(秒)
 
 	private float mBattleTimer;						// 残り時間(秒)
@@ -75,6 +76,10 @@ public partial class ActionSystem
 		load = ResourceLoader.LoadAssetBundlePPF(CPU_PARAM_BUNDLE);
 		while (load.MoveNext()) yield return load.Current;
 		cpuParamHundle = load.Current as AssetBundleHandleBase;
+		// 共通エフェクト(撃破時のドロップ・クレジット)
+		load = ResourceLoader.LoadAssetBundlePPF(EFFECT_CMN_BUNDLE);
+		while (load.MoveNext()) yield return load.Current;
+		LocalSystem<EffectSystem>.Instance.loadPreloadEffectArray(new string[] { "eff_cm_0200_00", "eff_cm_0201_00", "eff_cm_0202_00", "eff_cm_0210_00" }, load.Current as AssetBundleHandleBase);
 
 		// キャラの読み込み(プレイヤー全員、雑魚・レア・ボス)
 		CharacterSystem chrSys = App.LocalSystem<CharacterSystem>.Instance;

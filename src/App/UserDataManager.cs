@@ -38,7 +38,7 @@ namespace App
 		}
 		public static class UPDATE_FLAG
 		{
-			public static readonly uint API_CARD_GET_ALL = F(typeof(UDCardData));
+			public static readonly uint API_CARD_GET_ALL = F(typeof(UDCardData)) | F(typeof(UDSupportDeckData));
 		}
 		public static class DataCheck
 		{

@@ -34,15 +34,15 @@ namespace Zenlavan
 		}
 
 		/// <summary>
-		/// Ends with a GameObject made under parent when a parent is given and instantiate is on;
-		/// otherwise with the AssetBundleAssetObject of the prefab. null when it can't be loaded.
+		/// Ends with a GameObject made under parent when instantiate is on (when not given: when a parent
+		/// is given); otherwise with the AssetBundleAssetObject of the prefab. null when it can't be loaded.
 		/// </summary>
-		public static EnhancedEnumerator LoadPrefab( string bundleName, string prefabName, Transform parent = null, bool instantiate = true )
+		public static EnhancedEnumerator LoadPrefab( string bundleName, string prefabName, Transform parent = null, bool? instantiate = null )
 		{
 			return _LoadPrefab( bundleName, prefabName, parent, instantiate ).AsEnhanced();
 		}
 
-		private static IEnumerator _LoadPrefab( string bundleName, string prefabName, Transform parent, bool instantiate )
+		private static IEnumerator _LoadPrefab( string bundleName, string prefabName, Transform parent, bool? instantiate )
 		{
 			AssetBundleManager manager = SingletonGO<AssetBundleManager>.GetInstance();
 			bool opened = !manager.IsLoaded( GetBundlePath( null, bundleName ) );
@@ -59,7 +59,7 @@ namespace Zenlavan
 			while( coroutine.MoveNext() ) yield return coroutine.Current;
 			AssetBundleAssetObject assetObject = coroutine.Current as AssetBundleAssetObject;
 			object result = assetObject;
-			if( assetObject != null && parent != null && instantiate )
+			if( assetObject != null && ( instantiate ?? parent != null ) )
 			{
 				result = UObject.Instantiate( assetObject.Asset as GameObject, parent, false );
 			}

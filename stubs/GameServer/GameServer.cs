@@ -1,6 +1,7 @@
 // Stands in for the game's server: an HTTP server on 127.0.0.1 that answers POST /?api=NAME in the
 // protocol of Zenlavan/WebAPI/APIConnection.cs from one JSON file per API (data/NAME.json, the
-// result_data of a fixed player in decoded form), and serves the download files (data/dl/NAME) for GET.
+// result_data of a fixed player in decoded form), and serves the download files for GET by their path under
+// data/ (a pack's file list is made from the files of its folder).
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -18,6 +19,7 @@ public static class GameServer
 {
 	const string SESSION_KEY = "stubsessionkey";
 	const string SESSION_ID = "stubsessionid";
+	const string FILE_LIST_NAME = "ODIJWLQXQNZHBK3J33VCS5BSV9";	// Download シーンのファイル一覧
 
 	// マスターデータ: data は暗号化して { version, dataSize, dataStream } で返す
 	static readonly HashSet<string> MasterApis = new HashSet<string> {
@@ -99,14 +101,34 @@ public static class GameServer
 			body = Encoding.UTF8.GetBytes( answer( api, form, string.Format( "http://127.0.0.1:{0}", req.Url.Port ) ) );
 			ctx.Response.ContentType = "application/json; charset=utf-8";
 		} else {
-			string path = Path.Combine( _dataDir, "dl", Path.GetFileName( req.Url.AbsolutePath ) );
-			if( !File.Exists( path ) ){
+			string path = Path.Combine( _dataDir, req.Url.AbsolutePath.TrimStart( '/' ) );
+			if( Path.GetFileName( path ) == FILE_LIST_NAME ){
+				body = fileList( Path.GetDirectoryName( path ) );
+			} else if( File.Exists( path ) ){
+				body = File.ReadAllBytes( path );
+			} else {
 				ctx.Response.StatusCode = 404;
 				return;
 			}
-			body = File.ReadAllBytes( path );
 		}
 		ctx.Response.OutputStream.Write( body, 0, body.Length );
+	}
+
+	/// <summary>
+	/// パックのファイル一覧: "FL" + フォルダ内のファイルの「名前,サイズ,md5」の行 (一覧のファイル名を鍵に暗号化)。フォルダが無ければ空
+	/// </summary>
+	static byte[] fileList( string dir )
+	{
+		var list = new StringBuilder( "FL" );
+		if( Directory.Exists( dir ) ){
+			foreach( string file in Directory.GetFiles( dir, "*", SearchOption.AllDirectories ) ){
+				byte[] bytes = File.ReadAllBytes( file );
+				list.AppendFormat( "{0},{1},{2}\n", Path.GetRelativePath( dir, file ).Replace( '\\', '/' ), bytes.Length, PluginInterface.CalcMD5( bytes, 0 ) );
+			}
+		}
+		byte[] data = Encoding.ASCII.GetBytes( list.ToString() );
+		PackUtility.CryptDataFromKey( true, data, 2, data.Length - 2, FILE_LIST_NAME );
+		return data;
 	}
 
 	/// <summary>

@@ -106,7 +106,8 @@ namespace UnityEngine
 			}
 		}
 
-		// What a scene or prefab gives a script: its serialized arrays, lists and fields of serializable classes are never null.
+		// What a scene or prefab gives a script: its serialized arrays, lists and fields of serializable classes are never null
+		// (a sprite list holds blank sprites, as a prefab's sprite sheet does).
 		internal static void FillSerialized(object o, int depth)
 		{
 			for (Type t = o.GetType(); depth < 7 && t != null && t.Assembly != typeof(Object).Assembly && t != typeof(object); t = t.BaseType)
@@ -117,7 +118,10 @@ namespace UnityEngine
 					if (f.IsNotSerialized || f.IsLiteral || f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || !ft.IsClass || ft == typeof(string)
 						|| typeof(Object).IsAssignableFrom(ft) || !Serializable(ft) || !ft.IsArray && ft.GetConstructor(Type.EmptyTypes) == null || f.GetValue(o) != null)
 						continue;
-					object v = ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0) : Activator.CreateInstance(ft);
+					object v = ft.IsArray ? Array.CreateInstance(ft.GetElementType(), ft == typeof(Sprite[]) ? 16 : 0) : Activator.CreateInstance(ft);
+					if (ft == typeof(Sprite[]))
+						for (int i = 0; i < 16; i++)
+							((Sprite[])v)[i] = new Sprite();
 					FillSerialized(v, depth + 1);
 					f.SetValue(o, v);
 				}

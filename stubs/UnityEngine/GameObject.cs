@@ -192,12 +192,16 @@ namespace UnityEngine
 
 		public T[] GetComponentsInChildren<T>()
 		{
-			return Cast<T>(Collect(typeof(T), true, false));
+			return GetComponentsInChildren<T>(false);
 		}
 
+		// A blank UI part that has none of the UI components asked for gets one, as GetComponentInChildren does.
 		public T[] GetComponentsInChildren<T>(bool includeInactive)
 		{
-			return Cast<T>(Collect(typeof(T), true, includeInactive));
+			List<Component> list = Collect(typeof(T), true, includeInactive);
+			if (list.Count == 0 && m_placeholder && typeof(EventSystems.UIBehaviour).IsAssignableFrom(typeof(T)) && GetOrAdd(typeof(T)) != null)
+				list.Add(GetOrAdd(typeof(T)));
+			return Cast<T>(list);
 		}
 
 		public T GetComponentInParent<T>()

@@ -2,6 +2,7 @@
 // Run() reads commands between frames, one a line:
 //   tree [PATH]      prints the live hierarchy (or the part below PATH) with the values of its UI components
 //   press PATH       presses the Button at PATH
+//   hold PATH        long-presses the object at PATH (a touch held down for a second)
 //   set PATH TEXT    sets the text of the InputField at PATH and ends the edit
 //   toggle PATH      flips the Toggle at PATH
 //   frames N         runs N frames
@@ -31,6 +32,8 @@ namespace UnityEngine
 		public static string ResourcesFolder { get; set; }
 		// Called when a scene has been loaded, with its root object, so that the host may fill it.
 		public static Action<Scene, GameObject> SceneLoaded;
+		// Called when a blank prefab has been made, so that the host may put in it the parts that the code counts.
+		public static Action<GameObject> PrefabLoaded;
 
 		public static void Init(string runFolder)
 		{
@@ -295,6 +298,9 @@ namespace UnityEngine
 				}
 				output.WriteLine("nothing to " + w[0] + " at " + w[1]);
 				return;
+			case "hold":
+				output.WriteLine(go != null && EventSystems.EventSystem.Tap(go, 30) ? "ok" : "nothing to hold at " + (w.Length > 1 ? w[1] : ""));
+				return;
 			case "frames":
 				if (w.Length > 1 && int.TryParse(w[1], out n))
 				{
@@ -322,7 +328,7 @@ namespace UnityEngine
 				QuitRequested = true;
 				return;
 			}
-			output.WriteLine("commands: tree [PATH], press PATH, set PATH TEXT, toggle PATH, frames N, wait PATH [S], quit");
+			output.WriteLine("commands: tree [PATH], press PATH, hold PATH, set PATH TEXT, toggle PATH, frames N, wait PATH [S], quit");
 		}
 
 		static string PathOf(GameObject go)

@@ -46,13 +46,17 @@ namespace UnityEngine
 			return null;
 		}
 
-		// A blank asset of the type, named after the asset: a placeholder prefab for GameObjects and components.
+		// A blank asset of the type, named after the asset: a placeholder prefab for GameObjects and components
+		// (with a RectTransform, as UI prefabs have).
 		internal static Object Blank(string name, Type type)
 		{
 			if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
 			{
 				GameObject go = new GameObject(name, true);
 				go.m_placeholder = true;
+				RectTransform.Convert(go);
+				if (PlayerLoop.PrefabLoaded != null)
+					PlayerLoop.PrefabLoaded(go);
 				return type == typeof(Object) || type == typeof(GameObject) ? go : (Object)go.GetComponent(type);
 			}
 			if (type == typeof(TextAsset))

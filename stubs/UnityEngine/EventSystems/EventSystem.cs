@@ -35,12 +35,15 @@ namespace UnityEngine.EventSystems
 		}
 
 		// A tap as a touch gives it: enter, down, up, click and exit reach the object's EventTriggers and pointer handlers.
-		internal static bool Tap(GameObject go)
+		// A long press holds the touch down for holdFrames frames.
+		internal static bool Tap(GameObject go, int holdFrames = 0)
 		{
 			PointerEventData data = new PointerEventData(current);
 			bool any = false;
 			foreach (EventTriggerType id in new[] { EventTriggerType.PointerEnter, EventTriggerType.PointerDown, EventTriggerType.PointerUp, EventTriggerType.PointerClick, EventTriggerType.PointerExit })
 			{
+				if (id == EventTriggerType.PointerUp && holdFrames > 0)
+					PlayerLoop.RunFrames(holdFrames);
 				foreach (Behaviour c in go.GetComponents<Behaviour>())
 				{
 					if (!c.isActiveAndEnabled)

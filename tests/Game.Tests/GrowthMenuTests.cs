@@ -1,0 +1,63 @@
+using System;
+using System.Linq;
+using Xunit;
+
+namespace Game.Tests
+{
+	// The growth menus of the Dojo from Home, as a player runs them: evolving a card and growing a character on
+	// its sphere board; and the info pages of Home's shortcut menu.
+	public class GrowthMenuTests
+	{
+		// Home's Dojo button, then the given commands.
+		static string Run(params string[] commands)
+		{
+			string[] dojo = { "press UI_Canvas_Footer(Clone)/UI_Layout_Footer/Button_All/Button_Dojo", "wait Btn_Kaikaban", "frames 60" };
+			return HostRun.Run(HostRun.NewRunFolder(), HostRun.FirstStartToHome.Concat(dojo).Concat(commands).ToArray());
+		}
+
+		// M17: the base card picked from the evolution list shows its material and cost; the evolve button and the
+		// confirmation call EvolutionCardData, and the result screen shows the evolved card of the server's answer.
+		[Fact]
+		public void EvolutionCardShowsServersEvolvedCard()
+		{
+			const string OK = "UI_Canvas_Confirmation_PopUP_Child(Clone)/UI_Layout_Confirmation/Content/Btn_Set/Btn_Two/UI_Parts_Btn_OK_Child";
+			string output = Run("press Btn_CardEvolution", "frames 60", "press Viewport/Content/2", "wait Right_Window/UI_Btn_OK", "frames 30",
+				"tree Right_Window/Stone", "press Right_Window/UI_Btn_OK", "wait " + OK, "frames 30", "press " + OK,
+				"wait UI_Canvas_CardResult(Clone)/UI_Layout_Result", "frames 60", "tree UI_Canvas_CardResult(Clone)/UI_Layout_Result/Text_Name");
+			Assert.Contains("Text_Necessary_Num [Text: 100]", output);
+			Assert.Contains("Text_Name [Text: Slash+]", output);
+		}
+
+		// M19: the character's board from GetSphereboardInfo and the board layout; growing its open sphere with
+		// materials calls GrowthSphereboard and leaves the sphere grown (no longer pressable).
+		[Fact]
+		public void KaikabanGrowsSphereOfServersBoard()
+		{
+			const string Sphere = "ScrollView/Viewport/Content/KaikaObj_0_4";
+			string output = Run("press Btn_Kaikaban", "wait Btn_Free/UI_Parts_Btn_OK_Child", "frames 30", "press Btn_Free/UI_Parts_Btn_OK_Child",
+				"wait " + Sphere, "frames 30", "tree " + Sphere, "press " + Sphere, "frames 30",
+				"press UI_Canvas_Kaikaban_Free_PopUP_Child(Clone)/UI_Layout_Window/Content/Btn_Set/Btn_Two/UI_Parts_Btn_OK_Child", "frames 90", "tree " + Sphere);
+			Assert.Contains("KaikaObj_0_4 [Button: ]", output);
+			Assert.Contains("Text [Text: Sphere 1]", output);
+			Assert.Contains("KaikaObj_0_4 [Button: not interactable]", output);
+		}
+
+		// M25: the shortcut menu's info pages open and close: Other's terms web view (blank, with its title), HowTo's
+		// list from the help_list data, OfficialLink's list.
+		[Fact]
+		public void InfoPagesOpenAndClose()
+		{
+			const string Close = "UI_Canvas_Menu_List(Clone)/UI_Layout_Menu_List/Content/Btn_Set/Btn_One/UI_Parts_Btn_NO_Child";
+			string output = HostRun.Run(HostRun.NewRunFolder(), HostRun.FirstStartToHome.Concat(new string[] {
+				"press Button_Menu", "frames 30", "press Button_Other", "wait " + Close, "frames 60", "press Viewport/Content/0", "frames 120",
+				"tree UI_Canvas_Webview_PopUP_Child(Clone)/UI_Layout_Window/Content/Title", "press UI_Canvas_Webview_PopUP_Child(Clone)/UI_Layout_Window/Content/UI_Parts_Btn_Close_Child", "frames 60", "press " + Close, "frames 90",
+				"press Button_HowTo", "wait " + Close, "frames 60", "tree Viewport/Content/0", "press " + Close, "frames 90",
+				"press Button_OfficialLink", "wait " + Close, "frames 60", "tree Title/Text_Title", "press " + Close, "frames 90", "tree UI_Canvas_Menu_List(Clone)",
+			}).ToArray());
+			Assert.Contains("Text [Text: Terms of Service]", output);
+			Assert.Contains("[Text: Battle]", output);
+			Assert.Contains("Text_Title [Text: 5000.OfficialLink_Title]", output);
+			Assert.Contains("not found: UI_Canvas_Menu_List(Clone)" + Environment.NewLine, output);
+		}
+	}
+}

@@ -1,0 +1,101 @@
+using System.Linq;
+using Xunit;
+
+namespace Game.Tests
+{
+	// The quest menus from Home, as a player runs them: choosing a quest, a helper and a party, the sortie, and the
+	// party, support deck, card and library menus.
+	public class QuestMenuTests
+	{
+		const string Story = "Viewport/Content/0/Story";
+		const string StoryOK = "UI_Layout_Quest_Story/Btn_Decision";
+		const string FriendOK = "UI_Canvas_Quest_Friend(Clone)/UI_Layout_Quest_PartySelect/Btn_Decision";
+		const string PartyOK = "UI_Canvas_Quest_PartySelect(Clone)/UI_Layout_Quest_PartySelect/Btn_Decision";
+
+		// Home's Quest button, the story chapter, its first stage and the decision button of each screen up to the
+		// party, followed by the given commands.
+		static string Run(int screens, params string[] commands)
+		{
+			string[] steps = {
+				"press UI_Canvas_Footer(Clone)/UI_Layout_Footer/Button_All/Button_Quest", "wait " + Story, "frames 100",
+				"press " + Story, "wait " + StoryOK, "frames 100",
+				"press " + StoryOK, "wait " + FriendOK, "frames 100",
+				"press " + FriendOK, "wait " + PartyOK, "frames 100",
+			};
+			return HostRun.Run(HostRun.NewRunFolder(), HostRun.FirstStartToHome.Concat(steps.Take(screens * 3)).Concat(commands).ToArray());
+		}
+
+		// M6: the quest categories list the server's map progress; the story chapter lists its stages from the
+		// quest play list.
+		[Fact]
+		public void QuestCategoryListsMapsAndStoryListsStages()
+		{
+			string output = Run(2, "tree UI_Canvas_Quest_Category(Clone)", "tree Stage");
+			Assert.Contains("Text [Text: Chapter 1]", output);
+			Assert.Contains("Text_Quest_Name [Text: Quest 1]", output);
+		}
+
+		// M7: the helper list shows the server's helper with its support card, and the empty row last.
+		[Fact]
+		public void QuestFriendListsHelpers()
+		{
+			string output = Run(3, "tree Window/Friend");
+			Assert.Contains("Text [Text: Friend]", output);
+			Assert.Contains("Text_Point [Text: ＋10]", output);
+			Assert.Contains("Text [Text: 1100.Quest_Friend_None]", output);
+		}
+
+		// M8: the party screen shows the main deck; its decision button starts the quest and enters the battle scene,
+		// which loads the player's character of the server's answer.
+		[Fact]
+		public void PartySelectSortieEntersBattle()
+		{
+			string output = Run(4, "tree PartyName", "press " + PartyOK, "wait ChrResObject/character/ch10001.assetbundle", "tree ChrResObject");
+			Assert.Contains("Text [Text: Party 1]", output);
+			Assert.Contains("character/ch10001.assetbundle", output);
+		}
+		// M20: a long press on the party's card opens its details; the lock turned on is sent when they close, and
+		// the card shows the lock of the server's answer.
+		[Fact]
+		public void CardDetailsLockIsSentAndShown()
+		{
+			string output = Run(4, "hold Select/Card/UI_Parts_Card_Child_1", "wait Right_Window/Btn_Lock", "frames 50",
+				"toggle Right_Window/Btn_Lock", "press UI_Layout_CardDetails/Content/UI_Parts_Btn_NO_Child", "frames 200", "tree UI_Parts_Card_Child_1");
+			Assert.Contains("Icon_LocK\n", output.Replace("\r", ""));
+		}
+
+		// Home's Dojo button, then the given commands.
+		static string Dojo(params string[] commands)
+		{
+			string[] dojo = { "press UI_Canvas_Footer(Clone)/UI_Layout_Footer/Button_All/Button_Dojo", "wait ModeButton/Edit/Btn_EditParty", "frames 100" };
+			return HostRun.Run(HostRun.NewRunFolder(), HostRun.FirstStartToHome.Concat(dojo).Concat(commands).ToArray());
+		}
+
+		// M14: the party editor shows the main deck; a new name passes the server's name check, and going back
+		// saves the deck (SetDeckData) before the editor closes.
+		[Fact]
+		public void EditPartyRenamesAndSavesOnBack()
+		{
+			string output = Dojo("press ModeButton/Edit/Btn_EditParty", "wait UI_Layout_Party/Title/Btn_Edit", "frames 100", "tree Title/Text_Name",
+				"press UI_Layout_Party/Title/Btn_Edit", "set Title/Form_Name/InputField Team", "frames 50", "tree Title/Text_Name",
+				"press UI_Canvas_Footer(Clone)/Button_Back", "frames 300", "tree UI_Canvas_Party(Clone)");
+			Assert.Contains("Text_Name [Text: Party 1]", output);
+			Assert.Contains("Text_Name [Text: Team]", output);
+			Assert.Contains("not found: UI_Canvas_Party(Clone)", output);
+		}
+
+		// M15: the support deck shows the server's card in the free slot; emptying the slot and going back sends the
+		// changed deck (SetSupportCardData) before the editor closes.
+		[Fact]
+		public void EditSupportEmptiesSlotAndSavesOnBack()
+		{
+			const string Slot = "Support1/UI_Btn_Cha/Pos/PointBill/UI_Parts_Bill_Child";
+			string output = Dojo("press ModeButton/Edit/Btn_EditSupport", "wait " + Slot, "frames 100", "tree Support1/UI_Btn_Cha/Pos/Point/Text_Lv_Num",
+				"press " + Slot, "frames 100", "press Viewport/Content/0", "frames 100", "tree Support1/UI_Btn_Cha/Pos/Point/Text_Lv_Num",
+				"press UI_Canvas_Footer(Clone)/Button_Back", "frames 300", "tree UI_Canvas_Support(Clone)");
+			Assert.Contains("Text_Lv_Num [Text: Lv.1]", output);
+			Assert.Contains("Text_Lv_Num [Text: Lv.--]", output);
+			Assert.Contains("not found: UI_Canvas_Support(Clone)", output);
+		}
+	}
+}
