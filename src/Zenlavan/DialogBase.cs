@@ -36,7 +36,7 @@ namespace Zenlavan
 			Closed,
 			LongPress,
 			Return,
-			Cancel,
+			Cancel = Closed,
 			Error,
 		}
 

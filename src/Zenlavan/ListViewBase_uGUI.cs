@@ -19,6 +19,7 @@ namespace Zenlavan
 		private int _gridW;
 		private int _gridH;
 		private int _maxPerLine = 1;
+		private bool _repositionPending;
 
 		public bool AutoPixelPerfect { get; set; }
 
@@ -103,11 +104,18 @@ namespace Zenlavan
 		}
 
 		/// <summary>
-		/// Matches the item objects to the rows: drops items of removed rows, makes missing ones,
-		/// hands each its row and puts it in its grid cell.
+		/// Matches the item objects to the rows at the end of the frame: drops items of removed rows,
+		/// makes missing ones, hands each its row and puts it in its grid cell.
 		/// </summary>
 		public void RepositionItem()
 		{
+			_repositionPending = true;
+		}
+
+		protected void LateUpdate()
+		{
+			if (!_repositionPending) return;
+			_repositionPending = false;
 			foreach (ListItemData data in new List<ListItemData>(_items.Keys))
 			{
 				if (!_itemDataList.Contains(data)) destroyItem(data);

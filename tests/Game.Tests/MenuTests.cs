@@ -1,9 +1,11 @@
+using System;
+using System.IO;
 using System.Linq;
 using Xunit;
 
 namespace Game.Tests
 {
-	// The menus from Home, as a player runs them: presents, shop, missions and the Dojo's card menus.
+	// The menus from Home, as a player runs them: login bonus, presents, shop and the Dojo's card sale.
 	public class MenuTests
 	{
 		const string Window = "UI_Canvas_Window_PopUP(Clone)/UI_Layout_Window/Content/Btn_Set/";
@@ -12,6 +14,21 @@ namespace Game.Tests
 		static string Run(params string[] commands)
 		{
 			return HostRun.Run(HostRun.NewRunFolder(), HostRun.FirstStartToHome.Concat(commands).ToArray());
+		}
+
+		// M2: a player past the tutorial, due a bonus, closes the news and gets the day's stamp of the server's login bonus.
+		[Fact]
+		public void LoginBonusShowsStamp()
+		{
+			string run = HostRun.NewRunFolder();
+			File.WriteAllText(Path.Combine(run, "server-player.json"), File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data", "GetUserData.json"))
+				.Replace("\"tutorialStep\":\"NONE\"", "\"tutorialStep\":\"GASHA_CLEAR\"").Replace("\"nickname\":\"\"", "\"nickname\":\"Aki\""));
+			string[] start = HostRun.FirstStartToHome;
+			string output = HostRun.Run(run, start.Take(6).Concat(new[] { start[start.Length - 1], "frames 60",
+				"press UI_Canvas_Webview_PopUP_Child(Clone)/UI_Layout_Window/Content/UI_Parts_Btn_Close_Child",
+				"wait List/stamp_00", "tree UI_Layout_LoginBonus/Content/Default" }).ToArray());
+			Assert.Contains("Text [Text: Login Bonus]", output);
+			Assert.Contains("Text_Num [Text: × 100]", output);
 		}
 
 		// M10: the shop lists the server's product; after the birthday is given, the purchase fails as unpaid.
@@ -38,6 +55,20 @@ namespace Game.Tests
 				"tree Display/Content/Name", "press " + Receive, "frames 200", "tree " + Window + "Btn_One");
 			Assert.Contains("Text [Text: Slash]", output);
 			Assert.Contains("Btn_One [Button: ]", output);
+		}
+
+		// M18: a free card is chosen (the equipped ones are refused) and sold; the server's answer clears the choice.
+		[Fact]
+		public void SellCardSellsChosenCard()
+		{
+			const string Yes = "UI_Layout_Confirmation/Content/Btn_Set/Btn_Two/UI_Parts_Btn_OK_Child";
+			string output = Run("press Button_All/Button_Dojo", "wait ModeButton/Card/Btn_CardBuy", "frames 60",
+				"press ModeButton/Card/Btn_CardBuy", "wait Viewport/Content/2", "frames 60", "press Viewport/Content/1",
+				"press Viewport/Content/2", "tree Point_Choice/Text_Count", "press Sell/UI_Btn_OK", "wait " + Yes, "frames 60",
+				"press " + Yes, "frames 120", "tree Point_Choice/Text_Count");
+			int sold = output.LastIndexOf("Text_Count");
+			Assert.Contains("Text_Count [Text: 1]", output.Substring(0, sold));
+			Assert.Contains("Text_Count [Text: 0]", output.Substring(sold));
 		}
 	}
 }

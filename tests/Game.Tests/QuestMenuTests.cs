@@ -25,14 +25,16 @@ namespace Game.Tests
 			return HostRun.Run(HostRun.NewRunFolder(), HostRun.FirstStartToHome.Concat(steps.Take(screens * 3)).Concat(commands).ToArray());
 		}
 
-		// M6: the quest categories list the server's map progress; the story chapter lists its stages from the
-		// quest play list.
+		// M6: the quest categories list the server's map progress, the story tab its chapters and the other tab its
+		// events; an event opens with its stages from the quest play list.
 		[Fact]
-		public void QuestCategoryListsMapsAndStoryListsStages()
+		public void QuestCategoryListsMapsAndEventListsStages()
 		{
-			string output = Run(2, "tree UI_Canvas_Quest_Category(Clone)", "tree Stage");
+			string output = Run(1, "tree Viewport/Content/0/Story", "toggle Tab_All/1", "frames 30", "tree Viewport/Content/0/Quest",
+				"press Viewport/Content/0/Quest", "wait UI_Layout_Quest_Event/Label", "frames 100", "tree UI_Layout_Quest_Event/Fade/Stage");
 			Assert.Contains("Text [Text: Chapter 1]", output);
-			Assert.Contains("Text_Quest_Name [Text: Quest 1]", output);
+			Assert.Contains("Text [Text: Event 1]", output);
+			Assert.Contains("Text_Quest_Name [Text: Event Quest]", output);
 		}
 
 		// M7: the helper list shows the server's helper with its support card, and the empty row last.
@@ -54,6 +56,18 @@ namespace Game.Tests
 			Assert.Contains("Text [Text: Party 1]", output);
 			Assert.Contains("character/ch10001.assetbundle", output);
 		}
+
+		// M8: the second stage admits only a character kind that the party lacks: the sortie is refused with a
+		// dialog and no battle starts.
+		[Fact]
+		public void PartySelectRefusesPartyOutsideQuestRule()
+		{
+			string output = Run(2, "press Viewport/Content/1", "frames 30", "press " + StoryOK, "wait " + FriendOK, "frames 100",
+				"press " + FriendOK, "wait " + PartyOK, "frames 100", "press " + PartyOK, "frames 100", "tree UI_Layout_Window/Content/Text", "tree ChrResObject");
+			Assert.Contains("Text [Text: 1100.Quest_Cant_Sortie]", output);
+			Assert.Contains("not found: ChrResObject", output);
+		}
+
 		// M20: a long press on the party's card opens its details; the lock turned on is sent when they close, and
 		// the card shows the lock of the server's answer.
 		[Fact]
@@ -96,6 +110,18 @@ namespace Game.Tests
 			Assert.Contains("Text_Lv_Num [Text: Lv.1]", output);
 			Assert.Contains("Text_Lv_Num [Text: Lv.--]", output);
 			Assert.Contains("not found: UI_Canvas_Support(Clone)", output);
+		}
+
+		// M21: the menu's library opens the card dictionary, which lists the cards of the server's library data.
+		[Fact]
+		public void ArchiveListsLibraryCards()
+		{
+			string output = HostRun.Run(HostRun.NewRunFolder(), HostRun.FirstStartToHome.Concat(new string[] {
+				"press UI_Canvas_Footer(Clone)/Button_Menu", "frames 100", "press Content/Button_Archive",
+				"wait BtnDictionaryKenkiC/UI_Parts_Btn_OK_Child", "frames 100", "press BtnDictionaryKenkiC/UI_Parts_Btn_OK_Child", "frames 300",
+				"tree UI_Layout_Menu_Card_List" }).ToArray());
+			Assert.Contains("Text_Num [Text: 02/02]", output);
+			Assert.Contains("item_1 [Button: ]", output);
 		}
 	}
 }

@@ -421,7 +421,6 @@ namespace App.Scene
 			if (Zenlavan.Singleton<Zenlavan.SceneManager>.GetInstance().CurrentScene == (Zenlavan.SceneBase)this)
 			{
 				//Homeシーンがアクティブな場合
-				if (mStep != dbgStep) { System.Console.Error.WriteLine("STEP " + mStep); dbgStep = mStep; }
 				switch (mStep)
 				{
 					case HomeStep.TUTORIAL_INIT:
@@ -1951,7 +1950,6 @@ namespace App.Scene
 			return null;
 		}
 
-		HomeStep dbgStep;
 		public void UsedHelperInfoCheck()
 		{
 			// IsSupportHistory is static, so the helper history is requested once per process.

@@ -67,7 +67,7 @@ namespace App.Scene
 
 			CoroutineManager.BeginSerializer()
 			.Add( LocalSystem<FadeCtrl>.Instance.FadeToBlack( true ) )
-			.Add( ResourceLoader.LoadPrefab(LOGINBONUS_BUNDLE, "UI_Parts_Login_Stamp", null), (object obj) => {
+			.Add( ResourceLoader.LoadPrefab(LOGINBONUS_BUNDLE, "UI_Parts_Login_Stamp", null, true), (object obj) => {
 				_loginStampPref = obj as GameObject;
 				return null;
 			})
