@@ -1,16 +1,21 @@
 // Stands in for the Unity engine: UnityEngine.AssetBundle. Its content is not read: each asset asked for is a
-// blank placeholder named after it (a TextAsset reads the data file of that name under Assets/Resources, if any).
+// blank placeholder named after it (a TextAsset reads the data file of that name under Assets/Resources, if any),
+// filled from the asset data file '<bundle>/<asset>.prefab' or '.asset' under Assets/Resources (Resources.BundleFolder).
 using System;
+using System.Collections.Generic;
 using System.IO;
 
 namespace UnityEngine
 {
 	public class AssetBundle : Object
 	{
+		string m_folder;
+		readonly Dictionary<string, Object> m_assets = new Dictionary<string, Object>();
+
 		// A bundle file that isn't there gives null, as in Unity.
 		public static AssetBundle LoadFromFile(string path)
 		{
-			return new AssetBundle { m_name = Path.GetFileName(path) };
+			return new AssetBundle { m_name = Path.GetFileName(path), m_folder = Resources.BundleFolder(path) };
 		}
 
 		public static AssetBundleCreateRequest LoadFromFileAsync(string path)
@@ -36,7 +41,13 @@ namespace UnityEngine
 		public Object LoadAsset(string name, Type type)
 		{
 			Object o = type == typeof(TextAsset) ? Resources.Load(name, type) : null;
-			return o ?? Resources.Blank(name, type);
+			if (o != null)
+				return o;
+			// The same asset each time, as a bundle gives it.
+			string key = name + "|" + type.FullName;
+			if (!m_assets.TryGetValue(key, out o) || !o)
+				o = m_assets[key] = Resources.Blank(name, type, m_folder != null ? m_folder + "/" + name : null);
+			return o;
 		}
 
 		public AssetBundleRequest LoadAssetAsync(string name)

@@ -1,5 +1,6 @@
 // Stands in for the Unity engine: UnityEngine.Resources. There are no assets: a data file shipped under
-// Assets/Resources/<path>.<ext> loads as a TextAsset, anything else as a blank placeholder named after the asset.
+// Assets/Resources/<path>.<ext> loads as a TextAsset, anything else as a blank placeholder named after the asset,
+// whose serialized fields a data file <path>.prefab or <path>.asset gives when there is one (AssetData).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -31,7 +32,7 @@ namespace UnityEngine
 			return s_folder;
 		}
 
-		// The data file for a resource path (any extension), or null.
+		// The data file for a resource path (any extension but those of the asset data), or null.
 		internal static string DataFile(string path)
 		{
 			string full = Path.Combine(Folder(), path);
@@ -40,21 +41,41 @@ namespace UnityEngine
 				return null;
 			foreach (string f in Directory.GetFiles(dir, Path.GetFileName(full) + ".*"))
 			{
-				if (!f.EndsWith(".meta"))
+				if (!f.EndsWith(".meta") && !f.EndsWith(".prefab") && !f.EndsWith(".asset"))
 					return f;
 			}
 			return null;
 		}
 
-		// A blank asset of the type, named after the asset: a placeholder prefab for GameObjects and components
-		// (with a RectTransform, as UI prefabs have).
-		internal static Object Blank(string name, Type type)
+		// The folder under Assets/Resources that holds the asset data of a bundle file: the longest tail of its path
+		// (without the extension) that is there, so that '<cache>/Resource/character/ch10001.assetbundle' reads
+		// 'character/ch10001/'; null when there is none.
+		internal static string BundleFolder(string bundlePath)
 		{
+			if (Folder().Length == 0 || string.IsNullOrEmpty(bundlePath))
+				return null;
+			string[] parts = Path.ChangeExtension(bundlePath, null).Replace('\\', '/').Split(new char[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
+			for (int i = 0; i < parts.Length; i++)
+			{
+				string tail = string.Join("/", parts, i, parts.Length - i);
+				if (Directory.Exists(Path.Combine(Folder(), tail)))
+					return tail;
+			}
+			return null;
+		}
+
+		// A blank asset of the type, named after the asset: a placeholder prefab for GameObjects and components
+		// (with a RectTransform, as UI prefabs have). The asset data file of the resource path, if any, fills it.
+		internal static Object Blank(string name, Type type, string path = null)
+		{
+			string data = path != null && Folder().Length > 0 ? Path.Combine(Folder(), path) : null;
 			if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
 			{
 				GameObject go = new GameObject(name, true);
 				go.m_placeholder = true;
 				RectTransform.Convert(go);
+				if (data != null && File.Exists(data + ".prefab"))
+					AssetData.FillPrefab(go, data + ".prefab");
 				if (PlayerLoop.PrefabLoaded != null)
 					PlayerLoop.PrefabLoaded(go);
 				return type == typeof(Object) || type == typeof(GameObject) ? go : (Object)go.GetComponent(type);
@@ -65,6 +86,8 @@ namespace UnityEngine
 			{
 				Object o = (Object)Activator.CreateInstance(type, true);
 				o.m_name = name;
+				if (data != null && File.Exists(data + ".asset"))
+					AssetData.FillAsset(o, data + ".asset");
 				return o;
 			}
 			catch (Exception)
@@ -95,7 +118,7 @@ namespace UnityEngine
 			else if (systemTypeInstance == typeof(TextAsset))
 				o = null;
 			else
-				o = Blank(Path.GetFileName(path), systemTypeInstance);
+				o = Blank(Path.GetFileName(path), systemTypeInstance, path);
 			return s_cache[key] = o;
 		}
 
