@@ -1,6 +1,7 @@
 // Stands in for the game's server: an HTTP server on 127.0.0.1 that answers POST /?api=NAME in the
 // protocol of Zenlavan/WebAPI/APIConnection.cs from one JSON file per API (data/NAME.json, the
-// result_data of a fixed player in decoded form), and serves the download files for GET by their path under
+// result_data of a fixed player in decoded form; StartQuest may have one per quest, data/StartQuest_MAP_PART_QUEST.json),
+// and serves the download files for GET by their path under
 // data/ (a pack's file list is made from the files of its folder).
 using System;
 using System.Collections.Generic;
@@ -175,6 +176,10 @@ public static class GameServer
 				_user["tutorialStep"] = form["tutorial_step"];
 				data = loadText( api );
 				saveUser();
+				break;
+			case "StartQuest":
+				// クエスト毎の応答 (StartQuest_map_part_quest.json) があればそれ、無ければ共通の応答
+				data = loadText( string.Format( "{0}_{1}_{2}_{3}", api, form["map_id"], form["part_id"], form["quest_id"] ) ) ?? loadText( api );
 				break;
 			case "PaymentGoogle":
 			case "PaymentApple":
