@@ -18,15 +18,25 @@ namespace Game.Tests
 			return HostRun.FirstStartToHome.Take(HostRun.FirstStartToHome.Length - 3).ToArray();
 		}
 
-		// O1: "No" to skipping the tutorial plays the tutorial story; its end leads to the tutorial battle.
+		// O1: "No" to skipping the tutorial plays its first story: each line types out and waits for a tap, a tap while
+		// typing shows the whole line, and the log lists the lines shown.
 		[Fact]
-		public void TutorialStoryPlaysToItsEndAndEntersBattle()
+		public void TutorialStoryShowsItsLinesOnTaps()
 		{
+			const string Adv = "UI_Canvas_ADV(Clone)/UI_Layout_ADV/";
 			string output = HostRun.Run(HostRun.NewRunFolder(), UpToTutorial().Concat(new[] {
 				"wait Root/Initialize", "wait " + Two + "UI_Parts_Btn_NO_Child", "press " + Two + "UI_Parts_Btn_NO_Child",
-				"wait Root/Adventure", "wait Root/Battle", "tree Root" }).ToArray());
-			Assert.DoesNotContain("not found", output);
-			Assert.Contains("Root\n  Battle", output.Replace("\r", ""));
+				"wait " + Adv + "Window/Btn_Send", "frames 100", "tree " + Adv + "Window/Window_Message",
+				"press " + Adv + "Raycast_Target", "frames 20", "tree " + Adv + "Window/Window_Message",
+				"press " + Adv + "Raycast_Target", "frames 2", "tree " + Adv + "Window/Window_Message",
+				"press " + Adv + "Window/Btn_Log", "tree Viewport/Content/Log" }).ToArray()).Replace("\r", "");
+			string[] shown = output.Split('\n').Where(l => l.Contains("Text_Message")).Select(l => l.Trim()).ToArray();
+			const string Line2 = "Text_Message [Text: I am ready. I will drive them back.]";
+			Assert.Equal(3, shown.Length);
+			Assert.Equal("Text_Message [Text: Wake up! Grunts are at the village gate.]", shown[0]);
+			Assert.True(shown[1].Length < Line2.Length - 1 && Line2.StartsWith(shown[1].TrimEnd(']')), shown[1]);
+			Assert.Equal(Line2, shown[2]);
+			Assert.Contains("Text [Text: Mentor：\\nWake up! Grunts are at the village gate.\\n\\nHero：\\nI am ready. I will drive them back.\\n\\n]", output);
 		}
 
 		// S11: the title's Transfer button with a uid and code creates an account, takes the other one over and shows
