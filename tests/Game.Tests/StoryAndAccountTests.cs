@@ -39,6 +39,32 @@ namespace Game.Tests
 			Assert.Contains("Text [Text: Mentor：\\nWake up! Grunts are at the village gate.\\n\\nHero：\\nI am ready. I will drive them back.\\n\\n]", output);
 		}
 
+		// O1/O3 and the tips: "No" to skipping plays the tutorial story, the tutorial battle (its tips shown), the next story,
+		// the boss battle (its tips pause it until closed), the last story and Home, the server keeping each step.
+		[Fact]
+		public void TutorialPathPlaysStoriesAndBattlesToHome()
+		{
+			const string Adv = "UI_Canvas_ADV(Clone)/UI_Layout_ADV/";
+			const string Tip = "UI/Common//UI_Layout_Window/Content/";	// the battle's tips window, named after its folder
+			string run = HostRun.NewRunFolder();
+			string output = HostRun.Run(run, UpToTutorial().Concat(new[] {
+				"wait Root/Initialize", "wait " + Two + "UI_Parts_Btn_NO_Child", "press " + Two + "UI_Parts_Btn_NO_Child",
+				"wait " + Adv + "Window/Btn_Send", "frames 100", "press " + Adv + "Raycast_Target", "frames 100", "press " + Adv + "Raycast_Target",
+				"press " + Adv + "Raycast_Target", "frames 150", "tree " + Adv + "Window/Window_Message", "press " + Adv + "Raycast_Target",
+				"wait Root/Battle", "wait " + Tip + "UI_Parts_Btn_Normal_Child", "tree " + Tip + "Text", "press " + Tip + "UI_Parts_Btn_Normal_Child", "frames 6000",
+				"wait " + Adv + "Window/Btn_Auto", "toggle " + Adv + "Window/Btn_Auto",
+				"wait Root/Battle", "wait " + Tip + "UI_Parts_Btn_Normal_Child", "tree " + Tip + "Text", "frames 600", "tree Root", "press " + Tip + "UI_Parts_Btn_Normal_Child", "frames 6000",
+				"wait " + Adv + "Window/Btn_Auto", "frames 100", "tree " + Adv + "Window/Window_Message", "toggle " + Adv + "Window/Btn_Auto",
+				"wait HomeCardRoot/HomeCardImg", "tree Root" }).ToArray()).Replace("\r", "");
+			Assert.Contains("Text_Message [Text: Remember what I taught you. Go!]", output);
+			Assert.Contains("Text [Text: Enemies are coming! Move with the pad and tap attack to fight.]", output);
+			Assert.Contains("Text [Text: A boss! Watch its life gauge at the top.]\nok\nRoot\n  Battle\n", output);
+			Assert.Contains("Text_Message [Text: You beat their leader. The village is safe.]", output);
+			Assert.Contains("ok\nRoot\n  Home\n", output);
+			Assert.DoesNotContain("TutorialDialogCtrl", output);
+			Assert.Contains("\"tutorialStep\":\"INGAME_CLEAR\"", File.ReadAllText(Path.Combine(run, "server-player.json")));
+		}
+
 		// S11: the title's Transfer button with a uid and code creates an account, takes the other one over and shows
 		// its uid on the title.
 		[Fact]
