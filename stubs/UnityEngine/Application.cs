@@ -1,4 +1,5 @@
-// Stands in for the Unity engine: UnityEngine.Application, a Windows player whose data paths lie under the run folder.
+// Stands in for the Unity engine: UnityEngine.Application, a Windows player whose data paths lie under the run folder; OpenURL prints the URL.
+using System;
 using System.IO;
 using UnityEngine.SceneManagement;
 
@@ -46,8 +47,10 @@ namespace UnityEngine
 			get { return Path.Combine(s_runFolder, "cache"); }
 		}
 
+		// There is no browser: the URL that would open is printed.
 		public static void OpenURL(string url)
 		{
+			Console.WriteLine("OpenURL: " + url);
 		}
 
 		public static void Quit()

@@ -71,7 +71,6 @@ namespace UnityEngine
 
 		// Hooks of the player loop's commands, overridden by the UI components.
 		internal virtual string Describe() { return null; }
-		internal virtual bool Press() { return false; }
 		internal virtual bool SetText(string text) { return false; }
 		internal virtual bool Flip() { return false; }
 	}

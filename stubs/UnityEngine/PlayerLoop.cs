@@ -1,10 +1,13 @@
 // Stands in for the Unity engine: the player loop, which the host runs frame by frame (fixed 1/30 s steps).
 // Run() reads commands between frames, one a line:
 //   tree [PATH]      prints the live hierarchy (or the part below PATH) with the values of its UI components
-//   press PATH       presses the Button at PATH
-//   hold PATH        long-presses the object at PATH (a touch held down for a second)
-//   set PATH TEXT    sets the text of the InputField at PATH and ends the edit
-//   toggle PATH      flips the Toggle at PATH
+//   press PATH       taps the object at PATH: the touch goes down, one frame runs, then up and click, and the frame that sees it up
+//   hold PATH        long-presses the object at PATH (the touch held down for 30 frames, a second)
+//   drag PATH DX DY [FRAMES]  touches the object at PATH and moves by DX,DY screen pixels over FRAMES frames (10), then lets go
+//                    (a touch is at the screen's centre; Input's mouse and EventSystem.RaycastAll see it, the object's handlers get it)
+//   back             the back key (Escape): down for one frame, then up
+//   set PATH TEXT    sets the text of the InputField at PATH and ends the edit (an exception in a listener is logged)
+//   toggle PATH      flips the Toggle at PATH (an exception in a listener is logged)
 //   frames N         runs N frames
 //   wait PATH [S]    runs frames in real time until an active object stands at PATH (at most S seconds, 60 by default)
 //   quit             ends the loop
@@ -13,6 +16,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Threading;
 using UnityEngine.SceneManagement;
@@ -115,6 +119,7 @@ namespace UnityEngine
 			Resources.s_cache.Clear();
 			SceneManager.Clear();
 			Time.Clear();
+			Input.Clear();
 			QuitRequested = false;
 		}
 
@@ -275,6 +280,29 @@ namespace UnityEngine
 				}
 				return;
 			case "press":
+			case "hold":
+			case "drag":
+				int frames = w[0] == "press" ? 1 : 30;
+				Vector2 move = Vector2.zero;
+				if (w[0] == "drag" && (w.Length < 3 || !Move(w[2], out move, out frames)))
+					break;
+				if (go == null)
+					output.WriteLine("not found: " + (w.Length > 1 ? w[1] : ""));
+				else if (!go.activeInHierarchy)
+					output.WriteLine("nothing to " + w[0] + " at " + w[1]);
+				// An object that takes no pointer event may still be read by the screen's Update (Input, a raycast).
+				else if (!EventSystems.EventSystem.Touch(go, frames, move))
+					output.WriteLine("touched, no pointer handler at " + w[1]);
+				else
+					output.WriteLine("ok");
+				return;
+			case "back":
+				Input.Key(KeyCode.Escape, true);
+				RunFrames(1);
+				Input.Key(KeyCode.Escape, false);
+				RunFrames(1);
+				output.WriteLine("ok");
+				return;
 			case "set":
 			case "toggle":
 				if (go == null)
@@ -284,22 +312,24 @@ namespace UnityEngine
 				}
 				foreach (Component c in go.m_components.ToArray())
 				{
-					if (w[0] == "press" ? c.Press() : w[0] == "set" ? c.SetText(w.Length > 2 ? w[2] : "") : c.Flip())
+					bool done;
+					// An exception in a listener is logged, as Unity does for a UI event.
+					try
+					{
+						done = w[0] == "set" ? c.SetText(w.Length > 2 ? w[2] : "") : c.Flip();
+					}
+					catch (Exception e)
+					{
+						Debug.LogException(e);
+						done = true;
+					}
+					if (done)
 					{
 						output.WriteLine("ok");
 						return;
 					}
 				}
-				// A script that takes pointer events itself (no Button) gets the tap.
-				if (w[0] == "press" && EventSystems.EventSystem.Tap(go))
-				{
-					output.WriteLine("ok");
-					return;
-				}
 				output.WriteLine("nothing to " + w[0] + " at " + w[1]);
-				return;
-			case "hold":
-				output.WriteLine(go != null && EventSystems.EventSystem.Tap(go, 30) ? "ok" : "nothing to hold at " + (w.Length > 1 ? w[1] : ""));
 				return;
 			case "frames":
 				if (w.Length > 1 && int.TryParse(w[1], out n))
@@ -328,7 +358,22 @@ namespace UnityEngine
 				QuitRequested = true;
 				return;
 			}
-			output.WriteLine("commands: tree [PATH], press PATH, hold PATH, set PATH TEXT, toggle PATH, frames N, wait PATH [S], quit");
+			output.WriteLine("commands: tree [PATH], press PATH, hold PATH, drag PATH DX DY [FRAMES], back, set PATH TEXT, toggle PATH, frames N, wait PATH [S], quit");
+		}
+
+		// The 'DX DY [FRAMES]' of a drag, moving over FRAMES frames (10 by default) after the frame in which it goes down.
+		static bool Move(string words, out Vector2 move, out int frames)
+		{
+			string[] m = words.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+			float x = 0f, y = 0f;
+			frames = 10;
+			move = Vector2.zero;
+			if (m.Length < 2 || !float.TryParse(m[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x) || !float.TryParse(m[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y)
+				|| m.Length > 2 && (!int.TryParse(m[2], out frames) || frames < 1))
+				return false;
+			move = new Vector2(x, y);
+			frames++;
+			return true;
 		}
 
 		static string PathOf(GameObject go)

@@ -63,5 +63,17 @@ namespace Game.Tests
 			string[] notFound = output.Replace("\r", "").Split('\n').Where(l => l.StartsWith("not found")).ToArray();
 			Assert.Equal(new[] { "not found: UI_Canvas_Webview_PopUP_Child(Clone)" }, notFound);
 		}
+
+		// M4: a tap on Home's banner spans a frame: the banner's swipe reads the touch going down (Input) on the banner (a
+		// raycast) and its going up, and opens the banner's news web view.
+		[Fact]
+		public void BannerTapOpensNewsView()
+		{
+			string output = HostRun.Run(HostRun.NewRunFolder(), HostRun.FirstStartToHome.Concat(new[] {
+				"wait UI_Layout_Home/Banner/Alpha/0", "tree UI_Canvas_Webview_PopUP_Child(Clone)", "press UI_Layout_Home/Banner/Alpha/0",
+				"wait " + News + " 10" }).ToArray());
+			string[] notFound = output.Replace("\r", "").Split('\n').Where(l => l.StartsWith("not found")).ToArray();
+			Assert.Equal(new[] { "not found: UI_Canvas_Webview_PopUP_Child(Clone)" }, notFound);
+		}
 	}
 }

@@ -42,10 +42,5 @@ namespace UnityEngine.EventSystems
 			}
 			return any;
 		}
-
-		internal override bool Press()
-		{
-			return EventSystem.Tap(gameObject);
-		}
 	}
 }

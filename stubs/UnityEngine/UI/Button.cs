@@ -18,12 +18,6 @@ namespace UnityEngine.UI
 				onClick.Invoke();
 		}
 
-		// A tap, which the object's other handlers get too.
-		internal override bool Press()
-		{
-			return IsActive() && IsInteractable() && EventSystem.Tap(gameObject);
-		}
-
 		internal override string Describe()
 		{
 			return IsInteractable() ? "" : "not interactable";

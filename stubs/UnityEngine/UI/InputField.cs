@@ -1,4 +1,4 @@
-// Stands in for the Unity engine: UnityEngine.UI.InputField; typed text arrives through SetText.
+// Stands in for the Unity engine: UnityEngine.UI.InputField; typed text arrives through SetText and shows in its Text child.
 using UnityEngine.Events;
 
 namespace UnityEngine.UI
@@ -11,13 +11,23 @@ namespace UnityEngine.UI
 
 		string m_Text = "";
 		[System.NonSerialized] bool m_AllowInput;
+		Text m_TextComponent;
 
 		public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
 
 		public string text
 		{
 			get { return m_Text; }
-			set { m_Text = value ?? ""; }
+			set
+			{
+				m_Text = value ?? "";
+				// Shown in the text component: the 'Text' child of Unity's default field, which a blank placeholder grows.
+				Transform t = m_TextComponent == null ? transform.Find("Text") : null;
+				if (t != null)
+					m_TextComponent = t.GetComponent<Text>();
+				if (m_TextComponent != null)
+					m_TextComponent.text = m_Text;
+			}
 		}
 
 		public void ActivateInputField()
