@@ -7,10 +7,14 @@ namespace Host
 {
 	public static class BootScene
 	{
+		// The server stand-in's port of the last boot scene, made again on a reboot.
+		public static int Port { get; private set; }
+
 		// Makes the Settings object (its environment pointing at the server stand-in), UIRootMain with a Canvas,
 		// and the object carrying App.Bootstrap. A class that isn't in the build yet is left out.
 		public static void Make(int port)
 		{
+			Port = port;
 			Assembly game = Assembly.Load("Assembly-CSharp");
 			string url = "http://127.0.0.1:" + port;
 			Type settingType = game.GetType("Settings.SettingObject");

@@ -15,7 +15,7 @@ namespace Host
 			switch (scene.name)
 			{
 			case "Boot":	// AppInterface.Reboot loads the first scene again
-				BootScene.Make(GameServer.Port);
+				BootScene.Make(BootScene.Port);
 				break;
 			case "Home":
 				Add(root, "QuestGO", game.GetType("App.Scene.QuestGO"));

@@ -178,12 +178,6 @@ namespace Zenlavan
 
 		#region In-app purchase
 
-		/// <summary>
-		/// Test hook only: a test may set it to answer a product id with an order id, which is then
-		/// the receipt and its transaction id (null fails). Unset, every purchase fails.
-		/// </summary>
-		public static Func<string, string> TestPurchaseHook;
-
 		static readonly List<PaymentReceiptData> _receipts = new List<PaymentReceiptData>();
 		static readonly List<string> _errorProducts = new List<string>();
 		static bool _lastError;
@@ -213,19 +207,11 @@ namespace Zenlavan
 			return false;
 		}
 
-		// The purchase ends at once: with the test hook's order id as receipt, else as an error
+		// No store takes the payment: the purchase ends at once as an error
 		public static bool RequestProductData( string productId )
 		{
-			string orderId = TestPurchaseHook != null ? TestPurchaseHook( productId ) : null;
-			if( orderId == null )
-			{
-				_errorProducts.Add( productId );
-				_lastError = true;
-			}
-			else
-			{
-				_receipts.Add( new PaymentReceiptData( orderId, orderId ) );
-			}
+			_errorProducts.Add( productId );
+			_lastError = true;
 			return true;
 		}
 

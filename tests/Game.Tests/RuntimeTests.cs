@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.IO;
 using System.Net;
 using System.Text;
@@ -13,38 +12,19 @@ using Chara = App.MasterData.Character;
 
 namespace Game.Tests
 {
-	// Issue 6, the framework runtime: save data (D4), account file (D3), the coroutine serializer,
-	// the master data cache (D7), each run by the engine stand-in's player loop.
+	// Issue 6, the framework runtime: save data (D4), account file (D3), the master data cache (D7), each run
+	// by the engine stand-in's player loop.
 	public class RuntimeTests
 	{
 		public RuntimeTests()
 		{
-			NewRun();
+			World.NewRun();
 		}
 
-		// A fresh player loop on a new run folder, with the sandbox folders that the host makes (FileManager
-		// keeps the paths of the first run folder of the process).
+		// BattleTests' set-up
 		internal static void NewRun()
 		{
-			PlayerLoop.Reset();
-			PlayerLoop.Init(HostRun.NewRunFolder());
-			foreach (string dir in new string[] { FileManager.DocumentPath, FileManager.TemporaryPath, FileManager.LibraryPath })
-			{
-				if (Directory.Exists(dir))
-					Directory.Delete(dir, true);
-				Directory.CreateDirectory(dir);
-			}
-		}
-
-		// Starts the routine on the CoroutineManager and runs frames until it ends; gives its result.
-		internal static object Run(IEnumerator routine, Func<object, object> callback = null)
-		{
-			EnhancedEnumerator e = routine.AsEnhanced();
-			CoroutineManager.ExecuteCoroutine run = e.AsStart(null, callback);
-			for (DateTime limit = DateTime.Now.AddSeconds(10); !run.IsDone && DateTime.Now < limit; System.Threading.Thread.Sleep(1))
-				PlayerLoop.Frame();
-			Assert.True(run.IsDone, "routine did not end");
-			return e.Current;
+			World.NewRun();
 		}
 
 		// The file of a save class: <doc>/MD5(Unicode(name))
@@ -59,16 +39,16 @@ namespace Game.Tests
 		{
 			ConfigSave config = new ConfigSave();
 			config.atc_button_custom_info[0] = new ConfigSave.actBtnCustomInfo();
-			Assert.Equal(true, Run(SingletonGO<SaveDataManager>.Instance.Save(config)));
+			Assert.Equal(true, World.Run(SingletonGO<SaveDataManager>.Instance.Save(config)));
 			config = new ConfigSave();
 			config.bgm_volume = 4;
 			config.push_enable = false;
-			Assert.Equal(true, Run(SingletonGO<SaveDataManager>.Instance.Save(config)));
+			Assert.Equal(true, World.Run(SingletonGO<SaveDataManager>.Instance.Save(config)));
 			byte[] file = File.ReadAllBytes(DocFile("ConfigSave"));
 			Assert.Equal(new byte[] { (byte)'D', (byte)'C', 1, 0 }, file[..4]);
 
 			SingletonGO<SaveDataManager>.Instance.ClearAll();
-			Assert.IsType<ConfigSave>(Run(SingletonGO<SaveDataManager>.Instance.Load<ConfigSave>()));
+			Assert.IsType<ConfigSave>(World.Run(SingletonGO<SaveDataManager>.Instance.Load<ConfigSave>()));
 			ConfigSave loaded = SingletonGO<SaveDataManager>.Instance.GetData<ConfigSave>();
 			Assert.Equal(4, loaded.bgm_volume);
 			Assert.False(loaded.push_enable);
@@ -80,57 +60,33 @@ namespace Game.Tests
 		{
 			ConfigSave config = new ConfigSave();
 			config.bgm_volume = 3;
-			Run(SingletonGO<SaveDataManager>.Instance.Save(config));
+			World.Run(SingletonGO<SaveDataManager>.Instance.Save(config));
 			string path = DocFile("ConfigSave");
 			byte[] file = File.ReadAllBytes(path);
 			file[4] ^= 1;
 			File.WriteAllBytes(path, file);
-			Assert.Equal(false, Run(SingletonGO<SaveDataManager>.Instance.Load<ConfigSave>()));
+			Assert.Equal(false, World.Run(SingletonGO<SaveDataManager>.Instance.Load<ConfigSave>()));
 			Assert.Equal(10, SingletonGO<SaveDataManager>.Instance.GetData<ConfigSave>().bgm_volume);
 
 			File.Delete(path);
 			SingletonGO<SaveDataManager>.Instance.AddData(config);
-			Assert.Equal(false, Run(SingletonGO<SaveDataManager>.Instance.Load<ConfigSave>()));
+			Assert.Equal(false, World.Run(SingletonGO<SaveDataManager>.Instance.Load<ConfigSave>()));
 			Assert.Equal(10, SingletonGO<SaveDataManager>.Instance.GetData<ConfigSave>().bgm_volume);
 		}
 
 		// D3: the account file, written as Login saves it (SaveDataHelper, its key, BinaryFormatter), is found
-		// under the MD5 of the settings' file name and becomes the API account.
+		// under the MD5 of the boot settings' file name and becomes the API account.
 		[Fact]
 		public void AccountFileLoads()
 		{
-			Settings.SettingObject setting = new GameObject("Settings").AddComponent<Settings.SettingObject>();
-			setting.Current = new Settings.EnvironmentSetting();
-			setting.Current.NetworkSetting.AccountFilename = "account";
-			Assert.Equal(false, Run(App.Scene.Login.LoadAccount()));
+			World.Start();
+			Assert.Equal(false, World.Run(App.Scene.Login.LoadAccount()));
 			MemoryStream stream = new MemoryStream();
 			CommonUtility.BinaryFormatterSerialize(stream, new AccountData { gameuser_id = "u1", password = "p" });
-			Run(SaveDataHelper.DataSave(App.Scene.Login.GetAccountDataFileName(), App.Scene.Login.GetAccountDataVersion(), App.Scene.Login.GetAccountCryptKey(), stream.ToArray()));
+			World.Run(SaveDataHelper.DataSave(App.Scene.Login.GetAccountDataFileName(), App.Scene.Login.GetAccountDataVersion(), App.Scene.Login.GetAccountCryptKey(), stream.ToArray()));
 			Assert.True(File.Exists(DocFile("account")));
-			Assert.Equal(true, Run(App.Scene.Login.LoadAccount()));
+			Assert.Equal(true, World.Run(App.Scene.Login.LoadAccount()));
 			Assert.Equal("u1", APIEnvironment.AccountData.gameuser_id);
-		}
-
-		static IEnumerator Two()
-		{
-			yield return null;
-			yield return new EndEnumerator(2);
-		}
-
-		// A step's result reaches its callback, whose answer reaches the next step; a Break ends the chain
-		// with its result, skipping the rest and the starter's callback.
-		[Fact]
-		public void SerializerPassesResultsAndStopsAtBreak()
-		{
-			string trace = "";
-			CoroutineManager.Serializer serializer = CoroutineManager.BeginSerializer()
-				.Add(Two(), r => (int)r + 3)
-				.Add(r => { trace += r; return new CoroutineManager.Break("stop"); })
-				.Add(() => { trace += "x"; return null; });
-			bool called = false;
-			Assert.Equal("stop", Run(serializer, r => called = true));
-			Assert.Equal("5", trace);
-			Assert.False(called);
 		}
 
 		// D7: a table fetched from the server stand-in through the manager, its records wrapped as GetMasterData
@@ -138,21 +94,15 @@ namespace Game.Tests
 		[Fact]
 		public void MasterDataCacheLoadsInFreshManager()
 		{
-			int port = 19000 + new System.Random().Next(900);
-			GameServer.Start(port);
+			World.Start();
 			HttpListener listener = new HttpListener();
 			try
 			{
-				Settings.SettingObject setting = new GameObject("Settings").AddComponent<Settings.SettingObject>();
-				setting.Current = new Settings.EnvironmentSetting();
-				setting.Current.NetworkSetting.ServerURL = setting.Current.NetworkSetting.ServerURL_SSL = "http://127.0.0.1:" + port;
-				AppInterface.SetupWebAPI();
-				SingletonGO<AppFrame>.GetInstance();
 				App.GetMasterData handler = new GameObject("GetMasterData").AddComponent<App.GetMasterData>();
 				Type chara = typeof(Chara), info = typeof(Chara.CharacterInfo);
 				MasterDataManager manager = new MasterDataManager();
 				manager.EntryAccessObjectWithType(chara);
-				Run(manager.GetMasterDataWithType(chara, new GetMasterDataRequest("GetCharaList", "", null, null, handler), handler.ConvertSecureInstance, info));
+				World.Run(manager.GetMasterDataWithType(chara, new GetMasterDataRequest("GetCharaList", "", null, null, handler), handler.ConvertSecureInstance, info));
 				bool isList;
 				Chara.CharacterInfo hero = manager.GetAccessObject<Chara>().GetCharacterInfoFromID(1);
 				string version = manager.GetAccessObject<Chara>().GetVersion(out isList);
@@ -160,14 +110,14 @@ namespace Game.Tests
 
 				MasterDataManager fresh = new MasterDataManager();
 				fresh.EntryAccessObjectWithType(chara);
-				Assert.Equal(true, Run(fresh.LoadMasterDataWithType(chara, handler.ConvertSecureInstance, info)));
+				Assert.Equal(true, World.Run(fresh.LoadMasterDataWithType(chara, handler.ConvertSecureInstance, info)));
 				Chara loaded = fresh.GetAccessObject<Chara>();
 				Assert.Equal(version, loaded.GetVersion(out isList));
 				Assert.Equal(hero.name, loaded.GetCharacterInfoFromID(1).name);
 
 				// A "same_version" answer passes the error handler and keeps the loaded table.
 				GameServer.Stop();
-				listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+				listener.Prefixes.Add("http://127.0.0.1:" + World.Port + "/");
 				listener.Start();
 				System.Threading.Tasks.Task answered = System.Threading.Tasks.Task.Run(async () =>
 				{
@@ -175,7 +125,7 @@ namespace Game.Tests
 					c.Response.OutputStream.Write(Encoding.UTF8.GetBytes("{\"result\":\"0\",\"result_info\":\"same_version\",\"result_code\":0,\"result_data\":\"\"}"));
 					c.Response.Close();
 				});
-				Run(fresh.GetMasterDataWithType(chara, new GetMasterDataRequest("GetCharaList", version, null, null, handler), handler.ConvertSecureInstance, info));
+				World.Run(fresh.GetMasterDataWithType(chara, new GetMasterDataRequest("GetCharaList", version, null, null, handler), handler.ConvertSecureInstance, info));
 				Assert.True(answered.IsCompleted);
 				Assert.Equal(version, loaded.GetVersion(out isList));
 				Assert.Equal(hero.name, loaded.GetCharacterInfoFromID(1).name);

@@ -12,32 +12,25 @@ namespace Game.Tests
 	// stand-in's player loop.
 	public class SceneTests
 	{
-		public SceneTests()
-		{
-			RuntimeTests.NewRun();
-		}
-
-		// UIRootMain registered as Boot registers it, and the window prefab as Boot keeps it.
-		static void BootUI()
-		{
-			GameObject canvas = new GameObject("Canvas");
-			canvas.AddComponent<Canvas>();
-			canvas.transform.SetParent(new GameObject("UIRootMain").transform, false);
-			SingletonGO<UIManager>.Instance.AddRootObject(canvas.transform.parent.gameObject, canvas.transform);
-			SingletonGO<ShareBundleManager>.Instance.AddData(RuntimeTests.Run(ResourceLoader.LoadPrefabFromResources("UI/Common/", "UI_Canvas_Window_PopUP")) as GameObject);
-		}
-
+		// Waits for an active object at path, then presses it, as a player does.
 		static void Press(string path)
 		{
+			World.Until(() => Command("wait " + path + " 0") == "ok");
+			Assert.Equal("ok", Command("press " + path));
+		}
+
+		static string Command(string line)
+		{
 			StringWriter output = new StringWriter();
-			PlayerLoop.Command("press " + path, output);
-			Assert.Equal("ok", output.ToString().Trim());
+			PlayerLoop.Command(line, output);
+			return output.ToString().Trim();
 		}
 
 		// A sub-scene's Exit(EntrySceneController<X>) makes Root enter X (NextBattle without its param goes Home).
 		[Fact]
 		public void ExitWithControllerEntersNextScene()
 		{
+			World.NewRun();
 			SceneManager.Instance.EntryBootScene<Root, NextBattle>();
 			PlayerLoop.RunFrames(1);
 			Assert.NotNull(SceneManager.Instance.RootScene.GetSubScene<Home>());
@@ -45,26 +38,26 @@ namespace Game.Tests
 			Assert.False(PlayerLoop.QuitRequested);
 		}
 
-		// CheckPushNotification under Root: its CommonWindow's left button reaches the No action, which
-		// saves push off; the scene's Exit() with no controller then quits the app.
+		// The title's push question (CheckPushNotification): its CommonWindow's left button reaches the No action,
+		// which saves push off, and the scene's Exit() gives the title back, which goes on to the name.
 		[Fact]
-		public void PushChoiceSavesAndNullExitQuits()
+		public void PushChoiceNoSavesPushOff()
 		{
-			BootUI();
-			SceneManager.Instance.EntryBootScene<Root, CheckPushNotification>();
-			PlayerLoop.RunFrames(5);
-			Press("Btn_Two/UI_Parts_Btn_NO_Child");
-			PlayerLoop.RunFrames(30);
-			Assert.True(PlayerLoop.QuitRequested);
+			World.Start();
+			Press("UI_Canvas_Title(Clone)/Start");
+			Press("UI_Canvas_Contract_PopUP(Clone)/UI_Parts_Btn_OK_Child");
+			Press("UI_Canvas_Window_PopUP(Clone)/UI_Layout_Window/Content/Btn_Set/Btn_Two/UI_Parts_Btn_NO_Child");
+			World.Until(() => Command("wait UI_Canvas_Name_PopUP(Clone)/InputField 0") == "ok");
 			Assert.False(SingletonGO<ConfigManager>.Instance.Cache.push_enable);
 			Assert.False(SingletonGO<SaveDataManager>.Instance.GetData<ConfigSave>().push_enable);
 		}
 
-		// LocalDialogCtrl: a button press reaches the caller with Action and the button; its filter drops Closed.
+		// LocalDialogCtrl, on the window prefab that Boot keeps: a button press reaches the caller with Action and the
+		// button; its filter drops Closed.
 		[Fact]
 		public void DialogButtonReachesCallbackAndFilterDropsClosed()
 		{
-			BootUI();
+			World.Start();
 			LocalDialogCtrl dialog = LocalDialogCtrl.GetInstance(SingletonGO<ShareBundleManager>.Instance.GetDataPrefab("UI_Canvas_Window_PopUP"));
 			dialog.OpenOneButton("", "message", "OK");
 			List<string> calls = new List<string>();

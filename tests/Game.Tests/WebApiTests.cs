@@ -1,38 +1,24 @@
 using System;
-using System.IO;
 using System.Net;
 using System.Text;
-using System.Threading;
 using System.Threading.Tasks;
-using App;
-using App.MasterData;
 using App.WebAPI;
 using Settings;
-using UnityEngine;
 using Xunit;
 using Zenlavan;
 using Zenlavan.WebAPI;
-using Zenlavan.WebAPI.Request;
 
 namespace Game.Tests
 {
-	// W1-W3: API calls through APIAccessBase/API_Base and APIConnection to the server stand-in, with
-	// AppFrame pumping APICallInterface as in the program.
+	// W1-W2: API calls through APIAccessBase/API_Base and APIConnection to the server stand-in, with
+	// AppFrame pumping APICallInterface as in the program (W3, encoded master data: RuntimeTests).
 	public class WebApiTests : IDisposable
 	{
-		const int Port = 18300;
-
 		public WebApiTests()
 		{
-			PlayerLoop.Reset();
-			PlayerLoop.Init(Directory.CreateTempSubdirectory("webapi-").FullName);
-			GameServer.Start(Port);
-			SettingObject setting = new GameObject("Settings").AddComponent<SettingObject>();
-			setting.Current = new EnvironmentSetting();
-			SetServer("http://127.0.0.1:" + Port);
-			AppInterface.SetupWebAPI();
+			World.Start();
+			// The API pipeline as Boot sets it up, without the error windows of the handler that EndPoint adds
 			APICallInterface.Initialize();
-			SingletonGO<AppFrame>.GetInstance();
 		}
 
 		public void Dispose()
@@ -46,17 +32,6 @@ namespace Game.Tests
 			SettingObject.GetInstance().Current.NetworkSetting.ServerURL_SSL = url;
 		}
 
-		// Runs frames in real time until done (the reply arrives on another thread).
-		static void Pump(Func<bool> done)
-		{
-			for (int i = 0; i < 500 && !done(); i++)
-			{
-				PlayerLoop.Frame();
-				Thread.Sleep(10);
-			}
-			Assert.True(done());
-		}
-
 		[Fact]
 		public void CallReachesServerAndDecodedAnswerReachesCallback()
 		{
@@ -64,7 +39,7 @@ namespace Game.Tests
 			string info = null;
 			API_GetMaterialUserData api = new API_GetMaterialUserData((i, c, d) => { info = i; data = d; });
 			api.Call();
-			Pump(() => api.IsCompleted);
+			World.Until(() => api.IsCompleted);
 			Assert.Equal("", info);
 			Assert.Equal(1, data.dataList[0].materialId);
 			Assert.Equal(5, data.dataList[0].num);
@@ -78,7 +53,7 @@ namespace Game.Tests
 		{
 			string body = null;
 			HttpListener listener = new HttpListener();
-			listener.Prefixes.Add("http://127.0.0.1:" + (Port + 1) + "/");
+			listener.Prefixes.Add("http://127.0.0.1:" + (World.Port + 1) + "/");
 			listener.Start();
 			Task.Run(async () =>
 			{
@@ -90,7 +65,7 @@ namespace Game.Tests
 					c.Response.Close();
 				}
 			});
-			SetServer("http://127.0.0.1:" + (Port + 1));
+			SetServer("http://127.0.0.1:" + (World.Port + 1));
 			try
 			{
 				foreach (string[] t in new string[][] {
@@ -103,7 +78,7 @@ namespace Game.Tests
 					API_CheckNickname api = new API_CheckNickname((i, c, d) => error = "completed", (i, c) => { error = i + " " + c; return null; }, null);
 					api.SetNickname("Name");
 					EnhancedEnumerator e = api.CallCoroutine(true);
-					Pump(() => !e.MoveNext());
+					World.Until(() => !e.MoveNext());
 					Assert.Equal(t[1] + " " + t[2], error);
 				}
 			}
@@ -111,26 +86,13 @@ namespace Game.Tests
 			{
 				listener.Close();
 			}
-			SetServer("http://127.0.0.1:" + (Port + 2));
+			SetServer("http://127.0.0.1:" + (World.Port + 2));
 			bool called = false;
 			API_CheckNickname down = new API_CheckNickname((i, c, d) => called = true, (i, c) => { called = true; return null; }, null);
 			EnhancedEnumerator w = down.CallCoroutine();
-			Pump(() => !w.MoveNext());
+			World.Until(() => !w.MoveNext());
 			Assert.Equal("network_error", (w.Current as APIResponse).result_info);
 			Assert.False(called);
-		}
-
-		// W3: the master data that the server encodes (key "version dataSize") decoded by the client.
-		[Fact]
-		public void EncodedMasterDataIsDecoded()
-		{
-			MasterDataManager manager = Singleton<MasterDataManager>.GetInstance();
-			manager.EntryAccessObjectWithType(typeof(MasterMaterial));
-			manager.ClearMasterData(typeof(MasterMaterial).FullName);
-			EnhancedEnumerator e = manager.GetMasterDataWithType(typeof(MasterMaterial), new GetMasterDataRequest("GetMaterialList", null), null, null);
-			Pump(() => !e.MoveNext());
-			MasterMaterial master = (MasterMaterial)manager.GetAccessObjectWithType(typeof(MasterMaterial));
-			Assert.Equal("Crystal", master.GetMaterialInfoFromID(1).name);
 		}
 	}
 }
