@@ -11,7 +11,7 @@ namespace Game.Tests
 		const string StoryOK = "UI_Layout_Quest_Story/Btn_Decision";
 		const string FriendOK = "UI_Canvas_Quest_Friend(Clone)/UI_Layout_Quest_PartySelect/Btn_Decision";
 		const string PartyOK = "UI_Canvas_Quest_PartySelect(Clone)/UI_Layout_Quest_PartySelect/Btn_Decision";
-		const string Auto = "UI_Canvas_ADV(Clone)/UI_Layout_ADV/Window/Btn_Auto";
+		const string Auto = "UI_Layout_ADV/Window/Btn_Auto";
 
 		// Home's Quest button, the story chapter, its first stage and the decision button of each screen up to the
 		// party, followed by the given commands.

@@ -23,7 +23,7 @@ namespace Game.Tests
 		[Fact]
 		public void TutorialStoryShowsItsLinesOnTaps()
 		{
-			const string Adv = "UI_Canvas_ADV(Clone)/UI_Layout_ADV/";
+			const string Adv = "UI_Layout_ADV/";
 			string output = HostRun.Run(HostRun.NewRunFolder(), UpToTutorial().Concat(new[] {
 				"wait Root/Initialize", "wait " + Two + "UI_Parts_Btn_NO_Child", "press " + Two + "UI_Parts_Btn_NO_Child",
 				"wait " + Adv + "Window/Btn_Send", "frames 100", "tree " + Adv + "Window/Window_Message",
@@ -44,7 +44,7 @@ namespace Game.Tests
 		[Fact]
 		public void TutorialPathPlaysStoriesAndBattlesToHome()
 		{
-			const string Adv = "UI_Canvas_ADV(Clone)/UI_Layout_ADV/";
+			const string Adv = "UI_Layout_ADV/";
 			const string Tip = "UI/Common//UI_Layout_Window/Content/";	// the battle's tips window, named after its folder
 			string run = HostRun.NewRunFolder();
 			string output = HostRun.Run(run, UpToTutorial().Concat(new[] {
