@@ -22,8 +22,9 @@ namespace Host
 				break;
 			case "action":
 				root.transform.Find("System(シングルン配置必須)/GameCamera").gameObject.tag = "MainCamera";
-				Add(root, "System(シングルン配置必須)", game.GetType("ActionSystem"));
+				// The pad takes this frame's taps before the battle UI clears them and sets the held buttons
 				Add(root, "pad", game.GetType("PadCore"));
+				Add(root, "System(シングルン配置必須)", game.GetType("ActionSystem"));
 				break;
 			case "Adventure":
 				root.transform.Find("AdvUIRootMain");

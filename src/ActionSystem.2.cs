@@ -32,6 +32,7 @@ public partial class ActionSystem
 		DamageObjs = mStage.GetComponentsInChildren<GimmickDamageObject>();
 		PathPoints = mStage.GetComponentInChildren<PathPoints>();
 		GetComponent<AppSystem>();
+		GetComponent<PauseBase>();
 		GetComponent<UISystem>();
 		GetComponent<AudioSystem>();
 		GetComponent<CharacterSystem>();

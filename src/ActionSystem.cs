@@ -89,8 +89,9 @@ public partial class ActionSystem : App.LocalSystem<ActionSystem>
 	public SkillCutinPlayer mSkillCutinPlayer = new SkillCutinPlayer();
 	public ActionCounter playerActionCounter = new ActionCounter();
 
-	public float mMoveLimit = -10.0f;		// これより下に落ちたら落下死
-	public Vector3 mDeadPos = new Vector3(0.0f, -10.0f, 0.0f);
+	// 床の当たりが無いときの床の高さ(生存・倒れた後)。キャラは高さ0の平面に配置される
+	public float mMoveLimit = 0.0f;
+	public Vector3 mDeadPos = Vector3.zero;
 	public float mAdjustSwipeRadian = 45.0f;
 	public float mPushStrength = 1.0f;
 	public float mDamageUIOffset = 50.0f;

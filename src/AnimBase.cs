@@ -1844,22 +1844,14 @@ public class AnimBase: MonoBehaviour
 
         NUM,
 
-        // 範囲の境界と共通モーションの別名
-        STAND = IDLE,
-        NEUTRAL = IDLE,
-        CMN_NOACT = IDLE,
-        CMN_ESCAPE = ESCAPE,
+        // 範囲の境界と共通モーションの別名(アニメのクラスを持つ番号は別名を持たない: "Anim"+名前でクラスを作る)
         JUMP_STAND = JUMP,
         DAMAGE_FIRST = DAMAGE_CATEGORY_START,
-        DAMAGE_DMIN = DOWN_CMN_AOMUKE,
         DOWN_FRONT = DAMAGE_CATEGORY_END,
-        RUSHTIME = DAMAGE_CMN_RUSHTIME,
-        CMN_FAINT = DAMAGE_CMN_STUN,
         THROWESC_CMN_TAKEON = THROWESC,
         THROWESC_CMN_TAKEONAIR = THROWESC_AIR,
         ATTACK_MIN = ATTACK_CATEGORY_START,
         ATKPARRY_MAX = ATTACK_CATEGORY_END,
-        ATK_MIN = ATK_00,
         ATK_MAX = SKILL_CATEGORY_END,
         DEMO = PRODUCTION_CATEGORY_START,
         THROW_MIN = THROW_CATEGORY_START,

@@ -4,7 +4,7 @@ public class AnmDefine
 	public const uint ETCF_MATSRCATK = 0x04000000u;
 	public class eAnimF
 	{
-		public const uint WIN = 0x00000001u;
+		public const uint WIN = 0x00000080u;	// 立ち(ChrDefine.ANMF.STAND 0x1)とは別のビット
 		public const uint AVOID = 0x00000002u;
 		public const uint AIR = 0x00000004u;
 		public const uint JUMP = ChrDefine.ANMF.JUMP;

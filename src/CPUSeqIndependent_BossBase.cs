@@ -474,7 +474,7 @@ public class CPUSeqIndependent_BossBase : CPUSeqIndependent
 					{
 						mPhaseStep++;
 					}
-					else if (mCharCore.mCurrentAnim.getAnimNo() == AnimBase.eANIMNO.STAND &&
+					else if (mCharCore.mCurrentAnim.getAnimNo() == AnimBase.eANIMNO.IDLE &&
 								mCharCore.mCurrentAnim.isEnd() == true)
 					{
 						// 一つ戻して、Start状態に戻す

@@ -477,7 +477,9 @@ public partial class CharacterCore : MonoBehaviour
 	}
 
 	public void SET_ACTION_ANMF( uint flags = 0 ){
-
+		// 攻撃アクションの開始: 終わる(CHRATK_ENDANM)まで待機・移動に変わらない
+		Utility.setFLAG( ref mAnmF, ChrDefine.ANMF.ATTACK | flags );
+		Utility.orFLAG( ref mPrgF, AnmDefine.eProcess.ATKMODE );
 	}
 
 	//---------------
@@ -1011,6 +1013,7 @@ public partial class CharacterCore : MonoBehaviour
 
 		// Ending the animation also drops end flags, buffered combo input and the damage collision
 		// id.
+		Utility.clrFLAG( ref mPrgF, AnmDefine.eProcess.ATKMODE );
 		Utility.clrFLAG( ref mNotF, (uint)(Utility.NOTF.END_FLAG|Utility.NOTF.END_COUNTER) );
 		mCmdCombo.clear(); // コンボの入力はクリア.
 		mColDamageListId = -1;

@@ -830,7 +830,7 @@ public partial class CharacterCore : MonoBehaviour
 				
 				// A target standing in neutral but pushing the lever forward counts as moving and
 				// cannot be thrown.
-				if( ( int )ChrT.mCurrentAnim.getAnimNo() == (int)AnimBase.eANIMNO.NEUTRAL && ChrT.mInput.mLever.y >= 0.0001f )
+				if( ( int )ChrT.mCurrentAnim.getAnimNo() == (int)AnimBase.eANIMNO.IDLE && ChrT.mInput.mLever.y >= 0.0001f )
 				{// 3D移動出っ放しでも投げられないように
 					bMissCheck = true;
 				}

@@ -123,7 +123,7 @@ public partial class CharacterCore : MonoBehaviour
 	public class eANMF
 	{
 		public const uint AIR = 0x00000004u;
-		public const uint TAKEON_INPUT = 0x00000010u;
+		public const uint TAKEON_INPUT = 0x00000002u;	// ANMF_TRANS_CONVERT_ADJUST_POSROT(待機中)とは別のビット
 		public const uint FLOAT = ChrDefine.ANMF.FLOAT;
 		public const uint GUARD_INPUT = 0x00000080u;
 		public const uint TAKEON = 0x00000400u;

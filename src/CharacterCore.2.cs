@@ -192,7 +192,7 @@ public partial class CharacterCore : MonoBehaviour
             AnimBase.eANIMNO.FALL_SKILL,
         };
 
-        if (oldchkno >= AnimBase.eANIMNO.ATK_MIN && oldchkno <= AnimBase.eANIMNO.ATK_MAX)
+        if (oldchkno >= AnimBase.eANIMNO.ATK_00 && oldchkno <= AnimBase.eANIMNO.ATK_MAX)
         {
             tempflag = true;
         }
@@ -230,7 +230,7 @@ public partial class CharacterCore : MonoBehaviour
             {
                 mKengekiStatus = ChrDefine.eKENGEKI_STATUS.DAMAGE;
             }
-            else if (oldchkno < AnimBase.eANIMNO.DAMAGE_DMIN)
+            else if (oldchkno < AnimBase.eANIMNO.DOWN_CMN_AOMUKE)
             {
                 switch (mDmgSta)
                 {
@@ -712,10 +712,10 @@ public partial class CharacterCore : MonoBehaviour
         }
 
         if (mStiffRushTime > 0.0001f && !isDead(false))                  // ラッシュ
-            return (int)AnimBase.eANIMNO.RUSHTIME;
+            return (int)AnimBase.eANIMNO.DAMAGE_CMN_RUSHTIME;
 
         if (!isDead(false) && CheckBuff(ChrParam.BuffElement.eBuffType.FAINT).Count > 0)
-            return (int)AnimBase.eANIMNO.CMN_FAINT;
+            return (int)AnimBase.eANIMNO.DAMAGE_CMN_STUN;
 
         Vector2 dirOfSwipe;
 
@@ -753,7 +753,7 @@ public partial class CharacterCore : MonoBehaviour
                 {
                     mbEscapceReserve = false;
                     Utility.orFLAG(ref mPrgF, AnmDefine.eProcess.INPUT_ESCAPE);
-                    return (int)AnimBase.eANIMNO.CMN_ESCAPE;
+                    return (int)AnimBase.eANIMNO.ESCAPE;
                 }
             }
         }
@@ -805,7 +805,7 @@ public partial class CharacterCore : MonoBehaviour
         if (Utility.tstFLAG(mNotF, AnmDefine.eNotF.WARNINGINPUT | AnmDefine.eNotF.INITIAL_NOH))
             noactflag = false;
         if (noactflag)
-            return (int)AnimBase.eANIMNO.CMN_NOACT;
+            return (int)AnimBase.eANIMNO.IDLE;
 
         return -1;
     }

@@ -1,5 +1,6 @@
 // Flag words of the characters (mAnmF, mPrgF ...): names that ChrDefine (or AtkCtrl) holds point there.
 public class ChrFlag
 {
-	public const uint BOTMODE = 0x00000004u;
+	// 操作するキャラ(CharacterCore.CPUInit: これが無いキャラはCPUが動かす)
+	public const uint BOTMODE = ChrDefine.CHRF.PLAYABLE;
 }

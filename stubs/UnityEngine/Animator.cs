@@ -1,5 +1,6 @@
 // Stands in for the Unity engine: UnityEngine.Animator. There are no clips: parameters and triggers are kept,
-// and any state that the code waits for counts as reached and finished (see GetCurrentAnimatorStateInfo).
+// and any state that the code waits for counts as reached and finished (see GetCurrentAnimatorStateInfo); a state
+// that the controller's asset data gives a length plays for that long from the Play or CrossFade that starts it.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -13,6 +14,8 @@ namespace UnityEngine
 		Dictionary<int, float> m_weights = new Dictionary<int, float>();
 		List<string> m_states = new List<string> { "Base Layer.Default" };
 		int m_turn;
+		RuntimeAnimatorController.State m_playing;	// the state with a length that was started last, and when
+		float m_start;
 
 		public float speed = 1f;
 		public AnimatorUpdateMode updateMode;
@@ -71,6 +74,8 @@ namespace UnityEngine
 		// reach a state meets it within a few frames, and a loop waiting to leave one sees another state.
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{
+			if (m_playing != null)
+				return new AnimatorStateInfo("Base Layer." + m_playing.name, (Time.time - m_start) * speed / m_playing.length, m_playing.length);
 			if (s_hashed)
 				s_asked.Clear();
 			s_hashed = false;
@@ -98,7 +103,17 @@ namespace UnityEngine
 		{
 			string n;
 			if (s_names.TryGetValue(hash, out n))
-				Name(n);
+				Begin(n);
+		}
+
+		// A state that is played: timed when the controller gives its length
+		void Begin(string state)
+		{
+			m_playing = state != null && runtimeAnimatorController != null ? runtimeAnimatorController.Find(state) : null;
+			if (m_playing != null && m_playing.length <= 0f)
+				m_playing = null;
+			m_start = Time.time;
+			Name(state);
 		}
 
 		public void SetTrigger(string name)
@@ -146,22 +161,23 @@ namespace UnityEngine
 
 		public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
 		{
-			Name(stateName);
+			Begin(stateName);
 		}
 
 		public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity)
 		{
+			m_playing = null;
 			Name(stateNameHash);
 		}
 
 		public void PlayInFixedTime(string stateName, int layer = -1, float fixedTime = float.NegativeInfinity)
 		{
-			Name(stateName);
+			Begin(stateName);
 		}
 
 		public void CrossFadeInFixedTime(string stateName, float transitionDuration, int layer = -1)
 		{
-			Name(stateName);
+			Begin(stateName);
 		}
 
 		public void Update(float deltaTime)

@@ -4,7 +4,8 @@
 //   <name>.asset    {"field": value, ...}   (a ScriptableObject)
 // A value is what the field's type takes: a number, a string, true/false, an enum's name (or "A, B" of a flags enum)
 // or number, an array (arrays and lists), an object (serializable classes and structs such as Vector3 {"x": 1}).
-// A field of an engine object type (TextAsset, GameObject, ...) names that asset by its Resources path.
+// A field of an engine object type (TextAsset, GameObject, ...) names that asset by its Resources path, or gives an
+// asset that is no GameObject or component in place as an object ({"type": "UnityEngine.AnimatorOverrideController", ...}).
 // Fields that the file doesn't name keep their defaults.
 using System;
 using System.Collections;
@@ -106,7 +107,7 @@ namespace UnityEngine
 		{
 			foreach (JsonProperty p in data.EnumerateObject())
 			{
-				if (p.Name == "type" && target is Component)
+				if (p.Name == "type" && target is Object)
 					continue;
 				FieldInfo f = null;
 				for (Type t = target.GetType(); f == null && t != null; t = t.BaseType)
@@ -139,8 +140,16 @@ namespace UnityEngine
 				return v.GetBoolean();
 			if (type.IsPrimitive || type == typeof(decimal))
 				return Convert.ChangeType(v.ValueKind == JsonValueKind.String ? v.GetString() : v.GetRawText(), type, CultureInfo.InvariantCulture);
-			if (typeof(Object).IsAssignableFrom(type))
+			if (typeof(Object).IsAssignableFrom(type) && v.ValueKind == JsonValueKind.String)
 				return Resources.Load(v.GetString(), type);
+			if (typeof(Object).IsAssignableFrom(type))
+			{
+				// An asset given in place (a controller, not a GameObject or component), of the type that its "type" names
+				JsonElement t;
+				Object asset = (Object)Activator.CreateInstance(v.TryGetProperty("type", out t) ? FindType(t.GetString()) : type, true);
+				Fill(asset, v, file);
+				return asset;
+			}
 			if (type.IsArray)
 			{
 				Array a = Array.CreateInstance(type.GetElementType(), v.GetArrayLength());
@@ -158,6 +167,7 @@ namespace UnityEngine
 			}
 			object o = type.GetConstructor(Fields, null, Type.EmptyTypes, null) != null ? Activator.CreateInstance(type, true) : RuntimeHelpers.GetUninitializedObject(type);
 			Fill(o, v, file);
+			Cloner.FillSerialized(o, 0);	// as Unity gives the serializable fields that the file doesn't name
 			return o;
 		}
 	}
