@@ -38,7 +38,7 @@ namespace Host
 		{
 			GameObject go = root.transform.Find(path).gameObject;
 			if (script != null)
-				go.AddComponent(script);
+				go.GetComponent(script);	// grown on the blank scene as the scene's own component, with its serialized fields
 		}
 	}
 }

@@ -103,7 +103,8 @@ public partial class ActionSystem : App.LocalSystem<ActionSystem>
 
 	private int mTeam1PCurrentMemberID;
 	private int mTeam2PCurrentMemberID;
-	private List<CharacterCore> mChrCoreList = new List<CharacterCore>();
+	private List<CharacterCore> mChrCoreList = new List<CharacterCore>();	// プレイヤー番号ごとの操作キャラ
+	private List<CharacterCore> mFieldChrList = new List<CharacterCore>();
 	private List<HitSlow> mHitSlow = new List<HitSlow>();
 	private bool mbTimeSlow;
 	private int mTimeSlowOwner;
@@ -123,10 +124,19 @@ public partial class ActionSystem : App.LocalSystem<ActionSystem>
 		return isInstance() ? Instance.mChrCoreList.Count : 0;
 	}
 
-	// プレイヤー番号ごとの操作キャラ
+	// 場に出ているキャラ: プレイヤー番号順の操作キャラ、続いて出ている敵
 	public List<CharacterCore> GetChrCoreList()
 	{
-		return mChrCoreList;
+		mFieldChrList.Clear();
+		mFieldChrList.AddRange(mChrCoreList);
+		if (CharacterSystem.Instance != null)
+		{
+			foreach (CharacterCore core in CharacterSystem.Instance.getTeamMemberList(ChrDefine.eTeam.NUM))
+			{
+				if (core != null && core.gameObject.activeSelf) mFieldChrList.Add(core);
+			}
+		}
+		return mFieldChrList;
 	}
 
 	public CharacterCore GetCurrentPlayerChr()

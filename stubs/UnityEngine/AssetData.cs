@@ -63,7 +63,7 @@ namespace UnityEngine
 				{
 					string name = c.GetProperty("type").GetString();
 					Type type = FindType(name);
-					Component comp = type != null ? go.AddComponent(type) : null;
+					Component comp = type != null ? go.Add(type, true) : null;
 					if (comp == null)
 						Debug.LogError("Asset data " + file + ": no component type " + name);
 					else

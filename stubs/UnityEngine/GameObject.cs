@@ -85,6 +85,13 @@ namespace UnityEngine
 
 		public Component AddComponent(Type componentType)
 		{
+			return Add(componentType, false);
+		}
+
+		// A component added by code at run time is not deserialized, as in Unity; one that a placeholder grows or that
+		// an asset data file gives is, as a prefab's or a scene's is (serialized lists and classes are never null).
+		internal Component Add(Type componentType, bool serialized)
+		{
 			if (componentType == typeof(Transform))
 				return m_transform;
 			if (componentType == typeof(RectTransform))
@@ -101,7 +108,7 @@ namespace UnityEngine
 			}
 			Component c = (Component)Activator.CreateInstance(componentType, true);
 			c.m_go = this;
-			if (m_placeholder)
+			if (m_placeholder && serialized)
 				Cloner.FillSerialized(c, 0);
 			m_components.Add(c);
 			MonoBehaviour mb = c as MonoBehaviour;
@@ -139,7 +146,7 @@ namespace UnityEngine
 		{
 			Component c = Get(type);
 			if (c == null && m_placeholder && !m_destroyed)
-				c = AddComponent(type);
+				c = Add(type, true);
 			return c;
 		}
 
