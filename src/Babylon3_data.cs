@@ -688,8 +688,8 @@ public class ActionList : MonoBehaviour
     public class eFLAG
     {
         public const uint NOW_DURING_SKILL = 0x00000010u;
-        public const uint NOW_MOVE_Y = 0x00000080u;
-        public const uint NOW_LIFEMOT = 0x00000400u;
+        public const uint NOW_MOVE_Y = 0x00000200u;
+        public const uint NOW_LIFEMOT = 0x00002000u;
         public const uint NOW_KAISEN = 0x00008000u;
         public const uint NOW_IGNEXPLOSION = 0x00010000u;
         public const uint IS_BOUND = 0x00400000u;

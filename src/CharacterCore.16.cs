@@ -81,10 +81,10 @@ public partial class CharacterCore : MonoBehaviour
 		// mDmgF のフラグの別名
 		public class DMGF
 		{
-			public const uint GUARD_DAMAGING = 0x00000001u;
-			public const uint UNKIKENGEKI = 0x00000002u;
-			public const uint GUARD_BREAK = 0x00000010u;
-			public const uint CRITICAL = 0x00000020u;
+			public const uint GUARD_DAMAGING = 0x00000020u;
+			public const uint UNKIKENGEKI = 0x00000040u;
+			public const uint GUARD_BREAK = 0x00000004u;
+			public const uint CRITICAL = 0x00000040u;
 			public const uint BACKSTEP = 0x00000040u;
 			public const uint MOVE_TO_DAMAGER = 0x00000100u;
 			public const uint AIR = 0x00000200u;

@@ -1649,20 +1649,20 @@ public class ChrDefine
 	};
 
 	// フラグの別名: 同じフラグは ChrDefine.ANMF などの値を指す
-	public const uint ANMF_GETUP_MOTION = 0x00400000u;
-	public const uint ANMF_INVINCIBLE_MOTION = 0x00800000u;
+	public const uint ANMF_GETUP_MOTION = 0x00000400u;
+	public const uint ANMF_INVINCIBLE_MOTION = 0x00000400u;
 	public class eANM
 	{
 		public const uint STAND = ChrDefine.ANMF.STAND;
 		public const uint SQUAT = ChrDefine.ANMF.SIT;
-		public const uint AIR = 0x00000004u;
+		public const uint AIR = 0x01000000u;
 		public const uint LAND = 0x00000010u;
-		public const uint LANDA = 0x00000080u;
-		public const uint JUMP_UP = 0x00000400u;
+		public const uint LANDA = 0x00800000u;
+		public const uint JUMP_UP = 0x04000000u;
 		public const uint UKEMI_UP = 0x00008000u;
 		public const uint JUMP_DOWN = 0x00800000u;
 		public const uint JUMP_LAND = 0x01000000u;
-		public const uint CRCH = 0x02000000u;
+		public const uint CRCH = 0x08000000u;
 		public const uint GUARD_NO = 0x04000000u;
 	}
 	public class eANIM
@@ -1681,20 +1681,20 @@ public class ChrDefine
 		public const uint DAMAGE = ChrDefine.PRGF.DAMAGE;
 		public const uint GUARD = ChrDefine.PRGF.GUARD;
 		public const uint BOOSTUP = 0x00000400u;
-		public const uint BURST_HARD = 0x00002000u;
-		public const uint DASH = 0x00004000u;
-		public const uint GRAVITY = 0x00008000u;
-		public const uint RAPID_CANCEL = 0x00020000u;
-		public const uint SENSE = 0x08000000u;
-		public const uint BURST = 0x10000000u;
-		public const uint JUMP = 0x40000000u;
+		public const uint BURST_HARD = 0x02000000u;
+		public const uint DASH = 0x00001000u;
+		public const uint GRAVITY = 0x80000000u;
+		public const uint RAPID_CANCEL = 0x00000400u;
+		public const uint SENSE = 0x00010000u;
+		public const uint BURST = 0x01000000u;
+		public const uint JUMP = 0x20000000u;
 	}
 	public class ePROGRESS
 	{
 		public const uint FLOAT = ChrDefine.PRGF.FLOAT;
 		public const uint ATTACK_HIT = ChrDefine.PRGF.HIT;
 		public const uint FALL = ChrDefine.PRGF.FALL;
-		public const uint MYHIT = 0x40000000u;
+		public const uint MYHIT = 0x20000000u;
 	}
 	public class eNOT
 	{
@@ -1712,7 +1712,7 @@ public class ChrDefine
 	}
 	public class Anm_FLAG
 	{
-		public const uint CHR_CHANGE_LOG_OUT = 0x00000004u;
+		public const uint CHR_CHANGE_LOG_OUT = 0x00000200u;
 	}
 	public class Chr_FLAG
 	{
@@ -1721,8 +1721,8 @@ public class ChrDefine
 	public class DmgF
 	{
 		public const uint DMF_KEEP_TUITATU = 0x00000001u;
-		public const uint DMF_NO_DOWNTOWN = 0x00000020u;
-		public const uint DMF_VIRUS = 0x00000200u;
+		public const uint DMF_NO_DOWNTOWN = 0x00000004u;
+		public const uint DMF_VIRUS = 0x00000008u;
 	}
 	public class ECND_ENEMY
 	{
@@ -1753,8 +1753,8 @@ public class ChrDefine
 	public class NotF
 	{
 		public const uint MUTEKI_XX = 0x00020000u;
-		public const uint DOWNTOWN_XX = 0x00080000u;
-		public const uint FUNSANCHU = 0x00400000u;
+		public const uint DOWNTOWN_XX = 0x00040000u;
+		public const uint FUNSANCHU = 0x10000000u;
 	}
 	public class eAN2
 	{
@@ -1772,8 +1772,8 @@ public class ChrDefine
 	}
 	public class eAnimSituation
 	{
-		public const uint NO_ITEMGET = 0x00000080u;
-		public const uint BARRIER = 0x00000400u;
+		public const uint NO_ITEMGET = 0x00000200u;
+		public const uint BARRIER = 0x00010000u;
 	}
 	public class eAnmFlag
 	{
@@ -1796,17 +1796,17 @@ public class ChrDefine
 	public class eChrFlag
 	{
 		public const uint DEATH = ChrDefine.CHRF.DEAD;
-		public const uint ESCAPE = 0x00200000u;
+		public const uint ESCAPE = 0x00000400u;
 		public const uint CLOSS = 0x00400000u;
 	}
 	public class eDMG
 	{
-		public const uint DMG_GUARD = 0x00000400u;
+		public const uint DMG_GUARD = 0x00000080u;
 		public const uint IGNORE = 0x00010000u;
 	}
 	public class eETC
 	{
-		public const uint ATEMI = 0x00002000u;
+		public const uint ATEMI = 0x00000020u;
 		public const uint HELLFLOOR = ChrDefine.ETCF.HELL_FLOOR;
 	}
 	public class eEnemy
@@ -1834,17 +1834,17 @@ public class ChrDefine
 	public class ePRG_UPDATE_ANMF
 	{
 		public const uint FORCE = 0x00000400u;
-		public const uint HITACT = 0x00004000u;
+		public const uint HITACT = 0x80000000u;
 	}
 	public class AnimF
 	{
-		public const uint FALL = 0x00000004u;
+		public const uint FALL = 0x00002000u;
 		public const uint AIR_FALL = 0x00010000u;
-		public const uint SPGUARD = 0x00020000u;
+		public const uint SPGUARD = 0x04000000u;
 		public const uint D_THROW_BACK = 0x00400000u;
 		public const uint D_IAIGIRI_BACK = 0x00800000u;
 		public const uint D_NTDOWN = 0x01000000u;
-		public const uint FORCED = 0x02000000u;
+		public const uint FORCED = 0x08000000u;
 		public const uint SPARMOR = 0x04000000u;
 		public const uint STUN = ChrDefine.ANMF.STIFF;
 	}

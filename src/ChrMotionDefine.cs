@@ -1,11 +1,11 @@
-// Flag words of the characters (mAnmF, mPrgF ...): names that ChrDefine (or AtkCtrl) holds point there.
+// Flag words of the characters (mAnmF, mPrgF ...): names that ChrDefine (or AtkCtrl) holds point there; the others keep off the bits that other names set, or test, on the same word.
 public class ChrMotionDefine
 {
 	public class eFLAG
 	{
-		public const uint EXCLUDE_MOTION = 0x00000004u;
-		public const uint MOVE_STOP = 0x00000080u;
-		public const uint CTRL_TAKEONX = 0x04000000u;
+		public const uint EXCLUDE_MOTION = 0x00000400u;
+		public const uint MOVE_STOP = 0x00000400u;
+		public const uint CTRL_TAKEONX = 0x00000400u;
 	}
 	// キャラ別モーション番号(convMotNoToChr)
 	public const int CHRMOT_NORMAL_0000 = 0;

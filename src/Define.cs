@@ -1,9 +1,9 @@
-// Flag words of the characters (mAnmF, mPrgF ...): names that ChrDefine (or AtkCtrl) holds point there.
+// Flag words of the characters (mAnmF, mPrgF ...): names that ChrDefine (or AtkCtrl) holds point there; the others keep off the bits that other names set, or test, on the same word.
 public class Define
 {
 	public class eANMF
 	{
-		public const uint SKILL_CHAIN_MODE = 0x00000004u;
+		public const uint SKILL_CHAIN_MODE = 0x00002000u;
 	}
 	public class eCHRF
 	{

@@ -2125,7 +2125,7 @@ public class Utility
     }
     public class ETCF
     {
-        public const uint FOOT_GROUND = 0x00008000u;
+        public const uint FOOT_GROUND = 0x00000010u;
     }
     public class NO2F
     {
@@ -2133,8 +2133,8 @@ public class Utility
     }
     public class NOTF
     {
-        public const uint END_FLAG = 0x10000000u;
-        public const uint END_COUNTER = 0x20000000u;
+        public const uint END_FLAG = 0x00000100u;
+        public const uint END_COUNTER = 0x00000100u;
     }
     public static uint Bit32(int no) { return 1u << no; }
 }

@@ -1,10 +1,10 @@
-// Flag words of the characters (mAnmF, mPrgF ...): names that ChrDefine (or AtkCtrl) holds point there.
+// Flag words of the characters (mAnmF, mPrgF ...): names that ChrDefine (or AtkCtrl) holds point there; the others keep off the bits that other names set, or test, on the same word.
 namespace App
 {
 	public class CharProgFlag
 	{
-		public const uint THROWAFTER = 0x00002000u;
-		public const uint AIRNOW = 0x00004000u;
-		public const uint FINISH_TAKTKICK = 0x04000000u;
+		public const uint THROWAFTER = 0x02000000u;
+		public const uint AIRNOW = 0x00010000u;
+		public const uint FINISH_TAKTKICK = 0x01000000u;
 	}
 }

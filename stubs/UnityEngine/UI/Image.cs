@@ -22,7 +22,8 @@ namespace UnityEngine.UI
 
 		internal override string Describe()
 		{
-			return sprite != null ? sprite.name : null;
+			string fill = m_FillAmount < 1f ? "fill " + m_FillAmount.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) : null;
+			return sprite != null ? (fill != null ? sprite.name + ", " + fill : sprite.name) : fill;
 		}
 	}
 }
