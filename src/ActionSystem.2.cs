@@ -93,6 +93,14 @@ public partial class ActionSystem
 			if (mParameter.mExAtkCardList[i] != null) skills.Add(mParameter.mExAtkCardList[i].mExAtkCardData);
 			loadCharacter(mParameter.mPlayerChrDataList[i], skills);
 		}
+		// サポートカード(2番はフレンド)
+		ActionSystemParameter.SupportCardData[] supports = mParameter.mSupportCardList != null ? mParameter.mSupportCardList.mSupportCardData : new ActionSystemParameter.SupportCardData[0];
+		foreach (ActionSystemParameter.SupportCardData card in supports)
+		{
+			if (card == null || string.IsNullOrEmpty(card.mAssetBundleName)) continue;
+			chrSys.loadSupportAssetBundle(card.mAssetBundleName);
+			chrSys.loadSupportResource(card.mAssetBundleName);
+		}
 		List<SmashModeParameter.EnemyData> enemies = getEnemyDataList();
 		foreach (SmashModeParameter.EnemyData enemy in enemies)
 		{
@@ -110,6 +118,10 @@ public partial class ActionSystem
 			if (chr == null) continue;
 			CharacterCore core = chr.GetComponent<CharacterCore>();
 			setupEnemySkill(core, mParameter.mSpAtkCardList[i].mSpAtkCardData, mParameter.mExAtkCardList[i] != null ? mParameter.mExAtkCardList[i].mExAtkCardData : null);
+			for (int s = 0; s < supports.Length; s++)
+			{
+				if (supports[s] != null) core.setupSupportCtrl(s == 2 ? CharacterCore.eSupportCategory.FRIEND : (CharacterCore.eSupportCategory)s, supports[s]);
+			}
 			chr.transform.localPosition = substance.PlayerPos;
 			chr.transform.localEulerAngles = substance.PlayerRotate;
 			chr.SetActive(mChrCoreList.Count == 0);

@@ -14,6 +14,7 @@ public partial class ActionSystemUI {
 		protected override IEnumerator CoroutineSetupData()
 		{
 			while (mRootObj == null) yield return null;
+			mRootObj.SetActive(false);	// hidden until a cut-in plays
 			mInit = true;
 		}
 
