@@ -18,6 +18,10 @@ namespace Host
 				foreach (string menu in new string[] { "Archive", "Other", "HowTo", "OfficialLink" })
 					prefab.transform.Find("UI_Layout_Menu_PopUP/Content/Scroll_Size/Scroll View/Viewport/Content/Button_" + menu).gameObject.AddComponent<Button>();
 				break;
+			case "UI_Canvas_Battle":	// each arrow of the enemy search colours its two images
+				foreach (string dir in new string[] { "Top", "Under", "Left", "Right" })
+					Add<Image>(prefab, "UI_Layout_Battle/Enemy_Search/Search_" + dir + "/", 2);
+				break;
 			case "UI_Canvas_Menu_List":	// the menu list dialogs look for their close button among all the parts
 				prefab.transform.Find("UI_Layout_Menu_List/Content/Btn_Set/Btn_One/UI_Parts_Btn_NO_Child");
 				break;

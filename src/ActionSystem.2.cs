@@ -17,6 +17,7 @@ public partial class ActionSystem
 	private float mClearTime;						// 経過時間(秒)
 	private END_TYPE? mEndType;
 	private bool mbMoveScene;
+	private bool mbNextStageDisp;
 
 	protected override void Awake()
 	{
@@ -110,6 +111,12 @@ public partial class ActionSystem
 			if (chr == null) continue;
 			CharacterCore core = chr.GetComponent<CharacterCore>();
 			setupEnemySkill(core, mParameter.mSpAtkCardList[i].mSpAtkCardData, mParameter.mExAtkCardList[i] != null ? mParameter.mExAtkCardList[i].mExAtkCardData : null);
+			// サポートカードはスロット順に NORMAL00, NORMAL01, FRIEND
+			ActionSystemParameter.SupportCardData[] cards = mParameter.mSupportCardList.mSupportCardData;
+			for (int n = 0; n < cards.Length; n++)
+			{
+				if (cards[n] != null) core.setupSupportCtrl((CharacterCore.eSupportCategory)n, cards[n]);
+			}
 			chr.transform.localPosition = substance.PlayerPos;
 			chr.transform.localEulerAngles = substance.PlayerRotate;
 			chr.SetActive(mChrCoreList.Count == 0);
@@ -153,6 +160,8 @@ public partial class ActionSystem
 		LocalSystem<NowLoading>.Instance.EndLoading();
 		SingletonGO<AppSoundManager>.Instance.PlayBGM(substance.BGMName);
 		if (substance.BattleTime <= 0) ActSysUI.mBattleTimer.SetInfinite();
+		// 討伐数はボス戦以外で出す
+		ActSysUI.mEnemyCounter.SetDisp(mQuestMode != QUEST_MODE.BOSS);
 		GSTEP = GStep.READY;
 		if (mQuestMode == QUEST_MODE.BOSS)
 		{
@@ -208,6 +217,20 @@ public partial class ActionSystem
 			GotoMainMenu(true);
 		}
 		if (GSTEP == GStep.BATTLE && !mEndType.HasValue) updateBattle();
+		if (GSTEP == GStep.RESULT_END && !mbNextStageDisp) dispNextStage();
+	}
+
+	// 戦果画面を抜けたら、続きのクエストがあれば次のステージへボタンを出す
+	private void dispNextStage()
+	{
+		mbNextStageDisp = true;
+		if (GetBattleScene().mBattleStartParam.mNextQuestInfo == null) return;
+		GameObject button = ActSysUI.mResultWindow.mResultObj.transform.FindChild("UI_Layout_BattleResult/Category_2/Button/Btn_NextStage").gameObject;
+		UnityEngine.EventSystems.EventTrigger.Entry entry = new UnityEngine.EventSystems.EventTrigger.Entry();
+		entry.eventID = UnityEngine.EventSystems.EventTriggerType.PointerClick;
+		entry.callback.AddListener((data) => ActSysUI.mResultWindow.OnNextStageButtonClick());
+		button.AddComponent<UnityEngine.EventSystems.EventTrigger>().triggers.Add(entry);
+		button.SetActive(true);
 	}
 
 	/// <summary>
@@ -238,7 +261,11 @@ public partial class ActionSystem
 		if (mQuestMode == QUEST_MODE.EXTRA && !smash.IsBossAppear && smash.DestroyCount >= substance.ClearDestroyCount)
 		{
 			smash.BossAppear();
-			if (smash.IsBossAppear) ActSysUI.mAnnounce.BossAnim(substance.BossData.ChrData.mName);
+			if (smash.IsBossAppear)
+			{
+				ActSysUI.mEnemyCounter.SetDisp(false);
+				ActSysUI.mAnnounce.BossAnim(substance.BossData.ChrData.mName);
+			}
 		}
 
 		// 勝ち: NORMALは規定数討伐、BOSS・EXTRAはボスを倒す。負け: 全員倒れるか時間切れ
@@ -375,7 +402,7 @@ public partial class ActionSystem
 		new API_ContinueQuest(send, (info, code, result) =>
 		{
 			LocalSystem<NowLoading>.Instance.EndLoading_S();
-			SetStoneNum(GetStoneNum() - result.dataList.usePaidPoint);
+			SetStoneNum(GetStoneNum() - result.dataList.usePaidPoint - result.dataList.useFreePoint);
 			ActSysUI.mContinueWindow.CloseWindow();
 			foreach (CharacterCore core in App.LocalSystem<CharacterSystem>.Instance.Team1P_List)
 			{

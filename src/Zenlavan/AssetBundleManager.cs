@@ -44,6 +44,11 @@ namespace Zenlavan
 				if( handle != null ) _handles[path] = handle;
 				else DebugLog.PrintWarningZenlavan( "AssetBundle not loaded: {0}", path );
 			}
+			else
+			{
+				// A bundle already loaded comes back in the next frame too, as a load from file does
+				yield return null;
+			}
 			yield return new EndEnumerator( handle );
 		}
 

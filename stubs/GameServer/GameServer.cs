@@ -30,7 +30,7 @@ public static class GameServer
 
 	static HttpListener _listener;
 	static string _dataDir;
-	static JsonData _user;		// GetUserData: InitGame, SetNickname, SetTutorialStep が書き換える
+	static JsonData _user;		// GetUserData: InitGame, SetNickname, SetTutorialStep, ContinueQuest が書き換える
 	static string _userFile;	// _user を保存するファイル (null なら保存しない)
 
 	public static int Port { get; private set; }
@@ -175,6 +175,22 @@ public static class GameServer
 				_user["tutorialStep"] = form["tutorial_step"];
 				data = loadText( api );
 				saveUser();
+				break;
+			case "ContinueQuest":
+				// 石は無償から先に使う。足りなければ断る
+				var cost = JsonMapper.ToObject( loadText( api ) )["dataList"];
+				int price = (int)cost["usePaidPoint"] + (int)cost["useFreePoint"];
+				int free = (int)_user["freePoint"], paid = (int)_user["paidPoint"];
+				if( free + paid < price ){
+					res["result_info"] = "point_shortage";
+					break;
+				}
+				cost["useFreePoint"] = Math.Min( free, price );
+				cost["usePaidPoint"] = price - (int)cost["useFreePoint"];
+				_user["freePoint"] = free - (int)cost["useFreePoint"];
+				_user["paidPoint"] = paid - (int)cost["usePaidPoint"];
+				saveUser();
+				data = "{\"dataList\":" + cost.ToJson() + "}";
 				break;
 			case "PaymentGoogle":
 			case "PaymentApple":
