@@ -18,7 +18,7 @@ namespace Host
 				foreach (string menu in new string[] { "Archive", "Other", "HowTo", "OfficialLink" })
 					prefab.transform.Find("UI_Layout_Menu_PopUP/Content/Scroll_Size/Scroll View/Viewport/Content/Button_" + menu).gameObject.AddComponent<Button>();
 				break;
-			case "UI_Canvas_Battle":	// each arrow of the enemy search colours its two images
+			case "UI_Canvas_Battle":	// each enemy search arrow colours its two images
 				foreach (string dir in new string[] { "Top", "Under", "Left", "Right" })
 					Add<Image>(prefab, "UI_Layout_Battle/Enemy_Search/Search_" + dir + "/", 2);
 				break;
