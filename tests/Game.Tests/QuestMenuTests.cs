@@ -68,6 +68,32 @@ namespace Game.Tests
 			Assert.Contains("not found: ChrResObject", output);
 		}
 
+		// The fight of a battle as typed: the Grunts walk up, the attack button is tapped until one falls (the clear
+		// count), then the result window's reward dialog is closed and its next button taken
+		static readonly string[] Win = new string[] { "wait UI_Layout_Battle/Null_Btn_Action/Button_AT", "frames 300" }
+			.Concat(Enumerable.Repeat(new string[] { "press UI_Layout_Battle/Null_Btn_Action/Button_AT", "frames 25" }, 30).SelectMany(c => c))
+			.Concat(new string[] { "wait RepeatRewardDialog(Clone)/UI_Layout_Window/Content/Btn_Set/Btn_One",
+				"tree UI_Layout_BattleResult/Base_StageName", "tree UI_Layout_BattleResult/Category",
+				"press RepeatRewardDialog(Clone)/UI_Layout_Window/Content/Btn_Set/Btn_One", "press UI_Layout_BattleResult/Category/Button_Next" }).ToArray();
+
+		// B10, M27: the sortie's battle is won by the attack button; EndQuest's rank and money show in the result window,
+		// whose next stage button starts the quest after it, and that one's quest choice button goes back to the quest
+		// screen through Home, which loads its character without an error.
+		[Fact]
+		public void BattleWonShowsResultAndGoesToNextStageAndQuestChoice()
+		{
+			const string Buttons = "UI_Layout_BattleResult/Category_2/Button/";
+			string output = Run(4, new string[] { "press " + PartyOK }.Concat(Win)
+				.Concat(new string[] { "wait " + Buttons + "Btn_NextStage", "press " + Buttons + "Btn_NextStage", "frames 300" }).Concat(Win)
+				.Concat(new string[] { "frames 300", "press " + Buttons + "Btn_QuestChoice", "wait " + StoryOK }).ToArray());
+			Assert.Contains("Text_StageName [Text: Quest 1]", output);
+			Assert.Contains("ImaTex_Master_00 [Image: UI_BattleResult_Text_Rank_Master_00]", output);
+			Assert.Contains("Text_Score_Num [Text: 100]", output);
+			Assert.Contains("Text_StageName [Text: Quest 2]", output);
+			Assert.DoesNotContain("not found: " + StoryOK, output);
+			Assert.DoesNotContain("LoadCharacter", output);
+		}
+
 		// M20: a long press on the party's card opens its details; the lock turned on is sent when they close, and
 		// the card shows the lock of the server's answer.
 		[Fact]
