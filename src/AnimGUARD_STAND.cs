@@ -17,8 +17,8 @@ public class AnimGUARD_STAND : AnimBase {
 
 		Utility.setFLAG(ref Owner.mAnmF, 0x4000u);
 
-		// The 0x8 bit stays set while returning to guard and is cleared only on the stand exit
-		// path.
+		// The 0x8 bit (GUARDSUCCESS) lasts until anmInit clears it for the next animation; the
+		// stand exit path, which starts none, clears it itself.
 		Utility.setFLAG(ref Owner.mAn2F, 0x8u);
 		
 		Owner.SetFrontVec(CharacterCore.eFightDistMode.SHORT, false);

@@ -55,13 +55,14 @@ public class AnmDefine
 	}
 	public class eAn2F
 	{
-		public const uint ATKSPD = 0x00000040u;
-		public const uint ESCAPE_OUT = 0x00000040u;
-		public const uint ESCAPE_IN = 0x00000040u;
-		public const uint ESCAPE_AIR = 0x00000040u;
-		public const uint REVENGE_A = 0x00000040u;
-		public const uint REVENGE_B = 0x00000040u;
-		public const uint ATKSPEED_SLOWLIGHT = 0x00000040u;
+		// anmInit clears each word's ANMCLEAR on a change of animation: these seven are the bits of ChrDefine.AN2F.ANMCLEAR
+		public const uint ATKSPD = ChrDefine.AN2F.BATTLEWIN;
+		public const uint ESCAPE_OUT = ChrDefine.AN2F.JUSTGUARD;
+		public const uint ESCAPE_IN = ChrDefine.AN2F.SOUSAI;
+		public const uint ESCAPE_AIR = ChrDefine.AN2F.GUARDSUCCESS;
+		public const uint REVENGE_A = ChrDefine.AN2F.RUSHTIME;
+		public const uint REVENGE_B = ChrDefine.AN2F.KENKIRELASE;
+		public const uint ATKSPEED_SLOWLIGHT = ChrDefine.AN2F.TARGET_MOVE;
 		public const uint SPDASHOLD = 0x00040000u;
 	}
 	public class eEtcF
