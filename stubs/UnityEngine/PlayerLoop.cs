@@ -54,14 +54,7 @@ namespace UnityEngine
 		public static void Frame()
 		{
 			Time.Advance(Step);
-			foreach (MonoBehaviour mb in s_behaviours.ToArray())
-			{
-				if (!mb.m_started && !mb.m_destroyed && mb.isActiveAndEnabled)
-				{
-					mb.m_started = true;
-					mb.Message("Start");
-				}
-			}
+			StartNew();
 			foreach (AsyncOperation op in s_ops.ToArray())
 			{
 				if (op.Tick())
@@ -74,6 +67,8 @@ namespace UnityEngine
 					inv.Item1.Message(inv.Item2);
 			}
 			Coroutine.Tick(false);
+			// What Update or a coroutine made this frame starts before its first LateUpdate, as in Unity
+			StartNew();
 			Each("LateUpdate");
 			Coroutine.Tick(true);
 			Object[] gone = s_destroy.ToArray();
@@ -81,6 +76,18 @@ namespace UnityEngine
 			foreach (Object o in gone)
 				DestroyNow(o);
 			s_behaviours.RemoveAll(mb => mb.m_destroyed);
+		}
+
+		static void StartNew()
+		{
+			foreach (MonoBehaviour mb in s_behaviours.ToArray())
+			{
+				if (!mb.m_started && !mb.m_destroyed && mb.isActiveAndEnabled)
+				{
+					mb.m_started = true;
+					mb.Message("Start");
+				}
+			}
 		}
 
 		static void Each(string message)
