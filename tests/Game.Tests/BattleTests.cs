@@ -18,8 +18,9 @@ namespace Game.Tests
 		const string Attack = "UI_Layout_Battle/Null_Btn_Action/Button_AT";
 
 		// Boot, then StartQuest and the battle entered through the master data scene as the quest screen
-		// does, up to the fight with the first Grunts on the field.
-		static CharacterCore StartBattle(Action<API_StartBattle.ResultData> edit = null)
+		// does (with the server's helper and his support card when asked), up to the fight with the first
+		// Grunts on the field.
+		static CharacterCore StartBattle(Action<API_StartBattle.ResultData> edit = null, bool helper = false)
 		{
 			World.Start();
 			// The sprites that the Download scene loads; a player past the tutorial
@@ -34,6 +35,13 @@ namespace Game.Tests
 			World.Until(() => param != null);
 			if (edit != null)
 				edit(param.mBattleInfo);
+			if (helper)
+			{
+				API_GetHelperList.HelperList helpers = null;
+				new API_GetHelperList((info, code, result) => helpers = result, null).Call();
+				World.Until(() => helpers != null);
+				param.mSelectingSupportCard = helpers.helperList[0].supportCardList[0];
+			}
 			((Root)Singleton<Zenlavan.SceneManager>.Instance.RootScene).EntrySubScene<App.Scene.GetMasterData>(new EntrySceneController<Battle>(param));
 			World.Until(() => ActionSystem.isInstance() && ActionSystem.Instance.GSTEP == ActionSystem.GStep.BATTLE && ActionSystem.Instance.mSmashModeParameter.CurrentEnemyList.Count > 0);
 			Type("frames 30");
@@ -96,12 +104,16 @@ namespace Game.Tests
 			Assert.Equal(100, window.mResult.rewardMoney);
 		}
 
-		// B3, B4, B7, B12: the pad's drag walks the player, guard and skill play from their buttons, the Grunts hit
-		// the player on their own, and the pause holds the clock and the Grunts until the window's Back.
+		// B3, B4, B6, B7, B12: the support card's shot hits a Grunt, the pad's drag walks the player, guard and
+		// skill play from their buttons and the guard ends with the touch, the Grunts hit the player on their own,
+		// and the pause holds the clock and the Grunts until the window's Back.
 		[Fact]
 		public void PadAndButtonsDriveThePlayerAndPauseHoldsTheBattle()
 		{
-			CharacterCore player = StartBattle();
+			CharacterCore player = StartBattle(helper: true);
+			Type("press UI_Layout_Battle/Null_Btn_Support/Button_Support1");
+			World.Until(() => Tree("UI_Layout_Battle/Null_Btn_Support").Contains("Count [Text: 2]") && Enemies().Any(e => e.mStatus.Life < e.mStatus.MaxLife));
+
 			Vector3 start = player.transform.position;
 			Type("drag UI_Layout_Battle/Pad/Window 0 100 30");
 			Assert.True(player.transform.position.z > start.z + 0.3f);
@@ -110,7 +122,11 @@ namespace Game.Tests
 			Assert.IsType<AnimSKILL_BASE>(player.mCurrentAnim);
 			World.Until(() => player.mCurrentAnim is AnimIDLE);
 			Type("hold UI_Layout_Battle_DE/Button_DE");
-			Assert.IsType<AnimGUARD_IDLE>(player.mCurrentAnim);
+			Assert.True(player.mCurrentAnim is AnimGUARD_STAND || player.mCurrentAnim is AnimGUARD_IDLE);
+			World.Until(() => player.mCurrentAnim is AnimIDLE);
+			Type("press " + Attack);
+			Type("frames 2");
+			Assert.IsType<AnimATK_00>(player.mCurrentAnim);
 			World.Until(() => player.mStatus.Life < player.mStatus.MaxLife);
 
 			Type("press UI_Layout_Battle/Button_Pause");
