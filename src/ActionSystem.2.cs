@@ -172,6 +172,8 @@ public partial class ActionSystem
 		if (mQuestMode == QUEST_MODE.BOSS)
 		{
 			mSmashModeParameter.BossAppear();
+			// 出てきたボスをプレイヤーの狙える相手に加える(雑魚は補充時に加わる)
+			mSmashModeParameter.UpdateTargetList();
 			ActSysUI.mAnnounce.BossAnim(substance.BossData.ChrData.mName);
 		}
 		else
@@ -267,6 +269,7 @@ public partial class ActionSystem
 		if (mQuestMode == QUEST_MODE.EXTRA && !smash.IsBossAppear && smash.DestroyCount >= substance.ClearDestroyCount)
 		{
 			smash.BossAppear();
+			smash.UpdateTargetList();
 			if (smash.IsBossAppear)
 			{
 				ActSysUI.mEnemyCounter.SetDisp(false);

@@ -11,7 +11,6 @@ namespace Game.Tests
 		const string StoryOK = "UI_Layout_Quest_Story/Btn_Decision";
 		const string FriendOK = "UI_Canvas_Quest_Friend(Clone)/UI_Layout_Quest_PartySelect/Btn_Decision";
 		const string PartyOK = "UI_Canvas_Quest_PartySelect(Clone)/UI_Layout_Quest_PartySelect/Btn_Decision";
-		const string Auto = "UI_Layout_ADV/Window/Btn_Auto";
 
 		// Home's Quest button, the story chapter, its first stage and the decision button of each screen up to the
 		// party, followed by the given commands.
@@ -48,13 +47,12 @@ namespace Game.Tests
 			Assert.Contains("Text [Text: 1100.Quest_Friend_None]", output);
 		}
 
-		// M8: the party screen shows the main deck; its decision button starts the quest and, after the quest's story
-		// (played on auto), enters the battle scene, which loads the player's character of the server's answer.
+		// M8: the party screen shows the main deck; its decision button starts the quest and enters the battle scene,
+		// which loads the player's character of the server's answer.
 		[Fact]
 		public void PartySelectSortieEntersBattle()
 		{
-			string output = Run(4, "tree PartyName", "press " + PartyOK, "wait " + Auto, "toggle " + Auto,
-				"wait ChrResObject/character/ch10001.assetbundle", "tree ChrResObject");
+			string output = Run(4, "tree PartyName", "press " + PartyOK, "wait ChrResObject/character/ch10001.assetbundle", "tree ChrResObject");
 			Assert.Contains("Text [Text: Party 1]", output);
 			Assert.Contains("character/ch10001.assetbundle", output);
 		}
