@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Game.Tests
@@ -39,30 +41,42 @@ namespace Game.Tests
 			Assert.Contains("Text [Text: Mentor：\\nWake up! Grunts are at the village gate.\\n\\nHero：\\nI am ready. I will drive them back.\\n\\n]", output);
 		}
 
-		// O1/O3 and the tips: "No" to skipping plays the tutorial story, the tutorial battle (its tips shown), the next story,
-		// the boss battle (its tips pause it until closed), the last story and Home, the server keeping each step.
+		// O1/O3 and the tips: "No" to skipping plays the tutorial story, the tutorial battle won on its tips, the next story,
+		// the boss battle (its tips hold the clock until closed), the last story, then from Home the story battle with its
+		// result, each step kept by the server, and no tips error on any loading screen.
 		[Fact]
 		public void TutorialPathPlaysStoriesAndBattlesToHome()
 		{
-			const string Adv = "UI_Layout_ADV/";
+			const string Adv = "UI_Layout_ADV/Window/";
 			const string Tip = "UI/Common//UI_Layout_Window/Content/";	// the battle's tips window, named after its folder
+			const string Attack = "UI_Layout_Battle/Null_Btn_Action/Button_AT";
+			const string Party = "UI_Layout_Quest_PartySelect/Btn_Decision";
+			Func<int, IEnumerable<string>> fight = n => Enumerable.Repeat(new[] { "press " + Attack, "press " + Tip + "UI_Parts_Btn_Normal_Child", "frames 10" }, n).SelectMany(c => c);
+			string[] story = { "wait " + Adv + "Btn_Auto", "frames 100", "tree " + Adv + "Window_Message", "toggle " + Adv + "Btn_Auto" };
 			string run = HostRun.NewRunFolder();
 			string output = HostRun.Run(run, UpToTutorial().Concat(new[] {
-				"wait Root/Initialize", "wait " + Two + "UI_Parts_Btn_NO_Child", "press " + Two + "UI_Parts_Btn_NO_Child",
-				"wait " + Adv + "Window/Btn_Send", "frames 100", "press " + Adv + "Raycast_Target", "frames 100", "press " + Adv + "Raycast_Target",
-				"press " + Adv + "Raycast_Target", "frames 150", "tree " + Adv + "Window/Window_Message", "press " + Adv + "Raycast_Target",
-				"wait Root/Battle", "wait " + Tip + "UI_Parts_Btn_Normal_Child", "tree " + Tip + "Text", "press " + Tip + "UI_Parts_Btn_Normal_Child", "frames 6000",
-				"wait " + Adv + "Window/Btn_Auto", "toggle " + Adv + "Window/Btn_Auto",
-				"wait Root/Battle", "wait " + Tip + "UI_Parts_Btn_Normal_Child", "tree " + Tip + "Text", "frames 600", "tree Root", "press " + Tip + "UI_Parts_Btn_Normal_Child", "frames 6000",
-				"wait " + Adv + "Window/Btn_Auto", "frames 100", "tree " + Adv + "Window/Window_Message", "toggle " + Adv + "Window/Btn_Auto",
-				"wait HomeCardRoot/HomeCardImg", "tree Root" }).ToArray()).Replace("\r", "");
-			Assert.Contains("Text_Message [Text: Remember what I taught you. Go!]", output);
+				"wait Root/Initialize", "wait " + Two + "UI_Parts_Btn_NO_Child", "press " + Two + "UI_Parts_Btn_NO_Child" }).Concat(story)
+				.Concat(new[] { "wait Root/Battle", "wait " + Tip + "UI_Parts_Btn_Normal_Child", "tree " + Tip + "Text" }).Concat(fight(30)).Concat(story)
+				.Concat(new[] { "wait Root/Battle", "wait " + Tip + "UI_Parts_Btn_Normal_Child", "tree " + Tip + "Text", "tree UI_Layout_Battle/Time", "frames 300",
+					"tree UI_Layout_Battle/Time" }).Concat(fight(40)).Concat(story)
+				.Concat(new[] { "wait HomeCardRoot/HomeCardImg", "press UI_Canvas_Footer(Clone)/UI_Layout_Footer/Button_All/Button_Quest",
+					"wait Viewport/Content/0/Story", "frames 100", "press Viewport/Content/0/Story", "wait UI_Layout_Quest_Story/Btn_Decision", "frames 100",
+					"press UI_Layout_Quest_Story/Btn_Decision", "wait UI_Canvas_Quest_Friend(Clone)/" + Party, "frames 100", "press UI_Canvas_Quest_Friend(Clone)/" + Party,
+					"wait UI_Canvas_Quest_PartySelect(Clone)/" + Party, "frames 100", "press UI_Canvas_Quest_PartySelect(Clone)/" + Party, "wait " + Attack, "frames 300" })
+				.Concat(Enumerable.Repeat(new[] { "press " + Attack, "frames 25" }, 30).SelectMany(c => c))
+				.Concat(new[] { "wait RepeatRewardDialog(Clone)/UI_Layout_Window/Content/Btn_Set/Btn_One", "press RepeatRewardDialog(Clone)/UI_Layout_Window/Content/Btn_Set/Btn_One",
+					"press UI_Layout_BattleResult/Category/Button_Next", "frames 300", "press UI_Layout_BattleResult/Category_2/Button/Btn_QuestChoice",
+					"wait HomeCardRoot/HomeCardImg", "tree Root" }).ToArray()).Replace("\r", "");
+			Assert.Contains("Text_Message [Text: Wake up! Grunts are at the village gate.]", output);
 			Assert.Contains("Text [Text: Enemies are coming! Move with the pad and tap attack to fight.]", output);
-			Assert.Contains("Text [Text: A boss! Watch its life gauge at the top.]\nok\nRoot\n  Battle\n", output);
+			Assert.Contains("Text_Message [Text: Well fought. But the ground is shaking...]", output);
+			Assert.Contains("Text [Text: A boss! Watch its life gauge at the top.]", output);
+			string[] clock = Regex.Matches(output, @"Time\n  Text_Num \[Text: (\d+)\]").Select(m => m.Groups[1].Value).ToArray();
+			Assert.Equal(clock[0], clock[1]);
 			Assert.Contains("Text_Message [Text: You beat their leader. The village is safe.]", output);
 			Assert.Contains("ok\nRoot\n  Home\n", output);
 			Assert.DoesNotContain("TutorialDialogCtrl", output);
-			Assert.Contains("\"tutorialStep\":\"INGAME_CLEAR\"", File.ReadAllText(Path.Combine(run, "server-player.json")));
+			Assert.Contains("\"tutorialStep\":\"STORY_CLEAR\"", File.ReadAllText(Path.Combine(run, "server-player.json")));
 		}
 
 		// S11: the title's Transfer button with a uid and code creates an account, takes the other one over and shows
