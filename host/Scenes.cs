@@ -19,6 +19,8 @@ namespace Host
 				break;
 			case "Home":
 				Add(root, "QuestGO", game.GetType("App.Scene.QuestGO"));
+				Add(root, "HomeChrCamera", typeof(Camera));
+				Add(root, "UIBGCamera", typeof(Camera));
 				break;
 			case "action":
 				root.transform.Find("System(シングルン配置必須)/GameCamera").gameObject.tag = "MainCamera";

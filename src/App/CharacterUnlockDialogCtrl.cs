@@ -15,6 +15,8 @@ namespace App
 		protected override void initializeObject()
 		{
 			base.initializeObject();
+			// Its owners wait for it to close
+			callbackFilterFlag = CallbackFilter.End;
 			_animator = GetComponentInChildren<Animator>();
 			Button closeButton = FindChild("UI_Layout_Window/Raycast_Target").GetComponent<Button>();
 			closeButton.onClick.AddListener(() => { SoundPlayer.OK(); Finish(); });

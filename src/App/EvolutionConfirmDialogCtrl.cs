@@ -59,8 +59,6 @@ namespace App
 		protected override void initializeObject()
 		{
 			base.initializeObject();
-			// Only the OK button reaches the caller, whose callback starts the evolution.
-			callbackFilterFlag = CallbackFilter.Begin;
 			
 			_animator = FindChildGameObject("UI_Layout_Confirmation").GetComponent<Animator>();
 			

@@ -337,7 +337,7 @@ namespace App {
 			}
 			
 			Transform[] transforms = parent.GetComponentsInChildren<Transform>(true);
-			Transform targetTransform = Array.Find(transforms,obj => obj.name == name) ?? parent.Find(name);
+			Transform targetTransform = Array.Find(transforms,obj => obj.name == name);
 			if (targetTransform != null)
 			{
 				return targetTransform.GetComponent<T>();

@@ -90,6 +90,7 @@ namespace Zenlavan
 		public abstract class CoroutineSerializer : EnhancedEnumerator
 		{
 			private List<EnhancedEnumerator> _steps = new List<EnhancedEnumerator>();
+			private int _next;
 			private object _result;
 
 			protected CoroutineSerializer() : base( null )
@@ -121,11 +122,22 @@ namespace Zenlavan
 				return this.AsStart();
 			}
 
+			// Once it runs, a step that gives it back (running or ended) runs the steps added since
+			public bool IsStarted { get; private set; }
+
 			private IEnumerator run()
 			{
-				for( int i = 0; i < _steps.Count; ++i )
+				IsStarted = true;
+				IEnumerator e = RunAdded();
+				while( e.MoveNext() ) yield return e.Current;
+			}
+
+			// The steps not yet run, in order
+			public IEnumerator RunAdded()
+			{
+				while( _next < _steps.Count )
 				{
-					EnhancedEnumerator step = _steps[i];
+					EnhancedEnumerator step = _steps[_next++];
 					while( step.MoveNext() ) yield return step.Current;
 					_result = step.Current;
 					Break breakResult = _result as Break;
@@ -287,7 +299,8 @@ namespace Zenlavan
 				while( !delay.IsCompleted ) yield return null;
 				value = delay.Result;
 			}
-			IEnumerator e = value as IEnumerator;
+			CoroutineSerializer serializer = value as CoroutineSerializer;
+			IEnumerator e = ( serializer != null && serializer.IsStarted ) ? serializer.RunAdded() : value as IEnumerator;
 			if( e != null )
 			{
 				EnhancedEnumerator enhanced = e.AsEnhanced();

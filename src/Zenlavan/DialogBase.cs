@@ -50,7 +50,8 @@ namespace Zenlavan
 		/// <summary>Plays the close animation even when the dialog is inactive.</summary>
 		public bool IsInactiveEndDisplayAnimation;
 
-		public int callbackFilterFlag = ~(1 << (int)CallbackType.LongPress);
+		// By default a dialog's buttons and long presses reach the owner; those who want its close or cancel ask for them
+		public int callbackFilterFlag = (1 << (int)CallbackType.Action) | (1 << (int)CallbackType.LongPress);
 		protected EnhancedEnumerator coroutine;
 		private Callback _callback;
 		private object[] _callbackParams;

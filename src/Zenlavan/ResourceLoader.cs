@@ -61,7 +61,10 @@ namespace Zenlavan
 			object result = assetObject;
 			if( assetObject != null && ( instantiate ?? parent != null ) )
 			{
-				result = UObject.Instantiate( assetObject.Asset as GameObject, parent, false );
+				GameObject instance = UObject.Instantiate( assetObject.Asset as GameObject, parent, false );
+				// The instance keeps the prefab's name, by which the scenes look it up.
+				instance.name = assetObject.Asset.name;
+				result = instance;
 			}
 			if( opened && manager.EnabledAutoRelease ) handle.UnloadAssets( false );
 			yield return new EndEnumerator( result );

@@ -176,6 +176,22 @@ public static class GameServer
 				data = loadText( api );
 				saveUser();
 				break;
+			case "SearchUserFromUid":
+				// The stand-in's other player is found by its uid; another uid finds no one (190000)
+				data = loadText( api );
+				if( (string)JsonMapper.ToObject( data )["dataList"]["viewUserUid"] != form["user_uid"] ){
+					res["result_info"] = "not_found";
+					res["result_code"] = 190000;
+					data = null;
+				}
+				break;
+			case "SellCardData":
+			case "CombineCardData":
+				// The cards sold or used up are the ones sent
+				var deleted = JsonMapper.ToObject( loadText( api ) );
+				deleted["dataList"]["deleteIds"] = JsonMapper.ToObject( JsonMapper.ToJson( form[api == "SellCardData" ? "sell_card_ids" : "material_ids"].Split( '*' ) ) );
+				data = deleted.ToJson();
+				break;
 			case "PaymentGoogle":
 			case "PaymentApple":
 				// 検証できないレシート

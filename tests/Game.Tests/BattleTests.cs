@@ -39,6 +39,7 @@ namespace Game.Tests
 		{
 			RuntimeTests.NewRun();
 			PlayerLoop.SceneLoaded = Host.Scenes.Fill;
+			PlayerLoop.PrefabLoaded = Host.Prefabs.Fill;
 			GameServer.Stop();
 			GameServer.Start(s_port);
 			Host.BootScene.Make(s_port);

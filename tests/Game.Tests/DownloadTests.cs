@@ -20,7 +20,7 @@ namespace Game.Tests
 			Assert.True(File.Exists(cached));
 			DateTime written = File.GetLastWriteTimeUtc(cached);
 
-			string second = HostRun.Run(run, "wait UI_Canvas_Title(Clone)/Start", "press UI_Canvas_Title(Clone)/Start", "wait HomeCardRoot/HomeCardImg", "tree Notice");
+			string second = HostRun.Run(run, "wait UI_Canvas_Title/Start", "press UI_Canvas_Title/Start", "wait HomeCardRoot/HomeCardImg", "tree Notice");
 			Assert.Contains("Pos [Text: Missions]", second);
 			Assert.Equal(written, File.GetLastWriteTimeUtc(cached));
 		}

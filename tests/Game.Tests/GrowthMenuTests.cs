@@ -11,7 +11,7 @@ namespace Game.Tests
 		// Home's Dojo button, then the given commands.
 		static string Run(params string[] commands)
 		{
-			string[] dojo = { "press UI_Canvas_Footer(Clone)/UI_Layout_Footer/Button_All/Button_Dojo", "wait Btn_Kaikaban", "frames 60" };
+			string[] dojo = { "press UI_Canvas_Footer/UI_Layout_Footer/Button_All/Button_Dojo", "wait Btn_Kaikaban", "frames 60" };
 			return HostRun.Run(HostRun.NewRunFolder(), HostRun.FirstStartToHome.Concat(dojo).Concat(commands).ToArray());
 		}
 
@@ -23,7 +23,7 @@ namespace Game.Tests
 			const string OK = "UI_Canvas_Confirmation_PopUP_Child(Clone)/UI_Layout_Confirmation/Content/Btn_Set/Btn_Two/UI_Parts_Btn_OK_Child";
 			string output = Run("press Btn_CardEvolution", "frames 60", "press Viewport/Content/2", "wait Right_Window/UI_Btn_OK", "frames 30",
 				"tree Right_Window/Stone", "press Right_Window/UI_Btn_OK", "wait " + OK, "frames 30", "press " + OK,
-				"wait UI_Canvas_CardResult(Clone)/UI_Layout_Result", "frames 60", "tree UI_Canvas_CardResult(Clone)/UI_Layout_Result/Text_Name");
+				"wait UI_Canvas_CardResult/UI_Layout_Result", "frames 60", "tree UI_Canvas_CardResult/UI_Layout_Result/Text_Name");
 			Assert.Contains("Text_Necessary_Num [Text: 100]", output);
 			Assert.Contains("Text_Name [Text: Slash+]", output);
 		}
@@ -36,7 +36,7 @@ namespace Game.Tests
 			const string Sphere = "ScrollView/Viewport/Content/KaikaObj_0_4";
 			string output = Run("press Btn_Kaikaban", "wait Btn_Free/UI_Parts_Btn_OK_Child", "frames 30", "press Btn_Free/UI_Parts_Btn_OK_Child",
 				"wait " + Sphere, "frames 30", "tree " + Sphere, "press " + Sphere, "frames 30",
-				"press UI_Canvas_Kaikaban_Free_PopUP_Child(Clone)/UI_Layout_Window/Content/Btn_Set/Btn_Two/UI_Parts_Btn_OK_Child", "frames 90", "tree " + Sphere);
+				"press UI_Canvas_Kaikaban_Free_PopUP_Child/UI_Layout_Window/Content/Btn_Set/Btn_Two/UI_Parts_Btn_OK_Child", "frames 90", "tree " + Sphere);
 			Assert.Contains("KaikaObj_0_4 [Button: ]", output);
 			Assert.Contains("Text [Text: Sphere 1]", output);
 			Assert.Contains("KaikaObj_0_4 [Button: not interactable]", output);
@@ -47,17 +47,17 @@ namespace Game.Tests
 		[Fact]
 		public void InfoPagesOpenAndClose()
 		{
-			const string Close = "UI_Canvas_Menu_List(Clone)/UI_Layout_Menu_List/Content/Btn_Set/Btn_One/UI_Parts_Btn_NO_Child";
+			const string Close = "UI_Canvas_Menu_List/UI_Layout_Menu_List/Content/Btn_Set/Btn_One/UI_Parts_Btn_NO_Child";
 			string output = HostRun.Run(HostRun.NewRunFolder(), HostRun.FirstStartToHome.Concat(new string[] {
 				"press Button_Menu", "frames 30", "press Button_Other", "wait " + Close, "frames 60", "press Viewport/Content/0", "frames 120",
 				"tree UI_Canvas_Webview_PopUP_Child(Clone)/UI_Layout_Window/Content/Title", "press UI_Canvas_Webview_PopUP_Child(Clone)/UI_Layout_Window/Content/UI_Parts_Btn_Close_Child", "frames 60", "press " + Close, "frames 90",
 				"press Button_HowTo", "wait " + Close, "frames 60", "tree Viewport/Content/0", "press " + Close, "frames 90",
-				"press Button_OfficialLink", "wait " + Close, "frames 60", "tree Title/Text_Title", "press " + Close, "frames 90", "tree UI_Canvas_Menu_List(Clone)",
+				"press Button_OfficialLink", "wait " + Close, "frames 60", "tree Title/Text_Title", "press " + Close, "frames 90", "tree UI_Canvas_Menu_List",
 			}).ToArray());
 			Assert.Contains("Text [Text: Terms of Service]", output);
 			Assert.Contains("[Text: Battle]", output);
-			Assert.Contains("Text_Title [Text: 5000.OfficialLink_Title]", output);
-			Assert.Contains("not found: UI_Canvas_Menu_List(Clone)" + Environment.NewLine, output);
+			Assert.Contains("Text_Title [Text: Official Links]", output);
+			Assert.Contains("not found: UI_Canvas_Menu_List" + Environment.NewLine, output);
 		}
 	}
 }

@@ -17,7 +17,7 @@ namespace Game.Tests
 		// The typed commands of a first start, from the title to Home: terms and push notifications accepted,
 		// the player named Aki, the tutorial skipped.
 		public static readonly string[] FirstStartToHome = {
-			"wait UI_Canvas_Title(Clone)/Start", "press UI_Canvas_Title(Clone)/Start",
+			"wait UI_Canvas_Title/Start", "press UI_Canvas_Title/Start",
 			"wait UI_Canvas_Contract_PopUP(Clone)/UI_Parts_Btn_OK_Child", "press UI_Canvas_Contract_PopUP(Clone)/UI_Parts_Btn_OK_Child",
 			"wait " + Window, "press " + Window,
 			"wait " + NameOK, "set UI_Canvas_Name_PopUP(Clone)/InputField Aki", "press " + NameOK,

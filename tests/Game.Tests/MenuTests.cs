@@ -35,7 +35,7 @@ namespace Game.Tests
 		[Fact]
 		public void ShopPurchaseFailsUnpaid()
 		{
-			const string Birthday = "UI_Canvas_Window_PopUP_Child(Clone)/";
+			const string Birthday = "UI_Canvas_Window_PopUP_Child/";
 			const string Product = "Viewport/Content/stub.point.100";
 			string output = Run("press UI_Layout_Home/Right_Menu/Button_Shop", "wait Shop_Menu/Btn_Purchase", "frames 30",
 				"press Shop_Menu/Btn_Purchase", "wait " + Product, "frames 30", "press " + Product, "frames 60",

@@ -9,15 +9,15 @@ namespace Game.Tests
 	{
 		const string Story = "Viewport/Content/0/Story";
 		const string StoryOK = "UI_Layout_Quest_Story/Btn_Decision";
-		const string FriendOK = "UI_Canvas_Quest_Friend(Clone)/UI_Layout_Quest_PartySelect/Btn_Decision";
-		const string PartyOK = "UI_Canvas_Quest_PartySelect(Clone)/UI_Layout_Quest_PartySelect/Btn_Decision";
+		const string FriendOK = "UI_Canvas_Quest_Friend/UI_Layout_Quest_PartySelect/Btn_Decision";
+		const string PartyOK = "UI_Canvas_Quest_PartySelect/UI_Layout_Quest_PartySelect/Btn_Decision";
 
 		// Home's Quest button, the story chapter, its first stage and the decision button of each screen up to the
 		// party, followed by the given commands.
 		static string Run(int screens, params string[] commands)
 		{
 			string[] steps = {
-				"press UI_Canvas_Footer(Clone)/UI_Layout_Footer/Button_All/Button_Quest", "wait " + Story, "frames 100",
+				"press UI_Canvas_Footer/UI_Layout_Footer/Button_All/Button_Quest", "wait " + Story, "frames 100",
 				"press " + Story, "wait " + StoryOK, "frames 100",
 				"press " + StoryOK, "wait " + FriendOK, "frames 100",
 				"press " + FriendOK, "wait " + PartyOK, "frames 100",
@@ -44,7 +44,7 @@ namespace Game.Tests
 			string output = Run(3, "tree Window/Friend");
 			Assert.Contains("Text [Text: Friend]", output);
 			Assert.Contains("Text_Point [Text: ＋10]", output);
-			Assert.Contains("Text [Text: 1100.Quest_Friend_None]", output);
+			Assert.Contains("Text [Text: No helper]", output);
 		}
 
 		// M8: the party screen shows the main deck; its decision button starts the quest and enters the battle scene,
@@ -64,7 +64,7 @@ namespace Game.Tests
 		{
 			string output = Run(2, "press Viewport/Content/1", "frames 30", "press " + StoryOK, "wait " + FriendOK, "frames 100",
 				"press " + FriendOK, "wait " + PartyOK, "frames 100", "press " + PartyOK, "frames 100", "tree UI_Layout_Window/Content/Text", "tree ChrResObject");
-			Assert.Contains("Text [Text: 1100.Quest_Cant_Sortie]", output);
+			Assert.Contains("Text [Text: Only  can go on this quest.]", output);
 			Assert.Contains("not found: ChrResObject", output);
 		}
 
@@ -81,7 +81,7 @@ namespace Game.Tests
 		// Home's Dojo button, then the given commands.
 		static string Dojo(params string[] commands)
 		{
-			string[] dojo = { "press UI_Canvas_Footer(Clone)/UI_Layout_Footer/Button_All/Button_Dojo", "wait ModeButton/Edit/Btn_EditParty", "frames 100" };
+			string[] dojo = { "press UI_Canvas_Footer/UI_Layout_Footer/Button_All/Button_Dojo", "wait ModeButton/Edit/Btn_EditParty", "frames 100" };
 			return HostRun.Run(HostRun.NewRunFolder(), HostRun.FirstStartToHome.Concat(dojo).Concat(commands).ToArray());
 		}
 
@@ -92,10 +92,10 @@ namespace Game.Tests
 		{
 			string output = Dojo("press ModeButton/Edit/Btn_EditParty", "wait UI_Layout_Party/Title/Btn_Edit", "frames 100", "tree Title/Text_Name",
 				"press UI_Layout_Party/Title/Btn_Edit", "set Title/Form_Name/InputField Team", "frames 50", "tree Title/Text_Name",
-				"press UI_Canvas_Footer(Clone)/Button_Back", "frames 300", "tree UI_Canvas_Party(Clone)");
+				"press UI_Canvas_Footer/Button_Back", "frames 300", "tree UI_Canvas_Party");
 			Assert.Contains("Text_Name [Text: Party 1]", output);
 			Assert.Contains("Text_Name [Text: Team]", output);
-			Assert.Contains("not found: UI_Canvas_Party(Clone)", output);
+			Assert.Contains("not found: UI_Canvas_Party", output);
 		}
 
 		// M15: the support deck shows the server's card in the free slot; emptying the slot and going back sends the
@@ -106,10 +106,10 @@ namespace Game.Tests
 			const string Slot = "Support1/UI_Btn_Cha/Pos/PointBill/UI_Parts_Bill_Child";
 			string output = Dojo("press ModeButton/Edit/Btn_EditSupport", "wait " + Slot, "frames 100", "tree Support1/UI_Btn_Cha/Pos/Point/Text_Lv_Num",
 				"press " + Slot, "frames 100", "press Viewport/Content/0", "frames 100", "tree Support1/UI_Btn_Cha/Pos/Point/Text_Lv_Num",
-				"press UI_Canvas_Footer(Clone)/Button_Back", "frames 300", "tree UI_Canvas_Support(Clone)");
+				"press UI_Canvas_Footer/Button_Back", "frames 300", "tree UI_Canvas_Support");
 			Assert.Contains("Text_Lv_Num [Text: Lv.1]", output);
 			Assert.Contains("Text_Lv_Num [Text: Lv.--]", output);
-			Assert.Contains("not found: UI_Canvas_Support(Clone)", output);
+			Assert.Contains("not found: UI_Canvas_Support", output);
 		}
 
 		// M21: the menu's library opens the card dictionary, which lists the cards of the server's library data.
@@ -117,7 +117,7 @@ namespace Game.Tests
 		public void ArchiveListsLibraryCards()
 		{
 			string output = HostRun.Run(HostRun.NewRunFolder(), HostRun.FirstStartToHome.Concat(new string[] {
-				"press UI_Canvas_Footer(Clone)/Button_Menu", "frames 100", "press Content/Button_Archive",
+				"press UI_Canvas_Footer/Button_Menu", "frames 100", "press Content/Button_Archive",
 				"wait BtnDictionaryKenkiC/UI_Parts_Btn_OK_Child", "frames 100", "press BtnDictionaryKenkiC/UI_Parts_Btn_OK_Child", "frames 300",
 				"tree UI_Layout_Menu_Card_List" }).ToArray());
 			Assert.Contains("Text_Num [Text: 02/02]", output);

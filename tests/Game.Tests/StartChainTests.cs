@@ -24,7 +24,7 @@ namespace Game.Tests
 			DateTime written = File.GetLastWriteTimeUtc(account);
 
 			// The terms, push notifications, name and tutorial are not asked again: Start leads to Home.
-			string second = HostRun.Run(run, "wait UI_Canvas_Title(Clone)/Start", "press UI_Canvas_Title(Clone)/Start", "wait HomeCardRoot/HomeCardImg", "tree NameBase");
+			string second = HostRun.Run(run, "wait UI_Canvas_Title/Start", "press UI_Canvas_Title/Start", "wait HomeCardRoot/HomeCardImg", "tree NameBase");
 			Assert.Contains("Text_Name [Text: Aki]", second);
 			Assert.Equal(written, File.GetLastWriteTimeUtc(account));
 		}

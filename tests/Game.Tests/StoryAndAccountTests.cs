@@ -34,11 +34,11 @@ namespace Game.Tests
 		[Fact]
 		public void TakeoverAtTitleShowsTheTakenUid()
 		{
-			const string Popup = "UI_Canvas_ID_PopUP(Clone)/";
+			const string Popup = "UI_Canvas_ID_PopUP/";
 			const string Close = "UI_Canvas_Window_PopUP(Clone)/UI_Layout_Window/Content/Btn_Set/Btn_One/UI_Parts_Btn_OK_Child";
-			string output = HostRun.Run(HostRun.NewRunFolder(), "wait UI_Canvas_Title(Clone)/Start", "press UI_Canvas_Title(Clone)/Takeover",
+			string output = HostRun.Run(HostRun.NewRunFolder(), "wait UI_Canvas_Title/Start", "press UI_Canvas_Title/Takeover",
 				"wait " + Popup + "Input_UID", "set " + Popup + "Input_UID 123456789", "set " + Popup + "Input_Code pass1234",
-				"press " + Popup + "UI_Parts_Btn_OK_Child", "wait " + Close, "press " + Close, "frames 30", "tree UI_Canvas_Title(Clone)");
+				"press " + Popup + "UI_Parts_Btn_OK_Child", "wait " + Close, "press " + Close, "frames 30", "tree UI_Canvas_Title");
 			Assert.Contains("Text_UserID [Text: ID: 123456789]", output);
 		}
 
@@ -47,8 +47,8 @@ namespace Game.Tests
 		public void BackFromHomeRebootsToTitle()
 		{
 			string output = HostRun.Run(HostRun.NewRunFolder(), HostRun.FirstStartToHome.Concat(new[] {
-				"press UI_Canvas_Footer(Clone)/Button_Back", "wait " + Two + "UI_Parts_Btn_OK_Child", "press " + Two + "UI_Parts_Btn_OK_Child",
-				"wait UI_Canvas_Title(Clone)/Start", "tree UI_Canvas_Title(Clone)" }).ToArray());
+				"press UI_Canvas_Footer/Button_Back", "wait " + Two + "UI_Parts_Btn_OK_Child", "press " + Two + "UI_Parts_Btn_OK_Child",
+				"wait UI_Canvas_Title/Start", "tree UI_Canvas_Title" }).ToArray());
 			Assert.DoesNotContain("not found", output);
 			Assert.Contains("Takeover [Button: ]", output);
 		}
@@ -58,7 +58,7 @@ namespace Game.Tests
 		public void NewsButtonOpensAndClosesNewsView()
 		{
 			string output = HostRun.Run(HostRun.NewRunFolder(), HostRun.FirstStartToHome.Concat(new[] {
-				"press UI_Canvas_Home(Clone)/UI_Layout_Home/Header/UI_Parts_Btn_News_Child", "wait " + News, "frames 60", "press " + News,
+				"press UI_Canvas_Home/UI_Layout_Home/Header/UI_Parts_Btn_News_Child", "wait " + News, "frames 60", "press " + News,
 				"frames 60", "tree UI_Canvas_Webview_PopUP_Child(Clone)" }).ToArray());
 			string[] notFound = output.Replace("\r", "").Split('\n').Where(l => l.StartsWith("not found")).ToArray();
 			Assert.Equal(new[] { "not found: UI_Canvas_Webview_PopUP_Child(Clone)" }, notFound);

@@ -69,12 +69,12 @@ namespace App.Scene
 			mButtonList.AddRange(button);
 
 			//決定・戻るを探し出して登録する
-			mButtonOk = mButtonList.Find((x) => x.gameObject.name.Equals("UI_Parts_Btn_OK_Child")) ?? prefab.transform.Find("UI_Parts_Btn_OK_Child").GetComponent<Button>();
-			mButtonNo = mButtonList.Find((x) => x.gameObject.name.Equals("UI_Parts_Btn_NO_Child")) ?? prefab.transform.Find("UI_Parts_Btn_NO_Child").GetComponent<Button>();
-			mButtonAgreePolicy = mButtonList.Find((x) => x.gameObject.name.Equals("UI_Parts_Btn_Normal_Child")) ?? prefab.transform.Find("UI_Parts_Btn_Normal_Child").GetComponent<Button>();
+			mButtonOk = mButtonList.Find((x) => x.gameObject.name.Equals("UI_Parts_Btn_OK_Child"));
+			mButtonNo = mButtonList.Find((x) => x.gameObject.name.Equals("UI_Parts_Btn_NO_Child"));
+			mButtonAgreePolicy = mButtonList.Find((x) => x.gameObject.name.Equals("UI_Parts_Btn_Normal_Child"));
 
 			// The three buttons are matched by GameObject name, so renaming them in the prefab
-			// fails this lookup.
+			// leaves these fields null.
 			UIManager.GetInstance().SetButtonEvent(UIManager.LibraryType.uGUI, mButtonOk.gameObject, OnClickOK);
 			UIManager.GetInstance().SetButtonEvent(UIManager.LibraryType.uGUI, mButtonNo.gameObject, OnClickNO);
 			UIManager.GetInstance().SetButtonEvent(UIManager.LibraryType.uGUI, mButtonAgreePolicy.gameObject, OnClickAgree);
