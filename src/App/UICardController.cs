@@ -4,22 +4,34 @@ namespace App
 {
 	/// <summary>
 	/// Holds the UIPartsCardChild view of a card object. Init replaces it; Awake builds it when
-	/// still unset.
+	/// still unset, as does the first use before Awake (on an object not yet active).
 	/// </summary>
 	public class UICardController : MonoBehaviour
 	{
-		public UIPartsCardChild ui;
+		private UIPartsCardChild _ui;
+
+		public UIPartsCardChild ui
+		{
+			get
+			{
+				if (_ui == null)
+				{
+					_ui = new UIPartsCardChild(transform);
+				}
+				return _ui;
+			}
+		}
 
 		public void Init(Transform transform)
 		{
-			ui = new UIPartsCardChild(transform);
+			_ui = new UIPartsCardChild(transform);
 		}
 
 		void Awake()
 		{
-			if (ui == null)
+			if (_ui == null)
 			{
-				ui = new UIPartsCardChild(transform);
+				_ui = new UIPartsCardChild(transform);
 			}
 		}
 	}

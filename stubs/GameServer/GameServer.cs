@@ -177,9 +177,9 @@ public static class GameServer
 				saveUser();
 				break;
 			case "SearchUserFromUid":
-				// The stand-in's other player is found by its uid; another uid finds no one (190000)
+				// The stand-in's other player is found by its uid (sent with leading zeros); another uid finds no one (190000)
 				data = loadText( api );
-				if( (string)JsonMapper.ToObject( data )["dataList"]["viewUserUid"] != form["user_uid"] ){
+				if( (string)JsonMapper.ToObject( data )["dataList"]["viewUserUid"] != ( form["user_uid"] ?? "" ).TrimStart( '0' ) ){
 					res["result_info"] = "not_found";
 					res["result_code"] = 190000;
 					data = null;

@@ -6,7 +6,8 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// The menus from Home, as a player runs them: login bonus, presents, shop and the Dojo's card sale.
+	// The menus from Home, as a player runs them: login and event bonus, support history, presents, shop, missions,
+	// friends, banners, gacha and the Dojo's card sale.
 	public class MenuTests
 	{
 		const string Window = "UI_Canvas_Window_PopUP(Clone)/UI_Layout_Window/Content/Btn_Set/";
@@ -28,17 +29,23 @@ namespace Game.Tests
 			return run;
 		}
 
-		// M2: a player past the tutorial, due a bonus, closes the news and gets the day's stamp of the server's login bonus.
+		// M2, M3: a player past the tutorial, due both bonuses, closes the news and gets the day's stamp of the server's
+		// login bonus; a tap closes it for the event bonus (its period shown), and closing that leads on to the notice of
+		// the support history with the server's counts.
 		[Fact]
-		public void LoginBonusShowsStamp()
+		public void LoginBonusesThenSupportHistory()
 		{
 			string run = RunWithPlayer("\"tutorialStep\":\"NONE\"", "\"tutorialStep\":\"GASHA_CLEAR\"", "\"nickname\":\"\"", "\"nickname\":\"Aki\"");
 			string[] start = HostRun.FirstStartToHome;
 			string output = HostRun.Run(run, start.Take(6).Concat(new[] { start[start.Length - 1], "frames 60",
 				"press UI_Canvas_Webview_PopUP_Child(Clone)/UI_Layout_Window/Content/UI_Parts_Btn_Close_Child",
-				"wait List/stamp_00", "tree UI_Layout_LoginBonus/Content/Default" }).ToArray());
+				"wait List/stamp_00", "tree UI_Layout_LoginBonus/Content/Default", "frames 60", "press UI_Canvas_LoginBonus/UI_Layout_LoginBonus",
+				"wait Limited/List/stamp_00", "tree Limited/Title", "frames 60", "press UI_Canvas_LoginBonus/UI_Layout_LoginBonus",
+				"wait " + Window + "Btn_One", "tree UI_Canvas_Window_PopUP(Clone)/UI_Layout_Window/Content/Text" }).ToArray());
 			Assert.Contains("Text [Text: Login Bonus]", output);
 			Assert.Contains("Text_Num [Text: × 100]", output);
+			Assert.Contains("TextNum [Text: 期間：01月01日 ～ 12月31日]", output);
+			Assert.Contains(@"Text [Text: Your support card was used 3 times.\nYou got 30 friend points.\nFriend points: 50]", output);
 		}
 
 		// M10: the shop lists the server's product; after the birthday is given, the purchase fails as unpaid. A player
@@ -60,29 +67,115 @@ namespace Game.Tests
 			Assert.Contains("Text [Text: " + message + "]", output);
 		}
 
-		// M11: the present list shows the server's present; receiving it shows the result dialog.
+		// M10: a birthday under the age limit opens the terms for minors, with their message and buttons.
+		[Fact]
+		public void ShopShowsMinorTermsForYoungBuyer()
+		{
+			const string Birthday = "UI_Canvas_Window_PopUP_Child/";
+			const string Product = "Viewport/Content/stub.point.100";
+			string output = Run("press UI_Layout_Home/Right_Menu/Button_Shop", "wait Shop_Menu/Btn_Purchase", "frames 30",
+				"press Shop_Menu/Btn_Purchase", "wait " + Product, "frames 30", "press " + Product, "frames 60",
+				"set " + Birthday + "Window_Year 2015", "set " + Birthday + "Window_Month 1", "set " + Birthday + "Window_Day 1",
+				"press " + Birthday + "UI_Layout_Window/Content/Btn_Set/Btn_One", "wait " + Window + "Btn_Two/UI_Parts_Btn_OK_Child",
+				"press " + Window + "Btn_Two/UI_Parts_Btn_OK_Child", "frames 200", "tree UI_Canvas_Contract_PopUP(Clone)(Clone)");
+			Assert.Contains("Text [Text: Agree and Buy]", output);
+			Assert.Contains("Text [Text: Don't Buy]", output);
+			Assert.Contains("consent to buy", output);
+		}
+
+		// M11: the present list shows the server's present; receiving it shows the result dialog, and receiving all
+		// lists what was received in the result window.
 		[Fact]
 		public void PresentReceiveShowsResult()
 		{
 			const string Receive = "Display/Content/Btn_Receive_Child";
 			string output = Run("press UI_Layout_Home/Right_Menu/Button_Present", "wait " + Receive, "frames 30",
-				"tree Display/Content/Name", "press " + Receive, "frames 200", "tree " + Window + "Btn_One");
+				"tree Display/Content/Name", "press " + Receive, "frames 200", "tree " + Window + "Btn_One", "press " + Window + "Btn_One",
+				"frames 100", "press Under/Btn_All_Receive_Child", "frames 200", "tree UI_Canvas_SubMenu_Pretent_PopUP_Child");
 			Assert.Contains("Text [Text: Slash]", output);
 			Assert.Contains("Btn_One [Button: ]", output);
+			Assert.Contains("Text [Text: Coins]", output);
+			Assert.Contains("Text_Num [Text: ×100]", output);
 		}
 
-		// M18: the cards of the party (main, support, ornament) are refused, a free card's second tap takes it out and a
-		// third in again; it is sold, and the server's answer clears the choice.
+		// M12: the list shows the server's mission; one is claimed (the claim-all button comes back), then all (the
+		// prizes' window lists the server's prize); the filter turns to the missions not cleared, and the list closes.
 		[Fact]
-		public void SellCardSellsChosenCard()
+		public void MissionsClaimFilterAndClose()
+		{
+			const string Prizes = "UI_Canvas_SubMenu_Mission_PopUP_Child";
+			string output = Run("press UI_Layout_Home/Right_Menu/Button_Mission", "wait Btn_Receive_Child", "frames 30",
+				"tree UI_Layout_Btn_Mission/Display/Content/Name", "press Btn_Receive_Child", "frames 100", "tree Btn_All_Receive_Child",
+				"press Btn_All_Receive_Child", "frames 100", "tree " + Prizes, "press " + Prizes + "/UI_Layout_Window/Content/Btn_Set/Btn_One/UI_Parts_Btn_NO_Child",
+				"frames 100", "press Btn_Sort_Child", "frames 30", "tree Btn_Sort_Child/Pos/Text",
+				"press UI_Canvas_SubMenu_Mission_Child/UI_Layout_Window/Content/UI_Parts_Btn_Close_Child", "frames 200", "tree UI_Canvas_SubMenu_Mission_Child");
+			Assert.Contains("Text [Text: Slash]", output);
+			Assert.Contains("Btn_All_Receive_Child [Button: ]", output);
+			Assert.Contains("Text_Num [Text: ×100]", output);
+			Assert.Contains("Text [Text: Not Cleared]", output);
+			Assert.Contains("not found: UI_Canvas_SubMenu_Mission_Child", output);
+		}
+
+		// M13: the friend list shows the server's friend and a friend's support card; releasing the friend empties the
+		// list, the pending request is accepted, and a search finds no one for an unknown uid and the server's other
+		// player for its uid, who is sent a request.
+		[Fact]
+		public void FriendsSupportReleaseReplySearchRequest()
+		{
+			const string Row = "/UI_Layout_Btn_Friend/Display/Content/";
+			const string Yes = "UI_Canvas_SubMenu_Friend_PopUP_Child(Clone)/UI_Layout_Window/Content/Btn_Set/Btn_Two/UI_Parts_Btn_OK_Child";
+			const string Search = "Search/Content/";
+			string output = Run("press UI_Layout_Home/Right_Menu/Button_Friend", "wait item_200002" + Row + "Btn_Support_Child", "frames 60",
+				"press item_200002" + Row + "Btn_Support_Child", "wait UI_Canvas_SubMenu_Friend_Support_Child/UI_Layout_Window/Content/UI_Parts_Btn_Close_Child",
+				"frames 60", "tree Window/Support2/UI_Btn_Cha/Pos/Point/Text_Lv_Num", "press UI_Canvas_SubMenu_Friend_Support_Child/UI_Layout_Window/Content/UI_Parts_Btn_Close_Child",
+				"frames 100", "press item_200002" + Row + "Btn_Set/Pos_Cancel/Btn_Cancel_Child", "frames 60", "press " + Yes, "frames 100", "tree Friend_Count",
+				"toggle top/Toggle/Request", "frames 60", "press item_200004" + Row + "Btn_Set/Pos_Propriety/Btn_Propriety_Child", "frames 60",
+				"press " + Yes, "frames 100", "tree item_200004", "toggle top/Toggle/Search", "frames 60",
+				"set " + Search + "Form/InputField 111", "press " + Search + "Btn_Search_User_Child", "frames 100", "tree Nothing/Content/Text",
+				"set " + Search + "Form/InputField 987654321", "press " + Search + "Btn_Search_User_Child", "frames 100", "tree item_200003" + Row + "Name",
+				"press item_200003" + Row + "Btn_Set/Pos_Request/Btn_Request_Child", "frames 60", "press " + Yes, "frames 100", "tree item_200003");
+			Assert.Contains("Text_Lv_Num [Text: Lv.1]", output);
+			Assert.Contains("Text_Num [Text: 00/30人]", output);
+			Assert.Contains("not found: item_200004", output);
+			Assert.Contains("Text [Text: No player found.]", output);
+			Assert.Contains("Text [Text: Stranger]", output);
+			Assert.Contains("not found: item_200003", output);
+		}
+
+		// M4: a tap on a banner of the server routes by its State: to the gacha, and to the quest choice.
+		[Theory]
+		[InlineData("1", "UI_Canvas_Gasha/BG_Banner")]
+		[InlineData("2", "UI_Canvas_Quest_Category/UI_Layout_Quest_Category")]
+		public void BannerRoutesByState(string banner, string screen)
+		{
+			string output = Run("wait UI_Layout_Home/Banner/Alpha/" + banner, "frames 100", "press UI_Layout_Home/Banner/Alpha/" + banner,
+				"wait " + screen, "tree UIRootMain/" + screen);
+			Assert.DoesNotContain("not found", output);
+		}
+
+		// M9: the draw sends GachaMain and plays its reveal; the back key skips it to the results, which show the drawn card.
+		[Fact]
+		public void GachaDrawShowsResults()
+		{
+			string output = Run("press Button_All/Button_Gasya", "wait Btn_Two/UI_Parts_Btn_OK_Child_R", "frames 60", "press Btn_Two/UI_Parts_Btn_OK_Child_R",
+				"frames 300", "tree View/anime4_Control", "back", "frames 60", "tree Content_Result");
+			Assert.Contains("anime4_Control\n", output.Replace("\r", ""));
+			Assert.Contains("Text [Text: Results]", output);
+			Assert.Contains("Card [Image: Card_1_i]", output);
+		}
+
+		// M18: the cards of the party (main, extra, support, ornament) are refused, a free card's second tap takes it out
+		// and a third in again; with the other free card the two are sold, and the server's answer clears the choice.
+		[Fact]
+		public void SellCardSellsChosenCards()
 		{
 			const string Yes = "UI_Layout_Confirmation/Content/Btn_Set/Btn_Two/UI_Parts_Btn_OK_Child";
 			string output = Run("press Button_All/Button_Dojo", "wait ModeButton/Card/Btn_CardBuy", "frames 60",
 				"press ModeButton/Card/Btn_CardBuy", "wait Viewport/Content/2", "frames 60", "press Viewport/Content/1",
-				"press Viewport/Content/3", "press Viewport/Content/4", "press Viewport/Content/2", "press Viewport/Content/2",
-				"tree Point_Choice/Text_Count", "press Viewport/Content/2", "tree Point_Choice/Text_Count", "press Sell/UI_Btn_OK",
-				"wait " + Yes, "frames 60", "press " + Yes, "frames 120", "tree Point_Choice/Text_Count");
-			Assert.Equal(new[] { "0", "1", "0" }, Regex.Matches(output, @"Text_Count \[Text: (\d+)\]").Select(m => m.Groups[1].Value));
+				"press Viewport/Content/4", "press Viewport/Content/5", "press Viewport/Content/6", "press Viewport/Content/2",
+				"press Viewport/Content/2", "tree Point_Choice/Text_Count", "press Viewport/Content/2", "press Viewport/Content/3",
+				"tree Point_Choice/Text_Count", "press Sell/UI_Btn_OK", "wait " + Yes, "frames 60", "press " + Yes, "frames 120", "tree Point_Choice/Text_Count");
+			Assert.Equal(new[] { "0", "2", "0" }, Regex.Matches(output, @"Text_Count \[Text: (\d+)\]").Select(m => m.Groups[1].Value));
 		}
 	}
 }

@@ -69,13 +69,15 @@ namespace Game.Tests
 		}
 
 		// M20: a long press on the party's card opens its details; the lock turned on is sent when they close, and
-		// the card shows the lock of the server's answer.
+		// the card shows the lock of the server's answer. A long press on the party's character opens its details.
 		[Fact]
 		public void CardDetailsLockIsSentAndShown()
 		{
 			string output = Run(4, "hold Select/Card/UI_Parts_Card_Child_1", "wait Right_Window/Btn_Lock", "frames 50",
-				"toggle Right_Window/Btn_Lock", "press UI_Layout_CardDetails/Content/UI_Parts_Btn_NO_Child", "frames 200", "tree UI_Parts_Card_Child_1");
+				"toggle Right_Window/Btn_Lock", "press UI_Layout_CardDetails/Content/UI_Parts_Btn_NO_Child", "frames 200", "tree UI_Parts_Card_Child_1",
+				"hold Chara/Chara_1/UI_Parts_Cha_Child", "wait UI_Canvas_CharDetails", "frames 100", "tree UI_Canvas_CharDetails");
 			Assert.Contains("Icon_LocK\n", output.Replace("\r", ""));
+			Assert.Contains("Text_Total [Text: Total]", output);
 		}
 
 		// Home's Dojo button, then the given commands.
@@ -85,15 +87,18 @@ namespace Game.Tests
 			return HostRun.Run(HostRun.NewRunFolder(), HostRun.FirstStartToHome.Concat(dojo).Concat(commands).ToArray());
 		}
 
-		// M14: the party editor shows the main deck; a new name passes the server's name check, and going back
-		// saves the deck (SetDeckData) before the editor closes.
+		// M14: the party editor shows the main deck and its tabs, the first on; another tab turns it off; a new name
+		// passes the server's name check, and going back saves the deck (SetDeckData) before the editor closes.
 		[Fact]
 		public void EditPartyRenamesAndSavesOnBack()
 		{
 			string output = Dojo("press ModeButton/Edit/Btn_EditParty", "wait UI_Layout_Party/Title/Btn_Edit", "frames 100", "tree Title/Text_Name",
+				"tree UI_Layout_Party/Tab_All", "toggle UI_Layout_Party/Tab_All/2", "frames 30", "tree UI_Layout_Party/Tab_All",
 				"press UI_Layout_Party/Title/Btn_Edit", "set Title/Form_Name/InputField Team", "frames 50", "tree Title/Text_Name",
 				"press UI_Canvas_Footer/Button_Back", "frames 300", "tree UI_Canvas_Party");
 			Assert.Contains("Text_Name [Text: Party 1]", output);
+			Assert.Contains("Tab_All\n  0 [Toggle: on]\n  1 [Toggle: off]\n  2 [Toggle: off]", output.Replace("\r", ""));
+			Assert.Contains("Tab_All\n  0 [Toggle: off]\n  1 [Toggle: off]\n  2 [Toggle: on]", output.Replace("\r", ""));
 			Assert.Contains("Text_Name [Text: Team]", output);
 			Assert.Contains("not found: UI_Canvas_Party", output);
 		}

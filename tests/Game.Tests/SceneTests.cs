@@ -53,20 +53,48 @@ namespace Game.Tests
 		}
 
 		// LocalDialogCtrl, on the window prefab that Boot keeps: a button press reaches the caller with Action and the
-		// button; its filter drops Closed.
+		// button; its filter drops Closed. The two-button window counts its buttons: the first (OK) is the right one.
 		[Fact]
 		public void DialogButtonReachesCallbackAndFilterDropsClosed()
 		{
 			World.Start();
-			LocalDialogCtrl dialog = LocalDialogCtrl.GetInstance(SingletonGO<ShareBundleManager>.Instance.GetDataPrefab("UI_Canvas_Window_PopUP"));
-			dialog.OpenOneButton("", "message", "OK");
 			List<string> calls = new List<string>();
-			dialog.SetCallback((d, type, cbParams) => { calls.Add(type + (cbParams != null ? " " + cbParams[0] : "")); return null; });
-			PlayerLoop.RunFrames(2);
-			Press("Btn_Set/Btn_One");
-			PlayerLoop.RunFrames(10);
-			Assert.False(dialog);
-			Assert.Equal(new[] { "Action Middle" }, calls);
+			foreach (string button in new[] { "Btn_Set/Btn_One", "Btn_Set/Btn_Two/UI_Parts_Btn_OK_Child" })
+			{
+				LocalDialogCtrl dialog = LocalDialogCtrl.GetInstance(SingletonGO<ShareBundleManager>.Instance.GetDataPrefab("UI_Canvas_Window_PopUP"));
+				if (button == "Btn_Set/Btn_One")
+					dialog.OpenOneButton("", "message", "OK");
+				else
+					dialog.OpenTwoButton("", "message", "No", "Yes");
+				dialog.SetCallback((d, type, cbParams) => { calls.Add(type + (cbParams != null ? " " + cbParams[0] : "")); return null; });
+				PlayerLoop.RunFrames(2);
+				Press(button);
+				PlayerLoop.RunFrames(10);
+				Assert.False(dialog);
+			}
+			Assert.Equal(new[] { "Action Middle", "Action Right" }, calls);
+		}
+
+		// The sale's confirmation sets no filter of its own: DialogBase's default lets its Yes reach the owner, who sells,
+		// and neither its No (Canceled) nor its closing (Closed), so one Yes sells once.
+		[Fact]
+		public void ConfirmationReachesOwnerOnlyWithYes()
+		{
+			World.Start();
+			AssetBundleHandleBase bundle = World.Run(ResourceLoader.LoadAssetBundlePPF("ui/menu/doujou.assetbundle")) as AssetBundleHandleBase;
+			List<string> calls = new List<string>();
+			List<App.WebAPI.CardData> cards = new List<App.WebAPI.CardData>();
+			foreach (string button in new[] { "UI_Parts_Btn_NO_Child", "UI_Parts_Btn_OK_Child" })
+			{
+				SellConfirmDialogCtrl dialog = SellConfirmDialogCtrl.GetInstance(bundle, null);
+				dialog.SetData(ref cards);
+				dialog.SetCallback((d, type, cbParams) => { calls.Add(type.ToString()); return null; });
+				dialog.StartDisplay();
+				Press("UI_Layout_Confirmation/Content/Btn_Set/Btn_Two/" + button);
+				PlayerLoop.RunFrames(10);
+				Assert.False(dialog);
+			}
+			Assert.Equal(new[] { "Action" }, calls);
 		}
 	}
 }
