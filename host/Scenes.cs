@@ -24,8 +24,9 @@ namespace Host
 				break;
 			case "action":
 				root.transform.Find("System(シングルン配置必須)/GameCamera").gameObject.tag = "MainCamera";
-				Add(root, "System(シングルン配置必須)", game.GetType("ActionSystem"));
+				// The pad takes this frame's taps before the battle UI clears them and sets the held buttons
 				Add(root, "pad", game.GetType("PadCore"));
+				Add(root, "System(シングルン配置必須)", game.GetType("ActionSystem"));
 				break;
 			case "Adventure":
 				root.transform.Find("AdvUIRootMain");
@@ -39,7 +40,7 @@ namespace Host
 		{
 			GameObject go = root.transform.Find(path).gameObject;
 			if (script != null)
-				go.AddComponent(script);
+				go.GetComponent(script);	// grown on the blank scene as the scene's own component, with its serialized fields
 		}
 	}
 }

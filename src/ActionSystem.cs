@@ -89,8 +89,9 @@ public partial class ActionSystem : App.LocalSystem<ActionSystem>
 	public SkillCutinPlayer mSkillCutinPlayer = new SkillCutinPlayer();
 	public ActionCounter playerActionCounter = new ActionCounter();
 
-	public float mMoveLimit = -10.0f;		// これより下に落ちたら落下死
-	public Vector3 mDeadPos = new Vector3(0.0f, -10.0f, 0.0f);
+	// 床の当たりが無いときの床の高さ(生存・倒れた後)。キャラは高さ0の平面に配置される
+	public float mMoveLimit = 0.0f;
+	public Vector3 mDeadPos = Vector3.zero;
 	public float mAdjustSwipeRadian = 45.0f;
 	public float mPushStrength = 1.0f;
 	public float mDamageUIOffset = 50.0f;
@@ -102,7 +103,8 @@ public partial class ActionSystem : App.LocalSystem<ActionSystem>
 
 	private int mTeam1PCurrentMemberID;
 	private int mTeam2PCurrentMemberID;
-	private List<CharacterCore> mChrCoreList = new List<CharacterCore>();
+	private List<CharacterCore> mChrCoreList = new List<CharacterCore>();	// プレイヤー番号ごとの操作キャラ
+	private List<CharacterCore> mFieldChrList = new List<CharacterCore>();
 	private List<HitSlow> mHitSlow = new List<HitSlow>();
 	private bool mbTimeSlow;
 	private int mTimeSlowOwner;
@@ -122,10 +124,19 @@ public partial class ActionSystem : App.LocalSystem<ActionSystem>
 		return isInstance() ? Instance.mChrCoreList.Count : 0;
 	}
 
-	// プレイヤー番号ごとの操作キャラ
+	// 場に出ているキャラ: プレイヤー番号順の操作キャラ、続いて出ている敵
 	public List<CharacterCore> GetChrCoreList()
 	{
-		return mChrCoreList;
+		mFieldChrList.Clear();
+		mFieldChrList.AddRange(mChrCoreList);
+		if (CharacterSystem.Instance != null)
+		{
+			foreach (CharacterCore core in CharacterSystem.Instance.getTeamMemberList(ChrDefine.eTeam.NUM))
+			{
+				if (core != null && core.gameObject.activeSelf) mFieldChrList.Add(core);
+			}
+		}
+		return mFieldChrList;
 	}
 
 	public CharacterCore GetCurrentPlayerChr()
