@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Game.Tests
@@ -101,6 +103,20 @@ namespace Game.Tests
 			Assert.Contains("Tab_All\n  0 [Toggle: off]\n  1 [Toggle: off]\n  2 [Toggle: on]", output.Replace("\r", ""));
 			Assert.Contains("Text_Name [Text: Team]", output);
 			Assert.Contains("not found: UI_Canvas_Party", output);
+		}
+
+		// M14: the skill dialog of the main character's first card: Best fills the two empty slots with the cards that
+		// follow the character's attack, Reset empties all four.
+		[Fact]
+		public void EditPartySkillDialogBestAndReset()
+		{
+			const string Dialog = "UI_Canvas_Party_Select_PopUP_New(Clone)/UI_Layout_PartySelect/Content/Point/";
+			string output = Dojo("press ModeButton/Edit/Btn_EditParty", "wait UI_Layout_Party/Title/Btn_Edit", "frames 100",
+				"press Cha1/UI_Btn_Card/Pos/Point/UI_Parts_Card_Child1", "wait " + Dialog + "Title/Btn_Best", "frames 60", "tree " + Dialog + "Config",
+				"press " + Dialog + "Title/Btn_Best", "frames 30", "tree " + Dialog + "Config", "press " + Dialog + "Title/Btn_Reset", "frames 30",
+				"tree " + Dialog + "Config");
+			IEnumerable<int> empty = output.Replace("\r", "").Split("\nConfig\n").Skip(1).Select(t => Regex.Matches(t.Split("\nok\n")[0], "\n      Pos \\(inactive\\)").Count);
+			Assert.Equal(new[] { 2, 0, 4 }, empty);
 		}
 
 		// M15: the support deck shows the server's card in the free slot; emptying the slot and going back sends the
