@@ -32,6 +32,8 @@ namespace UnityEngine
 		internal static readonly List<AsyncOperation> s_ops = new List<AsyncOperation>();
 
 		public static bool QuitRequested { get; internal set; }
+		// The typed touch's events of the coming frame, which the event system sends before the scripts' Update.
+		internal static Action s_input;
 		// Where Resources.Load looks for data files; when null, an 'Assets/Resources' folder above the current or program folder.
 		public static string ResourcesFolder { get; set; }
 		// Called when a scene has been loaded, with its root object, so that the host may fill it.
@@ -60,6 +62,10 @@ namespace UnityEngine
 				if (op.Tick())
 					s_ops.Remove(op);
 			}
+			Action input = s_input;
+			s_input = null;
+			if (input != null)
+				input();
 			Each("Update");
 			foreach (Tuple<MonoBehaviour, string, float> inv in s_invokes.ToArray())
 			{

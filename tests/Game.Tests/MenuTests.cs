@@ -153,12 +153,12 @@ namespace Game.Tests
 			Assert.DoesNotContain("not found", output);
 		}
 
-		// M9: the draw sends GachaMain and plays its reveal; the back key skips it to the results, which show the drawn card.
+		// M9: the draw sends GachaMain and plays its reveal; a tap skips it to the results, which show the drawn card.
 		[Fact]
 		public void GachaDrawShowsResults()
 		{
 			string output = Run("press Button_All/Button_Gasya", "wait Btn_Two/UI_Parts_Btn_OK_Child_R", "frames 60", "press Btn_Two/UI_Parts_Btn_OK_Child_R",
-				"frames 300", "tree View/anime4_Control", "back", "frames 60", "tree Content_Result");
+				"frames 300", "tree View/anime4_Control", "press hit", "frames 60", "tree Content_Result");
 			Assert.Contains("anime4_Control\n", output.Replace("\r", ""));
 			Assert.Contains("Text [Text: Results]", output);
 			Assert.Contains("Card [Image: Card_1_i]", output);

@@ -44,9 +44,10 @@ namespace UnityEngine.EventSystems
 			}
 		}
 
-		// A touch as a finger gives it, at the screen's centre: enter and down reach the object's EventTriggers and pointer
-		// handlers before the frame in which the touch goes down; it is held for frames frames, moving by move over them
-		// (a drag: begin, drag and end); then up, click (after no drag) and exit come before the frame in which it goes up.
+		// A touch as a finger gives it, at the screen's centre, its events sent in the frame in which the input changes, as
+		// the event system does in its Update: enter and down in the frame in which the touch goes down; it is held for
+		// frames frames, moving by move over them (a drag: begin, drag and end); then up, click (after no drag) and exit in
+		// the frame after, in which it goes up.
 		internal static bool Touch(GameObject go, int frames, Vector2 move)
 		{
 			PointerEventData data = new PointerEventData(current);
@@ -54,27 +55,38 @@ namespace UnityEngine.EventSystems
 			s_touched = go;
 			Input.MoveMouse(data.position);
 			Input.Key(KeyCode.Mouse0, true);
-			bool any = Send(go, EventTriggerType.PointerEnter, data) | Send(go, EventTriggerType.PointerDown, data);
-			for (int i = 0; i < frames; i++)
+			bool any = false;
+			PlayerLoop.s_input = () => any |= Send(go, EventTriggerType.PointerEnter, data) | Send(go, EventTriggerType.PointerDown, data);
+			PlayerLoop.RunFrames(1);
+			for (int i = 1; i < frames; i++)
 			{
-				PlayerLoop.RunFrames(1);
-				if (move == Vector2.zero || i == frames - 1)
-					continue;
-				data.delta = move / (frames - 1);
-				data.position += data.delta;
-				Input.MoveMouse(data.position);
-				if (i == 0)
+				if (move != Vector2.zero)
 				{
-					data.pointerDrag = go;
-					any |= Send(go, EventTriggerType.BeginDrag, data);
+					data.delta = move / (frames - 1);
+					data.position += data.delta;
+					Input.MoveMouse(data.position);
+					bool begin = i == 1;
+					PlayerLoop.s_input = () =>
+					{
+						if (begin)
+						{
+							data.pointerDrag = go;
+							any |= Send(go, EventTriggerType.BeginDrag, data);
+						}
+						any |= Send(go, EventTriggerType.Drag, data);
+					};
 				}
-				any |= Send(go, EventTriggerType.Drag, data);
+				PlayerLoop.RunFrames(1);
 			}
 			Input.Key(KeyCode.Mouse0, false);
-			any |= Send(go, EventTriggerType.PointerUp, data);
-			any |= Send(go, data.pointerDrag != null ? EventTriggerType.EndDrag : EventTriggerType.PointerClick, data);
-			any |= Send(go, EventTriggerType.PointerExit, data);
+			PlayerLoop.s_input = () =>
+			{
+				any |= Send(go, EventTriggerType.PointerUp, data);
+				any |= Send(go, data.pointerDrag != null ? EventTriggerType.EndDrag : EventTriggerType.PointerClick, data);
+				any |= Send(go, EventTriggerType.PointerExit, data);
+			};
 			PlayerLoop.RunFrames(1);
+			PlayerLoop.s_input = null;
 			s_touched = null;
 			return any;
 		}
