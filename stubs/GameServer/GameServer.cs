@@ -181,6 +181,22 @@ public static class GameServer
 				// クエスト毎の応答 (StartQuest_map_part_quest.json) があればそれ、無ければ共通の応答
 				data = loadText( string.Format( "{0}_{1}_{2}_{3}", api, form["map_id"], form["part_id"], form["quest_id"] ) ) ?? loadText( api );
 				break;
+			case "SearchUserFromUid":
+				// The stand-in's other player is found by its uid (sent with leading zeros); another uid finds no one (190000)
+				data = loadText( api );
+				if( (string)JsonMapper.ToObject( data )["dataList"]["viewUserUid"] != ( form["user_uid"] ?? "" ).TrimStart( '0' ) ){
+					res["result_info"] = "not_found";
+					res["result_code"] = 190000;
+					data = null;
+				}
+				break;
+			case "SellCardData":
+			case "CombineCardData":
+				// The cards sold or used up are the ones sent
+				var deleted = JsonMapper.ToObject( loadText( api ) );
+				deleted["dataList"]["deleteIds"] = JsonMapper.ToObject( JsonMapper.ToJson( form[api == "SellCardData" ? "sell_card_ids" : "material_ids"].Split( '*' ) ) );
+				data = deleted.ToJson();
+				break;
 			case "ContinueQuest":
 				// 石は無償から先に使う。足りなければ断る
 				var cost = JsonMapper.ToObject( loadText( api ) )["dataList"];

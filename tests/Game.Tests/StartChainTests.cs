@@ -25,7 +25,7 @@ namespace Game.Tests
 			DateTime[] written = { File.GetLastWriteTimeUtc(account), File.GetLastWriteTimeUtc(pack) };
 
 			// The terms, push notifications, name and tutorial are not asked again: Start leads to Home.
-			string second = HostRun.Run(run, "wait UI_Canvas_Title(Clone)/Start", "press UI_Canvas_Title(Clone)/Start", "wait HomeCardRoot/HomeCardImg", "tree NameBase", "tree Notice");
+			string second = HostRun.Run(run, "wait UI_Canvas_Title/Start", "press UI_Canvas_Title/Start", "wait HomeCardRoot/HomeCardImg", "tree NameBase", "tree Notice");
 			foreach (string output in new[] { first, second })
 			{
 				Assert.Contains("Text_Name [Text: Aki]", output);

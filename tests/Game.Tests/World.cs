@@ -36,6 +36,7 @@ namespace Game.Tests
 		{
 			NewRun();
 			PlayerLoop.SceneLoaded = Host.Scenes.Fill;
+			PlayerLoop.PrefabLoaded = Host.Prefabs.Fill;
 			GameServer.Stop();
 			GameServer.Start(Port);
 			Host.BootScene.Make(Port);
