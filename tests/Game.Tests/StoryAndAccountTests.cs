@@ -21,7 +21,8 @@ namespace Game.Tests
 		}
 
 		// O1: "No" to skipping the tutorial plays its first story: each line types out and waits for a tap, a tap while
-		// typing shows the whole line, and the log lists the lines shown.
+		// typing shows the whole line, the log lists the lines shown; Skip asks first, its No goes on with the story and
+		// its Skip ends it for the battle.
 		[Fact]
 		public void TutorialStoryShowsItsLinesOnTaps()
 		{
@@ -31,7 +32,10 @@ namespace Game.Tests
 				"wait " + Adv + "Window/Btn_Send", "frames 100", "tree " + Adv + "Window/Window_Message",
 				"press " + Adv + "Raycast_Target", "frames 20", "tree " + Adv + "Window/Window_Message",
 				"press " + Adv + "Raycast_Target", "frames 2", "tree " + Adv + "Window/Window_Message",
-				"press " + Adv + "Window/Btn_Log", "tree Viewport/Content/Log" }).ToArray()).Replace("\r", "");
+				"press " + Adv + "Window/Btn_Log", "tree Viewport/Content/Log", "press " + Adv + "Window_Log/Position/Btn_Close",
+				"press " + Adv + "Window/Btn_Skip", "wait " + Two + "UI_Parts_Btn_NO_Child", "tree UI_Canvas_Window_PopUP(Clone)/UI_Layout_Window/Content/Text",
+				"press " + Two + "UI_Parts_Btn_NO_Child", "frames 30", "tree Root", "press " + Adv + "Window/Btn_Skip", "wait " + Two + "UI_Parts_Btn_OK_Child",
+				"press " + Two + "UI_Parts_Btn_OK_Child", "wait Root/Battle", "tree Root" }).ToArray()).Replace("\r", "");
 			string[] shown = output.Split('\n').Where(l => l.Contains("Text_Message")).Select(l => l.Trim()).ToArray();
 			const string Line2 = "Text_Message [Text: I am ready. I will drive them back.]";
 			Assert.Equal(3, shown.Length);
@@ -39,11 +43,14 @@ namespace Game.Tests
 			Assert.True(shown[1].Length < Line2.Length - 1 && Line2.StartsWith(shown[1].TrimEnd(']')), shown[1]);
 			Assert.Equal(Line2, shown[2]);
 			Assert.Contains("Text [Text: Mentor：\\nWake up! Grunts are at the village gate.\\n\\nHero：\\nI am ready. I will drive them back.\\n\\n]", output);
+			Assert.Contains("Text [Text: Skip the rest of this story?", output);
+			Assert.Contains("ok\nRoot\n  Adventure\n", output);
+			Assert.Contains("ok\nRoot\n  Battle\n", output);
 		}
 
 		// O1/O3 and the tips: "No" to skipping plays the tutorial story, the tutorial battle won on its tips, the next story,
 		// the boss battle (its tips hold the clock until closed), the last story, then from Home the story battle with its
-		// result, each step kept by the server, and no tips error on any loading screen.
+		// result and the gacha tutorial's draw, back to Home; the server keeps each step, and no loading screen's tips fail.
 		[Fact]
 		public void TutorialPathPlaysStoriesAndBattlesToHome()
 		{
@@ -59,14 +66,16 @@ namespace Game.Tests
 				.Concat(new[] { "wait Root/Battle", "wait " + Tip + "UI_Parts_Btn_Normal_Child", "tree " + Tip + "Text" }).Concat(fight(30)).Concat(story)
 				.Concat(new[] { "wait Root/Battle", "wait " + Tip + "UI_Parts_Btn_Normal_Child", "tree " + Tip + "Text", "tree UI_Layout_Battle/Time", "frames 300",
 					"tree UI_Layout_Battle/Time" }).Concat(fight(40)).Concat(story)
-				.Concat(new[] { "wait HomeCardRoot/HomeCardImg", "press UI_Canvas_Footer(Clone)/UI_Layout_Footer/Button_All/Button_Quest",
+				.Concat(new[] { "wait HomeCardRoot/HomeCardImg", "press UI_Canvas_Footer/UI_Layout_Footer/Button_All/Button_Quest",
 					"wait Viewport/Content/0/Story", "frames 100", "press Viewport/Content/0/Story", "wait UI_Layout_Quest_Story/Btn_Decision", "frames 100",
-					"press UI_Layout_Quest_Story/Btn_Decision", "wait UI_Canvas_Quest_Friend(Clone)/" + Party, "frames 100", "press UI_Canvas_Quest_Friend(Clone)/" + Party,
-					"wait UI_Canvas_Quest_PartySelect(Clone)/" + Party, "frames 100", "press UI_Canvas_Quest_PartySelect(Clone)/" + Party, "wait " + Attack, "frames 300" })
+					"press UI_Layout_Quest_Story/Btn_Decision", "wait UI_Canvas_Quest_Friend/" + Party, "frames 100", "press UI_Canvas_Quest_Friend/" + Party,
+					"wait UI_Canvas_Quest_PartySelect/" + Party, "frames 100", "press UI_Canvas_Quest_PartySelect/" + Party, "wait " + Attack, "frames 300" })
 				.Concat(Enumerable.Repeat(new[] { "press " + Attack, "frames 25" }, 30).SelectMany(c => c))
 				.Concat(new[] { "wait RepeatRewardDialog(Clone)/UI_Layout_Window/Content/Btn_Set/Btn_One", "press RepeatRewardDialog(Clone)/UI_Layout_Window/Content/Btn_Set/Btn_One",
 					"press UI_Layout_BattleResult/Category/Button_Next", "frames 300", "press UI_Layout_BattleResult/Category_2/Button/Btn_QuestChoice",
-					"wait HomeCardRoot/HomeCardImg", "tree Root" }).ToArray()).Replace("\r", "");
+					"wait HomeCardRoot/HomeCardImg", "press Button_All/Button_Gasya", "wait Btn_Two/UI_Parts_Btn_OK_Child_R", "frames 60",
+					"press Btn_Two/UI_Parts_Btn_OK_Child_R", "frames 300", "back", "frames 60", "tree Content_Result/Label", "press UI_Canvas_Footer/Button_Back",
+					"frames 60", "press UI_Canvas_Footer/Button_Back", "frames 60", "tree Root" }).ToArray()).Replace("\r", "");
 			Assert.Contains("Text_Message [Text: Wake up! Grunts are at the village gate.]", output);
 			Assert.Contains("Text [Text: Enemies are coming! Move with the pad and tap attack to fight.]", output);
 			Assert.Contains("Text_Message [Text: Well fought. But the ground is shaking...]", output);
@@ -74,9 +83,12 @@ namespace Game.Tests
 			string[] clock = Regex.Matches(output, @"Time\n  Text_Num \[Text: (\d+)\]").Select(m => m.Groups[1].Value).ToArray();
 			Assert.Equal(clock[0], clock[1]);
 			Assert.Contains("Text_Message [Text: You beat their leader. The village is safe.]", output);
-			Assert.Contains("ok\nRoot\n  Home\n", output);
+			Assert.Contains("Label\n  Text [Text: Results]", output);
+			string home = output.Substring(output.LastIndexOf("\nRoot\n") + 1);
+			Assert.StartsWith("Root\n  Home\n", home);
+			Assert.False(home.StartsWith("Root\n  Home\n    "), home);
 			Assert.DoesNotContain("TutorialDialogCtrl", output);
-			Assert.Contains("\"tutorialStep\":\"STORY_CLEAR\"", File.ReadAllText(Path.Combine(run, "server-player.json")));
+			Assert.Contains("\"tutorialStep\":\"GASHA_CLEAR\"", File.ReadAllText(Path.Combine(run, "server-player.json")));
 		}
 
 		// S11: the title's Transfer button with a uid and code creates an account, takes the other one over and shows
