@@ -18,7 +18,8 @@ public class AnmDefine
 		public const uint DAMAGE = ChrDefine.ANMF.DAMAGE;
 		public const uint KENGEKI = 0x00400000u;
 		public const uint ATKACT2 = 0x00800000u;
-		public const uint CATCH = 0x01000000u;
+		// the guard: keeps anmUpdateIdle from asking for the guard's stand again while it is held
+		public const uint CATCH = ChrDefine.ANMF.GUARD;
 		public const uint APPROACH = ChrDefine.ANMF.APPROACH;
 		public const uint NOHIT_VIYER = 0x04000000u;
 		public const uint DUMMY_CATCH = 0x08000000u;

@@ -105,8 +105,8 @@ namespace Game.Tests
 		}
 
 		// B3, B4, B6, B7, B12: the support card's shot hits a Grunt, the pad's drag walks the player, guard and
-		// skill play from their buttons and the guard ends with the touch, the Grunts hit the player on their own,
-		// and the pause holds the clock and the Grunts until the window's Back.
+		// skill play from their buttons, a held guard stays in its loop and ends with the touch, the Grunts hit the
+		// player on their own, and the pause holds the clock and the Grunts until the window's Back.
 		[Fact]
 		public void PadAndButtonsDriveThePlayerAndPauseHoldsTheBattle()
 		{
@@ -122,7 +122,8 @@ namespace Game.Tests
 			Assert.IsType<AnimSKILL_BASE>(player.mCurrentAnim);
 			World.Until(() => player.mCurrentAnim is AnimIDLE);
 			Type("hold UI_Layout_Battle_DE/Button_DE");
-			Assert.True(player.mCurrentAnim is AnimGUARD_STAND || player.mCurrentAnim is AnimGUARD_IDLE);
+			Assert.IsType<AnimGUARD_IDLE>(player.mCurrentAnim);
+			Assert.True(player.mCurrentAnim.AnimFramePass > 10);
 			World.Until(() => player.mCurrentAnim is AnimIDLE);
 			Type("press " + Attack);
 			Type("frames 2");
