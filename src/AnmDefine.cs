@@ -14,7 +14,8 @@ public class AnmDefine
 		public const uint TAKEON = 0x00002000u;
 		public const uint ATTACK = ChrDefine.ANMF.ATTACK;
 		public const uint YOROJIN = 0x00008000u;
-		public const uint NOACT = 0x00000400u;
+		// anmInit clears ChrDefine.ANMF.ANMCLEAR
+		public const uint NOACT = ChrDefine.ANMF.TURN;
 		public const uint DAMAGE = ChrDefine.ANMF.DAMAGE;
 		public const uint KENGEKI = 0x00400000u;
 		public const uint ATKACT2 = 0x00800000u;
@@ -49,9 +50,10 @@ public class AnmDefine
 	{
 		public const uint DSHLK = 0x10000000u;
 		public const uint DEAD = ChrDefine.CHRF.DEAD;
-		public const uint INERT = 0x00000020u;
+		// INERT and AUTO: ChrDefine.CHRF.ANMCLEAR, which anmInit clears; ANMCHG forces the next animReq
+		public const uint INERT = ChrDefine.CHRF.ANMCHG;
 		public const uint RENZOK = 0x00000800u;
-		public const uint AUTO = 0x08000000u;
+		public const uint AUTO = ChrDefine.CHRF.ANMSTARTORDER;
 		public const uint CHRINIT = 0x80000000u;
 	}
 	public class eAn2F
