@@ -24,6 +24,10 @@ namespace Host
 				break;
 			case "action":
 				root.transform.Find("System(シングルン配置必須)/GameCamera").gameObject.tag = "MainCamera";
+				// Added by the code when it finds none, as the scene and the models hold none: CharacterSystem's
+				// pre and post steps, and a character's CPU (which then takes the default sequence list)
+				foreach (string added in new string[] { "CharacterPre", "CharacterPost", "CPUCore" })
+					PlayerLoop.NotInAssets.Add(game.GetType(added));
 				// The pad takes this frame's taps before the battle UI clears them and sets the held buttons
 				Add(root, "pad", game.GetType("PadCore"));
 				Add(root, "System(シングルン配置必須)", game.GetType("ActionSystem"));

@@ -36,9 +36,6 @@ public partial class ActionSystem
 		GetComponent<PauseBase>();
 		GetComponent<UISystem>();
 		GetComponent<AudioSystem>();
-		// キャラの前後処理はCharacterSystemが無ければ足すもの(シーンには無い)
-		gameObject.AddComponent<CharacterPre>();
-		gameObject.AddComponent<CharacterPost>();
 		GetComponent<CharacterSystem>();
 		GetComponent<EffectSystem>();
 		GetComponent<ShotSystem>();

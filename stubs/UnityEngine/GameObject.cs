@@ -145,7 +145,7 @@ namespace UnityEngine
 		internal Component GetOrAdd(Type type)
 		{
 			Component c = Get(type);
-			if (c == null && m_placeholder && !m_destroyed)
+			if (c == null && m_placeholder && !m_destroyed && !PlayerLoop.NotInAssets.Contains(type))
 				c = Add(type, true);
 			return c;
 		}

@@ -40,6 +40,8 @@ namespace UnityEngine
 		public static Action<Scene, GameObject> SceneLoaded;
 		// Called when a blank prefab has been made, so that the host may put in it the parts that the code counts.
 		public static Action<GameObject> PrefabLoaded;
+		// The component types that no scene or prefab holds, so a placeholder doesn't grow them: the code adds them itself.
+		public static readonly HashSet<Type> NotInAssets = new HashSet<Type>();
 
 		public static void Init(string runFolder)
 		{

@@ -88,6 +88,7 @@ namespace Game.Tests
 			Assert.StartsWith("Root\n  Home\n", home);
 			Assert.False(home.StartsWith("Root\n  Home\n    "), home);
 			Assert.DoesNotContain("TutorialDialogCtrl", output);
+			Assert.DoesNotContain("Exception", output);	// nor a fallen Grunt left in the battle's push list
 			Assert.Contains("\"tutorialStep\":\"GASHA_CLEAR\"", File.ReadAllText(Path.Combine(run, "server-player.json")));
 		}
 
