@@ -214,7 +214,8 @@ public partial class ActionSystem
 		updateHitSlow();
 		if (!bLoadSetup) return;
 		ActSysUI.Update();
-		if (InGameTutorialSys != null) InGameTutorialSys.Update();
+		// チュートリアルの手順はヒントを閉じるまで進めない(次のヒントで上書きしない)。決着後は止める
+		if (InGameTutorialSys != null && !mEndType.HasValue && !SingletonGO<TutorialManager>.Instance.IsEndDialog()) InGameTutorialSys.Update();
 		if (mbMoveMainmanu)
 		{
 			// ポーズからのリタイア

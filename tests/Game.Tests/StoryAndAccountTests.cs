@@ -58,7 +58,7 @@ namespace Game.Tests
 			const string Tip = "UI/Common//UI_Layout_Window/Content/";	// the battle's tips window, named after its folder
 			const string Attack = "UI_Layout_Battle/Null_Btn_Action/Button_AT";
 			const string Party = "UI_Layout_Quest_PartySelect/Btn_Decision";
-			Func<int, IEnumerable<string>> fight = n => Enumerable.Repeat(new[] { "press " + Attack, "press " + Tip + "UI_Parts_Btn_Normal_Child", "frames 10" }, n).SelectMany(c => c);
+			Func<int, IEnumerable<string>> fight = n => Enumerable.Repeat(new[] { "press " + Attack, "tree " + Tip + "Text", "press " + Tip + "UI_Parts_Btn_Normal_Child", "frames 10" }, n).SelectMany(c => c);
 			string[] story = { "wait " + Adv + "Btn_Auto", "frames 100", "tree " + Adv + "Window_Message", "toggle " + Adv + "Btn_Auto" };
 			string run = HostRun.NewRunFolder();
 			string output = HostRun.Run(run, UpToTutorial().Concat(new[] {
@@ -74,10 +74,12 @@ namespace Game.Tests
 				.Concat(new[] { "wait RepeatRewardDialog(Clone)/UI_Layout_Window/Content/Btn_Set/Btn_One", "press RepeatRewardDialog(Clone)/UI_Layout_Window/Content/Btn_Set/Btn_One",
 					"press UI_Layout_BattleResult/Category/Button_Next", "frames 300", "press UI_Layout_BattleResult/Category_2/Button/Btn_QuestChoice",
 					"wait HomeCardRoot/HomeCardImg", "press Button_All/Button_Gasya", "wait Btn_Two/UI_Parts_Btn_OK_Child_R", "frames 60",
-					"press Btn_Two/UI_Parts_Btn_OK_Child_R", "frames 300", "back", "frames 60", "tree Content_Result/Label", "press UI_Canvas_Footer/Button_Back",
+					"press Btn_Two/UI_Parts_Btn_OK_Child_R", "wait hit", "frames 60", "back", "wait Content_Result/Label", "tree Content_Result/Label", "press UI_Canvas_Footer/Button_Back",
 					"frames 60", "press UI_Canvas_Footer/Button_Back", "frames 60", "tree Root" }).ToArray()).Replace("\r", "");
 			Assert.Contains("Text_Message [Text: Wake up! Grunts are at the village gate.]", output);
 			Assert.Contains("Text [Text: Enemies are coming! Move with the pad and tap attack to fight.]", output);
+			Assert.Contains("Text [Text: More enemies! The skill button is open now: try it.]", output);	// stays until closed
+			Assert.Contains("Text [Text: Defeat all the enemies to win.]", output);
 			Assert.Contains("Text_Message [Text: Well fought. But the ground is shaking...]", output);
 			Assert.Contains("Text [Text: A boss! Watch its life gauge at the top.]", output);
 			string[] clock = Regex.Matches(output, @"Time\n  Text_Num \[Text: (\d+)\]").Select(m => m.Groups[1].Value).ToArray();
