@@ -31,7 +31,7 @@ public static class GameServer
 
 	static HttpListener _listener;
 	static string _dataDir;
-	static JsonData _user;		// GetUserData: InitGame, SetNickname, SetTutorialStep, ContinueQuest が書き換える
+	static JsonData _user;		// GetUserData: InitGame, SetNickname, SetTutorialStep, ContinueQuest, GetLoginBonus が書き換える
 	static string _userFile;	// _user を保存するファイル (null なら保存しない)
 
 	public static int Port { get; private set; }
@@ -174,6 +174,15 @@ public static class GameServer
 				break;
 			case "SetTutorialStep":
 				_user["tutorialStep"] = form["tutorial_step"];
+				data = loadText( api );
+				saveUser();
+				break;
+			case "GetLoginBonus":
+				// The bonus taken (type 0 daily, 1 event) is due again the next day. A new date object: ToJson
+				// would keep the text it made before a child changed
+				var next = new JsonData();
+				next["date"] = DateTime.UtcNow.Date.AddDays( 1 ).ToString( "yyyy-MM-dd HH:mm:ss" );
+				_user[form["type"] == "1" ? "eventNextLoginBonusDate" : "normalNextLoginBonusDate"] = next;
 				data = loadText( api );
 				saveUser();
 				break;

@@ -31,7 +31,7 @@ namespace Game.Tests
 
 		// M2, M3: a player past the tutorial, due both bonuses, closes the news and gets the day's stamp of the server's
 		// login bonus; a tap closes it for the event bonus (its period shown), and closing that leads on to the notice of
-		// the support history with the server's counts.
+		// the support history with the server's counts. Back on Home from the quest screen, the bonus doesn't come again.
 		[Fact]
 		public void LoginBonusesThenSupportHistory()
 		{
@@ -41,11 +41,14 @@ namespace Game.Tests
 				"press UI_Canvas_Webview_PopUP_Child(Clone)/UI_Layout_Window/Content/UI_Parts_Btn_Close_Child",
 				"wait List/stamp_00", "tree UI_Layout_LoginBonus/Content/Default", "frames 60", "press UI_Canvas_LoginBonus/UI_Layout_LoginBonus",
 				"wait Limited/List/stamp_00", "tree Limited/Title", "frames 60", "press UI_Canvas_LoginBonus/UI_Layout_LoginBonus",
-				"wait " + Window + "Btn_One", "tree UI_Canvas_Window_PopUP(Clone)/UI_Layout_Window/Content/Text" }).ToArray());
+				"wait " + Window + "Btn_One", "tree UI_Canvas_Window_PopUP(Clone)/UI_Layout_Window/Content/Text", "press " + Window + "Btn_One", "frames 100",
+				"press Button_All/Button_Quest", "wait Viewport/Content/0/Story", "frames 60", "press UI_Canvas_Footer/Button_Back",
+				"wait HomeCardRoot/HomeCardImg", "wait UI_Canvas_LoginBonus/UI_Layout_LoginBonus 10" }).ToArray());
 			Assert.Contains("Text [Text: Login Bonus]", output);
 			Assert.Contains("Text_Num [Text: × 100]", output);
 			Assert.Contains("TextNum [Text: 期間：01月01日 ～ 12月31日]", output);
 			Assert.Contains(@"Text [Text: Your support card was used 3 times.\nYou got 30 friend points.\nFriend points: 50]", output);
+			Assert.Contains("not found: UI_Canvas_LoginBonus/UI_Layout_LoginBonus", output);
 		}
 
 		// M10: the shop lists the server's product; after the birthday is given, the purchase fails as unpaid. A player
