@@ -178,8 +178,7 @@ public static class GameServer
 				saveUser();
 				break;
 			case "GetLoginBonus":
-				// The bonus taken (type 0 daily, 1 event) is due again the next day. A new date object: ToJson
-				// would keep the text it made before a child changed
+				// 受け取ったボーナス (type 0 通常, 1 イベント) は翌日まで出ない。ToJson は子の変更前の文字列を残すので新しい日付を入れる
 				var next = new JsonData();
 				next["date"] = DateTime.UtcNow.Date.AddDays( 1 ).ToString( "yyyy-MM-dd HH:mm:ss" );
 				_user[form["type"] == "1" ? "eventNextLoginBonusDate" : "normalNextLoginBonusDate"] = next;
