@@ -59,19 +59,20 @@ namespace Game.Tests
 			Assert.Contains("KaikaObj_0_4 [Button: not interactable]", output);
 		}
 
-		// M25: the shortcut menu's info pages open and close: Other's terms web view (blank, with its title), HowTo's
-		// list from the help_list data, OfficialLink's list.
+		// M25: the shortcut menu's info pages open and close: Other's list (no text left as its key) and terms web view
+		// (blank, with its title), HowTo's list from the help_list data, OfficialLink's list.
 		[Fact]
 		public void InfoPagesOpenAndClose()
 		{
 			const string Close = "UI_Canvas_Menu_List/UI_Layout_Menu_List/Content/Btn_Set/Btn_One/UI_Parts_Btn_NO_Child";
 			string output = HostRun.Run(HostRun.NewRunFolder(), HostRun.FirstStartToHome.Concat(new string[] {
-				"press Button_Menu", "frames 30", "press Button_Other", "wait " + Close, "frames 60", "press Viewport/Content/0", "frames 120",
+				"press Button_Menu", "frames 30", "press Button_Other", "wait " + Close, "frames 60", "tree UI_Canvas_Menu_List", "press Viewport/Content/0", "frames 120",
 				"tree UI_Canvas_Webview_PopUP_Child(Clone)/UI_Layout_Window/Content/Title", "press UI_Canvas_Webview_PopUP_Child(Clone)/UI_Layout_Window/Content/UI_Parts_Btn_Close_Child", "frames 60", "press " + Close, "frames 90",
 				"press Button_HowTo", "wait " + Close, "frames 60", "tree Viewport/Content/0", "press " + Close, "frames 90",
 				"press Button_OfficialLink", "wait " + Close, "frames 60", "tree Title/Text_Title", "press " + Close, "frames 90", "tree UI_Canvas_Menu_List",
 			}).ToArray());
 			Assert.Contains("Text [Text: Terms of Service]", output);
+			Assert.DoesNotMatch(@"\[Text: [0-9]{4}\.", output);
 			Assert.Contains("[Text: Battle]", output);
 			Assert.Contains("Text_Title [Text: Official Links]", output);
 			Assert.Contains("not found: UI_Canvas_Menu_List" + Environment.NewLine, output);
