@@ -203,7 +203,7 @@ public partial class CharacterCore : MonoBehaviour
 		public const uint GROUND = 0x80000000u;
 		public const uint iTAKEON = 0x01000000u;
 		public const uint EARUKE_STATE = 0x00010000u;
-		public const uint iGUARD = 0x02000000u;
+		public const uint iGUARD = ChrDefine.PRGF.GUARD;
 		public const uint GUARD_NOEFT = 0x00000400u;
 		public const uint iUPDATE = 0x00000020u;
 		public const uint hUPDATE = 0x08000000u;

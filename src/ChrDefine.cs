@@ -1663,7 +1663,7 @@ public class ChrDefine
 		public const uint JUMP_DOWN = 0x00800000u;
 		public const uint JUMP_LAND = 0x01000000u;
 		public const uint CRCH = 0x08000000u;
-		public const uint GUARD_NO = 0x04000000u;
+		public const uint GUARD_NO = ChrDefine.ANMF.GUARD;
 	}
 	public class eANIM
 	{

@@ -106,7 +106,8 @@ namespace Game.Tests
 
 		// B3, B4, B6, B7, B12: the support card's shot hits a Grunt, the pad's drag walks the player, guard and
 		// skill play from their buttons, a held guard stays in its loop and ends with the touch, the Grunts hit the
-		// player on their own, and the pause holds the clock and the Grunts until the window's Back.
+		// player on their own and a held guard lessens their hit, and the pause holds the clock and the Grunts until
+		// the window's Back.
 		[Fact]
 		public void PadAndButtonsDriveThePlayerAndPauseHoldsTheBattle()
 		{
@@ -129,6 +130,13 @@ namespace Game.Tests
 			Type("frames 2");
 			Assert.IsType<AnimATK_00>(player.mCurrentAnim);
 			World.Until(() => player.mStatus.Life < player.mStatus.MaxLife);
+			int hit = player.mStatus.MaxLife - player.mStatus.Life, life = player.mStatus.Life;
+			World.Until(() =>
+			{
+				Type("hold UI_Layout_Battle_DE/Button_DE");
+				return player.mStatus.Life < life;
+			});
+			Assert.True((life - player.mStatus.Life) * 5 < hit);
 
 			Type("press UI_Layout_Battle/Button_Pause");
 			string clock = Tree("UI_Layout_Battle/Time");
