@@ -165,7 +165,8 @@ namespace Game.Tests
 		}
 
 		// M18: the cards of the party (main, extra, support, ornament) are refused, a free card's second tap takes it out
-		// and a third in again; with the other free card the two are sold, and the server's answer clears the choice.
+		// and a third in again; with the other free card the two are sold, and the server's answer clears the choice. Its tips open
+		// from their data (no IndexOutOfRangeException).
 		[Fact]
 		public void SellCardSellsChosenCards()
 		{
@@ -176,6 +177,7 @@ namespace Game.Tests
 				"press Viewport/Content/2", "tree Point_Choice/Text_Count", "press Viewport/Content/2", "press Viewport/Content/3",
 				"tree Point_Choice/Text_Count", "press Sell/UI_Btn_OK", "wait " + Yes, "frames 60", "press " + Yes, "frames 120", "tree Point_Choice/Text_Count");
 			Assert.Equal(new[] { "0", "2", "0" }, Regex.Matches(output, @"Text_Count \[Text: (\d+)\]").Select(m => m.Groups[1].Value));
+			Assert.DoesNotContain("IndexOutOfRangeException", output);
 		}
 	}
 }
