@@ -1,6 +1,7 @@
 // Stands in for the Unity engine: UnityEngine.Animator. There are no clips: parameters and triggers are kept,
 // and any state that the code waits for counts as reached and finished (see GetCurrentAnimatorStateInfo); a state
-// that the controller's asset data gives a length plays for that long from the Play or CrossFade that starts it.
+// that the controller's asset data gives a length plays for that long from the Play, CrossFade or trigger of its name
+// that starts it, and is not reached otherwise.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -81,7 +82,14 @@ namespace UnityEngine
 			s_hashed = false;
 			if (!s_asked.Contains(this))
 				s_asked.Add(this);
-			m_turn = (m_turn + 1) % m_states.Count;
+			// a timed state is reached only by the Play, CrossFade or trigger that starts it
+			for (int i = 0; i < m_states.Count; i++)
+			{
+				m_turn = (m_turn + 1) % m_states.Count;
+				RuntimeAnimatorController.State timed = runtimeAnimatorController != null ? runtimeAnimatorController.Find(m_states[m_turn]) : null;
+				if (timed == null || timed.length <= 0f)
+					break;
+			}
 			return new AnimatorStateInfo(m_states[m_turn]);
 		}
 
@@ -119,7 +127,7 @@ namespace UnityEngine
 		public void SetTrigger(string name)
 		{
 			m_params[name] = true;
-			Name(name);
+			Begin(name);
 		}
 
 		public void ResetTrigger(string name)

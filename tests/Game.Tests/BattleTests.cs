@@ -121,6 +121,7 @@ namespace Game.Tests
 			Type("frames 2");
 			Assert.IsType<AnimSKILL_BASE>(player.mCurrentAnim);
 			World.Until(() => player.mCurrentAnim is AnimIDLE);
+			Assert.Contains("Base_Cool [Image", Tree("UI_Layout_Battle/Null_Btn_Action/Button_TR1"));
 			Type("hold UI_Layout_Battle_DE/Button_DE");
 			Assert.IsType<AnimGUARD_IDLE>(player.mCurrentAnim);
 			Assert.True(player.mCurrentAnim.AnimFramePass > 10);
@@ -139,6 +140,12 @@ namespace Game.Tests
 			Type("press UI_Layout_Pause/Window/Button_Back");
 			Type("frames 90");
 			Assert.NotEqual(clock, Tree("UI_Layout_Battle/Time"));
+
+			// the skill again once its cool-down has run out
+			World.Until(() => !Tree("UI_Layout_Battle/Null_Btn_Action/Button_TR1").Contains("Base_Cool [Image") && player.mCurrentAnim is AnimIDLE);
+			Type("press UI_Layout_Battle/Null_Btn_Action/Button_TR1");
+			Type("frames 2");
+			Assert.IsType<AnimSKILL_BASE>(player.mCurrentAnim);
 		}
 
 		// B5: 100 atk on 50 def at power 1000 gives 100 × √2 × 10 / 100 = 14.1, rounded; no fluctuation or critical
