@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using UObject = UnityEngine.Object;
@@ -42,15 +43,24 @@ namespace Zenlavan
 			return _LoadPrefab( bundleName, prefabName, parent, instantiate ).AsEnhanced();
 		}
 
+		// Prefab loads running per bundle file, and the files that they opened: the last of them to end releases it
+		private static Dictionary<string, int> s_running = new Dictionary<string, int>();
+		private static HashSet<string> s_opened = new HashSet<string>();
+
 		private static IEnumerator _LoadPrefab( string bundleName, string prefabName, Transform parent, bool? instantiate )
 		{
 			AssetBundleManager manager = SingletonGO<AssetBundleManager>.GetInstance();
-			bool opened = !manager.IsLoaded( GetBundlePath( null, bundleName ) );
+			string path = GetBundlePath( null, bundleName );
+			if( !manager.IsLoaded( path ) ) s_opened.Add( path );
+			int running;
+			s_running.TryGetValue( path, out running );
+			s_running[path] = running + 1;
 			EnhancedEnumerator coroutine = LoadAssetBundlePPF( bundleName );
 			while( coroutine.MoveNext() ) yield return coroutine.Current;
 			AssetBundleHandleBase handle = coroutine.Current as AssetBundleHandleBase;
 			if( handle == null )
 			{
+				--s_running[path];
 				yield return new EndEnumerator( null );
 				yield break;
 			}
@@ -66,7 +76,7 @@ namespace Zenlavan
 				instance.name = assetObject.Asset.name;
 				result = instance;
 			}
-			if( opened && manager.EnabledAutoRelease ) handle.UnloadAssets( false );
+			if( --s_running[path] == 0 && s_opened.Remove( path ) && manager.EnabledAutoRelease ) handle.UnloadAssets( false );
 			yield return new EndEnumerator( result );
 		}
 

@@ -67,17 +67,28 @@ namespace Game.Tests
 			Assert.Contains("Text [Text: " + message + "]", output);
 		}
 
-		// M10: a birthday under the age limit opens the terms for minors, with their message and buttons.
+		// M10: a birthday under the age limit opens the terms for minors, with their message and buttons. The shop is the
+		// gacha's, whose draw the player's 90 gems can't pay, after a battle's retire (bundles opened for a prefab are released
+		// from then on): its products show.
 		[Fact]
 		public void ShopShowsMinorTermsForYoungBuyer()
 		{
 			const string Birthday = "UI_Canvas_Window_PopUP_Child/";
 			const string Product = "Viewport/Content/stub.point.100";
-			string output = Run("press UI_Layout_Home/Right_Menu/Button_Shop", "wait Shop_Menu/Btn_Purchase", "frames 30",
-				"press Shop_Menu/Btn_Purchase", "wait " + Product, "frames 30", "press " + Product, "frames 60",
+			const string Decision = "/UI_Layout_Quest_PartySelect/Btn_Decision";
+			string output = HostRun.Run(RunWithPlayer("\"freePoint\":100", "\"freePoint\":90"), HostRun.FirstStartToHome.Concat(new[] {
+				"press Button_All/Button_Quest", "wait Viewport/Content/0/Story", "frames 100", "press Viewport/Content/0/Story",
+				"wait UI_Layout_Quest_Story/Btn_Decision", "frames 100", "press UI_Layout_Quest_Story/Btn_Decision", "wait UI_Canvas_Quest_Friend" + Decision,
+				"frames 100", "press UI_Canvas_Quest_Friend" + Decision, "wait UI_Canvas_Quest_PartySelect" + Decision, "frames 100",
+				"press UI_Canvas_Quest_PartySelect" + Decision, "wait UI_Layout_Battle/Null_Btn_Action/Button_AT", "frames 300",
+				"press UI_Layout_Battle/Button_Pause", "frames 60", "press UI_Layout_Pause/Window/Button_Retire", "wait " + Window + "Btn_Two/UI_Parts_Btn_OK_Child",
+				"press " + Window + "Btn_Two/UI_Parts_Btn_OK_Child", "wait HomeCardRoot/HomeCardImg", "press Button_All/Button_Gasya",
+				"wait Btn_Two/UI_Parts_Btn_OK_Child_R", "frames 60", "press Btn_Two/UI_Parts_Btn_OK_Child_R", "frames 100", "press " + Window + "Btn_One/UI_Parts_Btn_OK_Child",
+				"frames 100", "press " + Window + "Btn_Two/UI_Parts_Btn_OK_Child", "wait " + Product, "tree " + Product, "frames 30", "press " + Product, "frames 60",
 				"set " + Birthday + "Window_Year 2015", "set " + Birthday + "Window_Month 1", "set " + Birthday + "Window_Day 1",
 				"press " + Birthday + "UI_Layout_Window/Content/Btn_Set/Btn_One", "wait " + Window + "Btn_Two/UI_Parts_Btn_OK_Child",
-				"press " + Window + "Btn_Two/UI_Parts_Btn_OK_Child", "frames 200", "tree UI_Canvas_Contract_PopUP(Clone)(Clone)");
+				"press " + Window + "Btn_Two/UI_Parts_Btn_OK_Child", "frames 200", "tree UI_Canvas_Contract_PopUP(Clone)(Clone)" }).ToArray());
+			Assert.Contains("Text_Product [Text: 100 Points]", output);
 			Assert.Contains("Text [Text: Agree and Buy]", output);
 			Assert.Contains("Text [Text: Don't Buy]", output);
 			Assert.Contains("consent to buy", output);
