@@ -161,13 +161,14 @@ namespace Zenlavan
 		}
 
 		/// <summary>
-		/// Ends every sub-scene; the parent hears each as RemoveParent.
+		/// Ends every sub-scene at the frame's end, so the parent hears each (as Destroy) after
+		/// the caller's code has run.
 		/// </summary>
 		public void wrappedRemoveSubScene()
 		{
 			foreach (SceneBase sub in _subSceneList.Array)
 			{
-				if (sub != null) sub.end(EndStatus.RemoveParent, null);
+				if (sub != null) Destroy(sub);
 			}
 		}
 

@@ -146,17 +146,19 @@ namespace Game.Tests
 		}
 
 		// M15: the support deck shows the server's card in the free slot; emptying the slot and going back sends the
-		// changed deck (SetSupportCardData) before the editor closes.
+		// changed deck (SetSupportCardData) before the editor closes. The menu's footer Quest then ends the Dojo for the quest screen.
 		[Fact]
 		public void EditSupportEmptiesSlotAndSavesOnBack()
 		{
 			const string Slot = "Support1/UI_Btn_Cha/Pos/PointBill/UI_Parts_Bill_Child";
 			string output = Dojo("press ModeButton/Edit/Btn_EditSupport", "wait " + Slot, "frames 100", "tree Support1/UI_Btn_Cha/Pos/Point/Text_Lv_Num",
 				"press " + Slot, "frames 100", "press Viewport/Content/0", "frames 100", "tree Support1/UI_Btn_Cha/Pos/Point/Text_Lv_Num",
-				"press UI_Canvas_Footer/Button_Back", "frames 300", "tree UI_Canvas_Support");
+				"press UI_Canvas_Footer/Button_Back", "frames 300", "tree UI_Canvas_Support",
+				"press UI_Canvas_Footer/Button_Menu", "frames 60", "press Button_All/Button_Quest", "wait " + Story + " 20", "tree Root");
 			Assert.Contains("Text_Lv_Num [Text: Lv.1]", output);
 			Assert.Contains("Text_Lv_Num [Text: Lv.--]", output);
 			Assert.Contains("not found: UI_Canvas_Support", output);
+			Assert.Contains("Root\n  Home\n    QuestCategory\n", output.Replace("\r", ""));
 		}
 
 		// M21: the menu's library opens the card dictionary, which lists the cards of the server's library data.
