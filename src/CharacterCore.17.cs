@@ -199,7 +199,7 @@ public partial class CharacterCore : MonoBehaviour
 		public const uint ATK_F = 0x00001000u;
 		public const uint GUARD_BREAK = ChrDefine.PRGF.GUARDCRASH;
 		public const uint STIFF_END = 0x00002000u;
-		public const uint iDMG = 0x20000000u;
+		public const uint iDMG = ChrDefine.PRGF.DAMAGE;
 		public const uint GROUND = 0x80000000u;
 		public const uint iTAKEON = 0x01000000u;
 		public const uint EARUKE_STATE = 0x00010000u;

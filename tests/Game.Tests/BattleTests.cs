@@ -106,8 +106,8 @@ namespace Game.Tests
 
 		// B3, B4, B6, B7, B12: the support card's shot hits a Grunt, the pad's drag walks the player, guard and
 		// skill play from their buttons, a held guard stays in its loop and ends with the touch, the Grunts hit the
-		// player on their own and a held guard lessens their hit, and the pause holds the clock and the Grunts until
-		// the window's Back.
+		// player on their own (he plays his damage) and a held guard lessens their hit, and the pause holds the clock
+		// and the Grunts until the window's Back.
 		[Fact]
 		public void PadAndButtonsDriveThePlayerAndPauseHoldsTheBattle()
 		{
@@ -131,6 +131,8 @@ namespace Game.Tests
 			Type("frames 2");
 			Assert.IsType<AnimATK_00>(player.mCurrentAnim);
 			World.Until(() => player.mStatus.Life < player.mStatus.MaxLife);
+			Type("frames 1");
+			Assert.IsType<AnimDAMAGE_CMN_H_W>(player.mCurrentAnim);
 			int hit = player.mStatus.MaxLife - player.mStatus.Life, life = player.mStatus.Life;
 			World.Until(() =>
 			{
@@ -163,6 +165,7 @@ namespace Game.Tests
 		{
 			CharacterCore player = StartBattle(r => r.playerSetting[0].status.critical = 0);
 			ActionSystem.Instance.mGameParameter.mDamageFluctuation = 0;
+			ActionSystem.Instance.mGameParameter.mCriticalDmgRate = 1;	// a critical rate of 0 still crits one roll in 100
 			Dictionary<CharacterCore, int[]> hit = HitWithAttack(player);
 			Assert.Contains(hit.Values, l => l[0] == 300 && l[1] == 286);
 
