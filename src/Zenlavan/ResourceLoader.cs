@@ -43,24 +43,30 @@ namespace Zenlavan
 			return _LoadPrefab( bundleName, prefabName, parent, instantiate ).AsEnhanced();
 		}
 
-		// Prefab loads running per bundle file, and the files that they opened: the last of them to end releases it
-		private static Dictionary<string, int> s_running = new Dictionary<string, int>();
-		private static HashSet<string> s_opened = new HashSet<string>();
+		// Prefab loads running on each bundle file that one of them opened: the last of them to end releases it
+		private static Dictionary<string, int> s_opened = new Dictionary<string, int>();
+
+		// Ends a load on a bundle that the loads opened; true for the last of them
+		private static bool endOpened( string path )
+		{
+			if( --s_opened[path] > 0 ) return false;
+			s_opened.Remove( path );
+			return true;
+		}
 
 		private static IEnumerator _LoadPrefab( string bundleName, string prefabName, Transform parent, bool? instantiate )
 		{
 			AssetBundleManager manager = SingletonGO<AssetBundleManager>.GetInstance();
 			string path = GetBundlePath( null, bundleName );
-			if( !manager.IsLoaded( path ) ) s_opened.Add( path );
 			int running;
-			s_running.TryGetValue( path, out running );
-			s_running[path] = running + 1;
+			bool opened = s_opened.TryGetValue( path, out running ) || !manager.IsLoaded( path );
+			if( opened ) s_opened[path] = running + 1;
 			EnhancedEnumerator coroutine = LoadAssetBundlePPF( bundleName );
 			while( coroutine.MoveNext() ) yield return coroutine.Current;
 			AssetBundleHandleBase handle = coroutine.Current as AssetBundleHandleBase;
 			if( handle == null )
 			{
-				--s_running[path];
+				if( opened ) endOpened( path );
 				yield return new EndEnumerator( null );
 				yield break;
 			}
@@ -76,7 +82,7 @@ namespace Zenlavan
 				instance.name = assetObject.Asset.name;
 				result = instance;
 			}
-			if( --s_running[path] == 0 && s_opened.Remove( path ) && manager.EnabledAutoRelease ) handle.UnloadAssets( false );
+			if( opened && endOpened( path ) && manager.EnabledAutoRelease ) handle.UnloadAssets( false );
 			yield return new EndEnumerator( result );
 		}
 
