@@ -26,6 +26,16 @@ namespace Game.Tests
 			"wait HomeCardRoot/HomeCardImg",
 		};
 
+		// From Home, the sortie of the story chapter's first stage: Home's Quest button, the chapter, the stage and the
+		// decision buttons of the helper and party screens, three commands a screen; then the Grunts walk up.
+		public static readonly string[] Sortie = {
+			"press UI_Canvas_Footer/UI_Layout_Footer/Button_All/Button_Quest", "wait Viewport/Content/0/Story", "frames 100",
+			"press Viewport/Content/0/Story", "wait UI_Layout_Quest_Story/Btn_Decision", "frames 100",
+			"press UI_Layout_Quest_Story/Btn_Decision", "wait UI_Canvas_Quest_Friend/UI_Layout_Quest_PartySelect/Btn_Decision", "frames 100",
+			"press UI_Canvas_Quest_Friend/UI_Layout_Quest_PartySelect/Btn_Decision", "wait UI_Canvas_Quest_PartySelect/UI_Layout_Quest_PartySelect/Btn_Decision", "frames 100",
+			"press UI_Canvas_Quest_PartySelect/UI_Layout_Quest_PartySelect/Btn_Decision", "wait UI_Layout_Battle/Null_Btn_Action/Button_AT", "frames 300",
+		};
+
 		public static string NewRunFolder()
 		{
 			return Directory.CreateTempSubdirectory("game-run-").FullName;

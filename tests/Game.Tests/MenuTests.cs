@@ -78,12 +78,7 @@ namespace Game.Tests
 		{
 			const string Birthday = "UI_Canvas_Window_PopUP_Child/";
 			const string Product = "Viewport/Content/stub.point.100";
-			const string Decision = "/UI_Layout_Quest_PartySelect/Btn_Decision";
-			string output = HostRun.Run(RunWithPlayer("\"freePoint\":100", "\"freePoint\":90"), HostRun.FirstStartToHome.Concat(new[] {
-				"press Button_All/Button_Quest", "wait Viewport/Content/0/Story", "frames 100", "press Viewport/Content/0/Story",
-				"wait UI_Layout_Quest_Story/Btn_Decision", "frames 100", "press UI_Layout_Quest_Story/Btn_Decision", "wait UI_Canvas_Quest_Friend" + Decision,
-				"frames 100", "press UI_Canvas_Quest_Friend" + Decision, "wait UI_Canvas_Quest_PartySelect" + Decision, "frames 100",
-				"press UI_Canvas_Quest_PartySelect" + Decision, "wait UI_Layout_Battle/Null_Btn_Action/Button_AT", "frames 300",
+			string output = HostRun.Run(RunWithPlayer("\"freePoint\":100", "\"freePoint\":90"), HostRun.FirstStartToHome.Concat(HostRun.Sortie).Concat(new[] {
 				"press UI_Layout_Battle/Button_Pause", "frames 60", "press UI_Layout_Pause/Window/Button_Retire", "wait " + Window + "Btn_Two/UI_Parts_Btn_OK_Child",
 				"press " + Window + "Btn_Two/UI_Parts_Btn_OK_Child", "wait HomeCardRoot/HomeCardImg", "press Button_All/Button_Gasya",
 				"wait Btn_Two/UI_Parts_Btn_OK_Child_R", "frames 60", "press Btn_Two/UI_Parts_Btn_OK_Child_R", "frames 100", "press " + Window + "Btn_One/UI_Parts_Btn_OK_Child",

@@ -14,17 +14,11 @@ namespace Game.Tests
 		const string FriendOK = "UI_Canvas_Quest_Friend/UI_Layout_Quest_PartySelect/Btn_Decision";
 		const string PartyOK = "UI_Canvas_Quest_PartySelect/UI_Layout_Quest_PartySelect/Btn_Decision";
 
-		// Home's Quest button, the story chapter, its first stage and the decision button of each screen up to the
-		// party, followed by the given commands.
+		// The sortie's first screens (Home's Quest button, the story chapter, its first stage, the helper), followed by the
+		// given commands.
 		static string Run(int screens, params string[] commands)
 		{
-			string[] steps = {
-				"press UI_Canvas_Footer/UI_Layout_Footer/Button_All/Button_Quest", "wait " + Story, "frames 100",
-				"press " + Story, "wait " + StoryOK, "frames 100",
-				"press " + StoryOK, "wait " + FriendOK, "frames 100",
-				"press " + FriendOK, "wait " + PartyOK, "frames 100",
-			};
-			return HostRun.Run(HostRun.NewRunFolder(), HostRun.FirstStartToHome.Concat(steps.Take(screens * 3)).Concat(commands).ToArray());
+			return HostRun.Run(HostRun.NewRunFolder(), HostRun.FirstStartToHome.Concat(HostRun.Sortie.Take(screens * 3)).Concat(commands).ToArray());
 		}
 
 		// M6: the quest categories list the server's map progress, the story tab its chapters and the other tab its

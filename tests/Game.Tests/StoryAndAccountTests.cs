@@ -57,7 +57,6 @@ namespace Game.Tests
 			const string Adv = "UI_Layout_ADV/Window/";
 			const string Tip = "UI/Common//UI_Layout_Window/Content/";	// the battle's tips window, named after its folder
 			const string Attack = "UI_Layout_Battle/Null_Btn_Action/Button_AT";
-			const string Party = "UI_Layout_Quest_PartySelect/Btn_Decision";
 			Func<int, IEnumerable<string>> fight = n => Enumerable.Repeat(new[] { "press " + Attack, "tree " + Tip + "Text", "press " + Tip + "UI_Parts_Btn_Normal_Child", "frames 10" }, n).SelectMany(c => c);
 			string[] story = { "wait " + Adv + "Btn_Auto", "frames 100", "tree " + Adv + "Window_Message", "toggle " + Adv + "Btn_Auto" };
 			string run = HostRun.NewRunFolder();
@@ -66,10 +65,7 @@ namespace Game.Tests
 				.Concat(new[] { "wait Root/Battle", "wait " + Tip + "UI_Parts_Btn_Normal_Child", "tree " + Tip + "Text" }).Concat(fight(30)).Concat(story)
 				.Concat(new[] { "wait Root/Battle", "wait " + Tip + "UI_Parts_Btn_Normal_Child", "tree " + Tip + "Text", "tree UI_Layout_Battle/Time", "frames 300",
 					"tree UI_Layout_Battle/Time" }).Concat(fight(40)).Concat(story)
-				.Concat(new[] { "wait HomeCardRoot/HomeCardImg", "press UI_Canvas_Footer/UI_Layout_Footer/Button_All/Button_Quest",
-					"wait Viewport/Content/0/Story", "frames 100", "press Viewport/Content/0/Story", "wait UI_Layout_Quest_Story/Btn_Decision", "frames 100",
-					"press UI_Layout_Quest_Story/Btn_Decision", "wait UI_Canvas_Quest_Friend/" + Party, "frames 100", "press UI_Canvas_Quest_Friend/" + Party,
-					"wait UI_Canvas_Quest_PartySelect/" + Party, "frames 100", "press UI_Canvas_Quest_PartySelect/" + Party, "wait " + Attack, "frames 300" })
+				.Concat(new[] { "wait HomeCardRoot/HomeCardImg" }).Concat(HostRun.Sortie)
 				.Concat(Enumerable.Repeat(new[] { "press " + Attack, "frames 25" }, 30).SelectMany(c => c))
 				.Concat(new[] { "wait RepeatRewardDialog(Clone)/UI_Layout_Window/Content/Btn_Set/Btn_One", "press RepeatRewardDialog(Clone)/UI_Layout_Window/Content/Btn_Set/Btn_One",
 					"press UI_Layout_BattleResult/Category/Button_Next", "frames 300", "press UI_Layout_BattleResult/Category_2/Button/Btn_QuestChoice",
