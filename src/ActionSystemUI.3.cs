@@ -68,7 +68,7 @@ public partial class ActionSystemUI {
 				if ( isSub || Utility.tstFLAG( core.mAnmF , ChrDefine.Anm_FLAG.CHR_CHANGE_LOG_OUT ) ) {
 
 					//SM4128.操作説明当初のコードを許容範囲内で変更.(足りないアニメ追加、位置ずれ修正)
-					if ( state.fullPathHash == Animator.StringToHash( "Ef_CoolTime.Battle_Btn_CoolTime_IN" ) ) {
+					if ( state.fullPathHash == Animator.StringToHash( "Ef_CoolTime.UI_Battle_Btn_CoolTime_IN" ) ) {
 						// These are checked against animator layer 1's state, so each trigger
 						// fires once and moves the animation into a state that these branches no
 						// longer match.
