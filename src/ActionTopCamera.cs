@@ -414,6 +414,10 @@ public class ActionTopCamera : ActionCamera {
 			// ignored.
 			return;
 		}
+		if (CamMode == CAMERA_MODE.CUTIN)
+		{
+			return;
+		}
 		ChangeTarget(chr.gameObject);
 		ReqCamera(no, animNo, chr.transform.rotation.eulerAngles.y, true);
 		dramaCam.isTargetSync = true;
