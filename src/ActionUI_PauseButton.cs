@@ -43,6 +43,10 @@ public partial class ActionSystemUI
 		/// Maps card ID to texture name. A card shared by several players is requested only once.
 		/// </summary>
 		public Dictionary<int, string> mTexDic = new Dictionary<int, string>();
+		/// <summary>
+		/// One LoadCheck per special-attack icon request, so each request is waited for.
+		/// </summary>
+		private List<ActionUI_SpriteLoadSystem.LoadCheck> mSpAtkTexLoad = new List<ActionUI_SpriteLoadSystem.LoadCheck>();
 
 		/// <summary>
 		/// コンストラクタ.
@@ -84,7 +88,7 @@ public partial class ActionSystemUI
 				for(int playerNo = 0; playerNo < App.LocalSystem<ActionSystem>.Instance.mParameter.mPlayerNum; ++playerNo)
 				{
 					// Each player has three special-attack cards. Slot i is shared by all players,
-					// so a later player's request reuses the same LoadCheck.
+					// so each request gets its own LoadCheck, kept in mSpAtkTexLoad.
 					for(int i = 0; i < 3; ++i)
 					{
 						if(App.LocalSystem<ActionSystem>.Instance.mParameter.mSpAtkCardList[playerNo] == null
@@ -100,7 +104,9 @@ public partial class ActionSystemUI
 						// "Card_12_i" inside "textures/Card_Icon/Card_12_i.assetbundle".
 						var tSupportTexBundleName = string.Format(UI_BUNDLE_NAME, spAtkInfo.baseData.iconId);
 						var tSupportTexName = string.Format(UI_TEX_NAME, spAtkInfo.baseData.iconId);
+						mTexLoad[i] = new ActionUI_SpriteLoadSystem.LoadCheck();
 						mTexLoad[i].isLoadDone = true;
+						mSpAtkTexLoad.Add(mTexLoad[i]);
 						mSpriteLoadSys.LoadSupportIcon(tSupportTexName, tSupportTexBundleName, mTexLoad[i] );
 						mTexDic.Add(App.LocalSystem<ActionSystem>.Instance.mParameter.mSpAtkCardList[playerNo].mSpAtkCardData[i].mCardID, tSupportTexName);
 					}
@@ -147,6 +153,15 @@ public partial class ActionSystemUI
 			{
 				// Loads run in slot order, but each slot must finish before SetUp runs.
 				while(mTexLoad[i].isLoadDone)
+				{
+					// 読み込み中.
+					yield return wait;
+				}
+			}
+
+			for(int i = 0; i < mSpAtkTexLoad.Count; ++i)
+			{
+				while(mSpAtkTexLoad[i].isLoadDone)
 				{
 					// 読み込み中.
 					yield return wait;
