@@ -3405,7 +3405,7 @@ public class AnimBase: MonoBehaviour
                                     float cos = Mathf.Cos(turn);
                                     // World　Local
                                     pos.x += cos * animparam.CamDirectionSet.Pos.x + sin * animparam.CamDirectionSet.Pos.z;
-                                    pos.z += sin * animparam.CamDirectionSet.Pos.x + cos * animparam.CamDirectionSet.Pos.z;
+                                    pos.z += -sin * animparam.CamDirectionSet.Pos.x + cos * animparam.CamDirectionSet.Pos.z;
                                     Owner.transform.position = pos;
                                     tc.StartDemoCamera(Owner, skill.mCameraPlayerNo, 0, animparam.CamDirectionSet.isStartPos, false, false);
                                     tc.dramaCam.bPlay = false;
