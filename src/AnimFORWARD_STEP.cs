@@ -97,7 +97,7 @@ public class AnimFORWARD_STEP : AnimBase
                 break;
             case STEP.END_CHECK: // [終了確認]
                 if ( isAnimatorEnd( MotNameEnd ) ) {
-                    Utility.clrFLAG( ref Owner.mNotF, 0x1000000u );
+                    Utility.clrFLAG( ref Owner.mNotF, 0x3000000u );
                     
                     Owner.CHRATK_ENDANM( ChrDefine.eEND_ANIM.STAND );    // アニメーション終了：立ち待機
                 }
