@@ -64,7 +64,8 @@ public class AnimGUARD_IDLE : AnimBase {
 		case STEP.START:
 			
 			Animator animator = cachedAnimator;
-			// START does not wait for an animator, unlike the other states here.
+			// START waits for an animator before starting the motion.
+			if (animator == null) break;
 			startAnimator(MotNameStart, 0.1f, 10);
 			NextStep(AnimStep + 1);
 			break;
