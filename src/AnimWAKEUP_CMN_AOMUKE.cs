@@ -33,7 +33,7 @@ public class AnimWAKEUP_CMN_AOMUKE : AnimBase
 		
 		// プレイヤー操作禁止
 		Utility.clrFLAG(ref Owner.mEtcF,(uint)(CharacterCore.ETCF.CONTORL_e | CharacterCore.ETCF.CONTORL_c));
-		// USE_e is locked here, but the end step clears only USE_q and WAKEUP_AUTOMOVE.
+		// USE_e is locked here, and the end step clears it along with USE_q and WAKEUP_AUTOMOVE.
 		Utility.orFLAG(ref Owner.mNotF,(uint)(CharacterCore.NOTF.USE_e | CharacterCore.NOTF.USE_q));
 
 		// 強制移動禁止
@@ -88,7 +88,7 @@ public class AnimWAKEUP_CMN_AOMUKE : AnimBase
 				Owner.CHRATK_ENDANM(end);
 
 				// プレイヤー操作禁止解除
-				Utility.clrFLAG(ref Owner.mNotF,(uint)(CharacterCore.NOTF.USE_q | CharacterCore.NOTF.WAKEUP_AUTOMOVE));
+				Utility.clrFLAG(ref Owner.mNotF,(uint)(CharacterCore.NOTF.USE_e | CharacterCore.NOTF.USE_q | CharacterCore.NOTF.WAKEUP_AUTOMOVE));
 
 				//受身後すぐに攻撃可能だとダメージが入りわかりにくいので、1秒受身後の攻撃禁止
 				Owner.SET_NDMGTIMER(LocalSystem<ActionSystem>.Instance.mGameParameter.mUkemiNDmgFrame);
