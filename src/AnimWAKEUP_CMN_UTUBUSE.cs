@@ -33,7 +33,7 @@ public class AnimWAKEUP_CMN_UTUBUSE : AnimBase
 		
 		// プレイヤー操作禁止
 		Utility.clrFLAG(ref Owner.mEtcF,(uint)(CharacterCore.ETCF.CONTORL_e | CharacterCore.ETCF.CONTORL_c));
-		// USE_e is locked here, but the end step clears only USE_q and WAKEUP_AUTOMOVE.
+		// USE_e and USE_q are locked here and cleared again in the end step.
 		Utility.orFLAG(ref Owner.mNotF,(uint)(CharacterCore.NOTF.USE_e | CharacterCore.NOTF.USE_q));
 		
 		// 強制移動禁止
@@ -87,7 +87,7 @@ public class AnimWAKEUP_CMN_UTUBUSE : AnimBase
 				// 無敵終了
 				Owner.CHRATK_ENDANM(end);
 				// プレイヤー操作禁止解除
-				Utility.clrFLAG(ref Owner.mNotF,(uint)(CharacterCore.NOTF.USE_q | CharacterCore.NOTF.WAKEUP_AUTOMOVE));
+				Utility.clrFLAG(ref Owner.mNotF,(uint)(CharacterCore.NOTF.USE_e | CharacterCore.NOTF.USE_q | CharacterCore.NOTF.WAKEUP_AUTOMOVE));
 				//受身後すぐに攻撃可能だとダメージが入りわかりにくいので、1秒受身後の攻撃禁止
 				Owner.SET_NDMGTIMER(LocalSystem<ActionSystem>.Instance.mGameParameter.mUkemiNDmgFrame);
 			}
