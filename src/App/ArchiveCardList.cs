@@ -74,13 +74,14 @@ public class ArchiveCardList : Zenlavan.SceneBase {
         App.WebAPI.API_GetLibraryUserData userDataAPI
             = new App.WebAPI.API_GetLibraryUserData(1,
                 (result_info, result_code, result) => {
-                    if (result_code != 0 || result == null || result.dataList == null)
-                     return;
+                    if (result_code != 0 || result == null) {
+                        apiErrorBack();
+                        return;
+                    }
                     
-                    // The callback returns before anything is built when the result code is
-                    // nonzero or the list is missing, so the loading indicator started below stays
-                    // up and no screen appears in that case.
-                    _dataList = new List<App.WebAPI.LibraryUserData>(result.dataList);
+                    // A nonzero result code or a missing result ends the loading indicator and
+                    // returns to the menu; a missing list is treated as an empty library.
+                    _dataList = (result.dataList != null) ? new List<App.WebAPI.LibraryUserData>(result.dataList) : new List<App.WebAPI.LibraryUserData>();
                     Zenlavan.CoroutineManager.BeginSerializer()
                         .Add(LocalSystem<FadeCtrl>.Instance.FadeToBlack(true))
                         .Add(() => {
