@@ -47,8 +47,8 @@ namespace App
 			LocalizedTextMapper ltm = Singleton<LocalizeManager>.GetInstance().TextMapper;
 
 			Transform rootTransform = uim.GetRootContent(UIManager.RootContentType.RootMain);
-			// With no main root the dialog is not built, so callers must handle a null return,
-			// including the coroutine helpers, whose wait would then never end.
+			// With no main root the dialog is not built, so callers must handle a null return;
+			// the coroutine helpers then end at once.
 			if(null == rootTransform){
 				return null;
 			}
@@ -245,7 +245,7 @@ namespace App
 			// The dialog's callback sets this flag; the loop below polls it once per frame, so the
 			// coroutine finishes on the frame after the dialog reports back.
 			bool isEnd = false;
-			CmnDialogUtil.Create(textSetting, buttonSetting,
+			DialogBase created = CmnDialogUtil.Create(textSetting, buttonSetting,
 				(dlg, cbType, param)=>{
 					isEnd = true;
 					if(callback != null){
@@ -256,6 +256,9 @@ namespace App
 					return null;
 				}
 			);
+			if(null == created){
+				isEnd = true;
+			}
 			
 			do {
 				yield return null;
@@ -349,7 +352,7 @@ namespace App
 			// The message dialog keeps its default useButton=true here; without a button it could
 			// not be closed through this callback.
 			bool isEnd = false;
-			CmnDialogUtil.CreateMsg(
+			DialogBase created = CmnDialogUtil.CreateMsg(
 				textSetting,
 				(dlg, cbType, param)=>{
 					isEnd = true;
@@ -359,6 +362,9 @@ namespace App
 					return null;
 				}
 			);
+			if(null == created){
+				isEnd = true;
+			}
 			
 			do {
 				yield return null;
