@@ -45,8 +45,10 @@ namespace App
 				velInfo.SetForceEnable(true);
 			}
 			// The close button starts disabled and is enabled 0.5 seconds after the page begins
-			// loading. If the button is missing, this line throws.
-			m_CloseBtnGo.GetComponent<Button>().interactable = false;
+			// loading.
+			if(null != m_CloseBtnGo){
+				m_CloseBtnGo.GetComponent<Button>().interactable = false;
+			}
 			m_Canvas = base.GetComponent<Canvas>();
 
 			// 表示スペースを作る
@@ -114,7 +116,9 @@ namespace App
 				while(wait.MoveNext()) {
 					yield return wait.Current;
 				}
-				m_CloseBtnGo.GetComponent<Button>().interactable = true;
+				if(null != m_CloseBtnGo){
+					m_CloseBtnGo.GetComponent<Button>().interactable = true;
+				}
 				
 				// mTimer stops counting at mCloseEnableTime and starts only after the 0.5 second
 				// wait.
