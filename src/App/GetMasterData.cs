@@ -189,6 +189,11 @@ namespace App
 					CardSupport support = Singleton<MasterDataManager>.GetInstance().GetAccessObjectWithType(info.accessorType) as CardSupport;
 					if(support != null) version = support.GetVersion(out isNewestVersion);
 				}
+				else if(info.accessorType == typeof(CardOrnament) )
+				{
+					CardOrnament ornament = Singleton<MasterDataManager>.GetInstance().GetAccessObjectWithType(info.accessorType) as CardOrnament;
+					if(ornament != null) version = ornament.GetVersion(out isNewestVersion);
+				}
 				else if(info.accessorType == typeof(CardExatk) )
 				{
 					CardExatk exatk = Singleton<MasterDataManager>.GetInstance().GetAccessObjectWithType(info.accessorType) as CardExatk;
