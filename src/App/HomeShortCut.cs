@@ -81,6 +81,7 @@ namespace App
 
 		public void Close()
 		{
+			if(null != mHomeScene)mHomeScene.SetRaycast(true);
 			MenuOut(null, null);
 		}
 		
