@@ -80,6 +80,7 @@ namespace App
 			{
 				mNorticeAnimator.ResetTrigger("Hide");
 				mNorticeAnimator.SetTrigger("Hide");
+				mOldClearStateMissionNum = 0;
 				displayFlag = false;
 			}
 		}
