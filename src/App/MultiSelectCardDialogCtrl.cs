@@ -312,13 +312,7 @@ namespace App
 				// the object depending on endWithDestroy.
 				coroutine = endDisplayProc(AnimationDuration, endWithDestroy).AsEnhanced();
                 
-                // The close action is also called here when Finish runs while the dialog is at
-                // Shown or earlier. The close animation in endDisplayAnimation calls it again, so
-                // it can run twice for one close.
-                if (_closeAction != null)
-                {
-                    _closeAction();
-                }
+                // The close action runs once, from endDisplayAnimation after the close animation.
             }
 		}
 
@@ -796,7 +790,7 @@ namespace App
             for (int i = 0; i < _selectedItems.Count; i++) {
 				if (_selectedItems[i].index == data.index)
                 {
-					_selectedItems.Remove(data);
+					_selectedItems.RemoveAt(i);
 					return eLIST_ITEM.REMOVE;
 				}
 			}
@@ -824,8 +818,9 @@ namespace App
 
                 CardLevelUp.LevelUpInfo info = cardLevelUp.GetLevelUpInfoFromLevel(maxLv, _baseCard.mstCardInfo.baseData.rare);
 
-                // LV_FULL is returned when the gained exp would go past the most exp allowed at
-                // the level reachable with that awakening count and the base card's rarity.
+                // LV_FULL is returned when the exp already selected has gone past the most exp allowed
+                // at the level reachable with that awakening count and the base card's rarity; the
+                // card that first goes past it is still taken, so the base can reach that level.
                 if (info.exp < nextExp)
                 {
                     return eLIST_ITEM.LV_FULL;
