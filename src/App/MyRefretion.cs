@@ -1,5 +1,6 @@
 using System;
 using System.Reflection;
+using System.Globalization;
 using App;
 
 namespace App
@@ -177,22 +178,24 @@ namespace App
 			// Only public instance fields are copied, matched by name. A field type mismatch makes
 			// SetValue throw.
 			FieldInfo[] fromFields = typeof( Tfrom ).GetFields();
+			object boxed = to;
 			
 			foreach( FieldInfo item in fromFields )
 			{
-				// A null source value is replaced by an empty string, so a non-string target field
-				// receiving it throws.
-				object value = item.GetValue( from ) != null ? item.GetValue( from ) : string.Empty; 
+				// A null string source value is replaced by an empty string; other null values are
+				// copied as null.
+				object value = item.GetValue( from ) != null ? item.GetValue( from ) : ( item.FieldType == typeof( string ) ? string.Empty : null ); 
 				
 				FieldInfo tof = typeof( Tto ).GetField( item.Name );
 		
 				if( tof != null )
 				{
-					// When Tto is a struct, to is boxed and the copy is written to the box, so the
-					// caller's value is not changed.
-					tof.SetValue( to, value );
+					// When Tto is a struct, the copy is written to one box that is then copied back
+					// into to.
+					tof.SetValue( boxed, value );
 				}
 			}
+			to = ( Tto )boxed;
 		}
 
 		/// <summary>
@@ -213,7 +216,7 @@ namespace App
 				object data = item.GetValue( d ,null) != null ? item.GetValue( d ,null ) : string.Empty; 
 				
 				// Each value goes through ToString, so numbers are written and later parsed with
-				// the current culture.
+				// the current culture; vector and color parts are parsed with the invariant one.
 				convert<T>( ref element , item.Name , data.ToString() );
 			}
 		}
@@ -235,31 +238,40 @@ namespace App
 		
 			if( p != null )
 			{
-				// The ref is the same boxing case: for a struct T, the changes land on a boxed
-				// copy.
+				object boxed = element;
+				// For a struct T, the changes are made on a boxed copy that is written back to
+				// element.
 				if( p.PropertyType == typeof( UnityEngine.Vector2 ) )
-					p.SetValue( element, convertVector2( val ), null );
+					p.SetValue( boxed, convertVector2( val ), null );
 					
 				else if( p.PropertyType == typeof( UnityEngine.Vector3 ) )
-					p.SetValue( element, convertVector3( val ), null );
+					p.SetValue( boxed, convertVector3( val ), null );
 					
 				else if( p.PropertyType == typeof( UnityEngine.Vector4 ) )
-					p.SetValue( element, convertVector4( val ), null );
+					p.SetValue( boxed, convertVector4( val ), null );
 								
 				else if( p.PropertyType == typeof( float ) )
-					p.SetValue( element, float.Parse( val ), null );
+					p.SetValue( boxed, float.Parse( val ), null );
 	
 				else if( p.PropertyType == typeof( int ) )
-					p.SetValue( element, int.Parse( val ), null );
+					p.SetValue( boxed, int.Parse( val ), null );
 	
 				else if( p.PropertyType == typeof( string ) )
-					p.SetValue( element, val, null );
+					p.SetValue( boxed, val, null );
 				
 				else if( p.PropertyType == typeof( bool ) )
-					p.SetValue( element, bool.Parse( val ), null );
+					p.SetValue( boxed, bool.Parse( val ), null );
 					
+				else if( p.PropertyType == typeof( UnityEngine.Color ) )
+					p.SetValue( boxed, convertColor( val ), null );
+
+				else if( p.PropertyType.IsEnum )
+					p.SetValue( boxed, Enum.Parse( p.PropertyType, val ), null );
+
 				else
-					p.SetValue( element, val, null );
+					p.SetValue( boxed, p.PropertyType.IsAssignableFrom( typeof( string ) ) ? ( object )val : Convert.ChangeType( val, p.PropertyType ), null );
+
+				element = ( T )boxed;
 			}
 		}
 		
@@ -272,6 +284,7 @@ namespace App
 			// Null or empty becomes four zeros so that every vector and color converter can index
 			// up to temp[3].
 			if( string.IsNullOrEmpty( str ) ){ str = "0,0,0,0"; }
+			str = str.Trim( 'R', 'G', 'B', 'A', '(', ')' );
 		}
 
 		/// <summary>
@@ -285,7 +298,7 @@ namespace App
 			string[] temp = str.Split( ',' );
 			// Example: "1.5,2" gives (1.5, 2). Extra parts are ignored, and fewer than needed
 			// throws IndexOutOfRangeException.
-			return new UnityEngine.Vector2( float.Parse( temp[ 0 ] ), float.Parse( temp[ 1 ] ) );
+			return new UnityEngine.Vector2( float.Parse( temp[ 0 ], CultureInfo.InvariantCulture ), float.Parse( temp[ 1 ], CultureInfo.InvariantCulture ) );
 		}
 		
 		/// <summary>
@@ -297,7 +310,7 @@ namespace App
 		{
 			getVectorString( ref str );
 			string[] temp = str.Split( ',' );
-			return new UnityEngine.Vector3( float.Parse( temp[ 0 ] ), float.Parse( temp[ 1 ] ), float.Parse( temp[ 2 ] ) );
+			return new UnityEngine.Vector3( float.Parse( temp[ 0 ], CultureInfo.InvariantCulture ), float.Parse( temp[ 1 ], CultureInfo.InvariantCulture ), float.Parse( temp[ 2 ], CultureInfo.InvariantCulture ) );
 		}
 		
 		/// <summary>
@@ -309,7 +322,7 @@ namespace App
 		{
 			getVectorString( ref str );
 			string[] temp = str.Split( ',' );
-			return new UnityEngine.Vector4( float.Parse( temp[ 0 ] ), float.Parse( temp[ 1 ] ), float.Parse( temp[ 2 ] ), float.Parse( temp[ 3 ] ) );
+			return new UnityEngine.Vector4( float.Parse( temp[ 0 ], CultureInfo.InvariantCulture ), float.Parse( temp[ 1 ], CultureInfo.InvariantCulture ), float.Parse( temp[ 2 ], CultureInfo.InvariantCulture ), float.Parse( temp[ 3 ], CultureInfo.InvariantCulture ) );
 		}
 		
 		/// <summary>
@@ -322,7 +335,7 @@ namespace App
 			getVectorString( ref str );
 			string[] temp = str.Split( ',' );
 			// Components are read as 0 to 1 floats in r, g, b, a order, not 0 to 255.
-			return new UnityEngine.Color( float.Parse( temp[ 0 ] ), float.Parse( temp[ 1 ] ), float.Parse( temp[ 2 ] ), float.Parse( temp[ 3 ] ) );
+			return new UnityEngine.Color( float.Parse( temp[ 0 ], CultureInfo.InvariantCulture ), float.Parse( temp[ 1 ], CultureInfo.InvariantCulture ), float.Parse( temp[ 2 ], CultureInfo.InvariantCulture ), float.Parse( temp[ 3 ], CultureInfo.InvariantCulture ) );
 		}
 	}
 }
