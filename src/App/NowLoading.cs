@@ -82,6 +82,7 @@ namespace App {
 		protected override void Awake () {
 			base.Awake ();
 			animator = GetComponentInChildren<Animator> ();
+			UIType = eType.NONE;
 		}
 		// Use this for initialization
 		void Start ()
@@ -144,7 +145,7 @@ namespace App {
 				animator.SetTrigger("Fade_OUT");
 				animator.SetTrigger("TIPS_Hide");
 				mbDownLoad = false;
-				// Destroying the dialog also clears mIsTipsActive. mIsTIPSOK stays as it was.
+				// Destroying the dialog also clears mIsTipsActive and mIsTIPSOK.
 				DestroyDialog();
 			}
 		}
@@ -324,6 +325,7 @@ namespace App {
 				DestroyObject(mTutorialDialogCtrl.gameObject);
 				mTutorialDialogCtrl = null;
 				mIsTipsActive = false;
+				mIsTIPSOK = false;
 			}
 		}
 
