@@ -36,7 +36,7 @@ namespace App
 			// The existing dialog is reused as it stands. aList is ignored in that case, so the
 			// rows are not rebuilt.
 			if (m_instance != null) {
-				callback();
+				if(null != callback){ callback(); }
 				return;
 			}
 
