@@ -91,7 +91,7 @@ namespace App
         public EnhancedEnumerator Save<T>() where T : class,ISaveDataBase,new()
         {
             // 確保されているデータを保存
-            T data = new T();
+            T data = GetData<T>() ?? new T();
             this.AddData<T>(data);
             return _Save<T>(data).AsEnhanced();
         }
