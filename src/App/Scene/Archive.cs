@@ -89,11 +89,13 @@ namespace App.Scene
 
         private void SetUpExit()
         {
-            // Assumes a Home scene was found at start; unlike StartScene there is no null check
-            // here.
-            m_HomeScene.InFooterMenu();
-            m_HomeScene.SetInteractableFooterMenu(true);
-            m_HomeScene.MenuListSetDisp(true);
+            // As in StartScene, the footer is only restored when a Home sub scene was found.
+            if (m_HomeScene)
+            {
+                m_HomeScene.InFooterMenu();
+                m_HomeScene.SetInteractableFooterMenu(true);
+                m_HomeScene.MenuListSetDisp(true);
+            }
             Exit();
         }
 
