@@ -745,10 +745,10 @@ namespace App.Scene
             smashParam.mSubstance.BattleTime = mBattleStartParam.mBattleInfo.time;
 
             // The position string must hold three comma-separated floats, for example "1.5,0,-2".
-            // float.Parse uses the current culture, so the decimal separator depends on the device
-            // locale.
+            // float.Parse uses the invariant culture, so the decimal separator is always a period
+            // whatever the device locale.
             string[] playerPos = mBattleStartParam.mBattleInfo.playerPos.Split(',');
-            smashParam.mSubstance.PlayerPos = new Vector3(float.Parse(playerPos[0]), float.Parse(playerPos[1]), float.Parse(playerPos[2]));
+            smashParam.mSubstance.PlayerPos = new Vector3(float.Parse(playerPos[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(playerPos[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(playerPos[2], System.Globalization.CultureInfo.InvariantCulture));
             // Only a Y-axis rotation comes from the server. X and Z are always 0.
             smashParam.mSubstance.PlayerRotate = new Vector3(0, mBattleStartParam.mBattleInfo.playerRot, 0);
 
@@ -790,7 +790,7 @@ namespace App.Scene
                     smashParam.mSubstance.BossData.money = mBattleStartParam.mBattleInfo.enemySetting.boss[0].dropMoney;
                     // The boss position uses the same "x,y,z" float format as the player position.
                     string[] bosspos = mBattleStartParam.mBattleInfo.enemySetting.bossPos.Split(',');
-                    smashParam.mSubstance.BossData.Pos = new Vector3(float.Parse(bosspos[0]), float.Parse(bosspos[1]), float.Parse(bosspos[2]));
+                    smashParam.mSubstance.BossData.Pos = new Vector3(float.Parse(bosspos[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(bosspos[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(bosspos[2], System.Globalization.CultureInfo.InvariantCulture));
                     smashParam.mSubstance.BossData.ChrData = new ActionSystemParameter.CharacterData();
 
                     // ステータスの設定
@@ -815,7 +815,7 @@ namespace App.Scene
                         // Each group's centre uses the same "x,y,z" format. Its enemies are listed
                         // in server order.
                         string[] grouppos = mBattleStartParam.mBattleInfo.enemySetting.groupData[groupcount].pos.Split(',');
-                        enemyGroupData.Pos = new Vector3(float.Parse(grouppos[0]), float.Parse(grouppos[1]), float.Parse(grouppos[2]));
+                        enemyGroupData.Pos = new Vector3(float.Parse(grouppos[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(grouppos[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(grouppos[2], System.Globalization.CultureInfo.InvariantCulture));
                         enemyGroupData.Radius = mBattleStartParam.mBattleInfo.enemySetting.groupData[groupcount].radius;
                         enemyGroupData.EnemyDataList = new List<SmashModeParameter.EnemyData>();
 
