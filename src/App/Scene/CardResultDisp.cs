@@ -411,16 +411,15 @@ namespace App.Scene
 
 		public bool SetExpGauge( float current, float min, float max )
 		{
-			float ret	= 0.0f;
+			// At or past max the gauge is set full directly, so a band where max equals min
+			// never reaches the division in getGaugeValue.
+			float ret	= ( max <= current ) ? 1.0f : getGaugeValue( current, min, max );
 			if( _imageExpGauge != null )
 			{
-				// At or past max the gauge is set full directly, so a band where max equals min
-				// never reaches the division in getGaugeValue.
-				ret = ( max <= current ) ? 1.0f : getGaugeValue( current, min, max );
 				_imageExpGauge.fillAmount	= ret;
 			}
-			// True only when the bar is full, which the caller reads as a level gained; with no
-			// gauge image this is always false.
+			// True only when the bar is full, which the caller reads as a level gained; this
+			// holds whether or not a gauge image exists.
 			return	ret >= 1.0f;
 		}
 		
