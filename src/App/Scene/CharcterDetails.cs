@@ -455,6 +455,10 @@ namespace App.Scene
         /// </summary>
         protected override void DestroyScene()
         {
+            if (this.mHome == null)
+            {
+                return;
+            }
             IsSceneAcitve = false;
 
             SingletonGO<UIManager>.GetInstance(true).DialogAndroidBackKeyEnabled = true;
@@ -818,6 +822,7 @@ namespace App.Scene
                                 int count = 0;
                                 for(int i = 0; i < optList.mOptionInfo.Count; i++)
                                 {
+                                    int optIndex = i;
                                     string optionmdlname = "mdl" + optList.mOptionInfo[i].optionName + string.Format("_{0:D2}", int.Parse(characterInfo.bodyId));
                                     string optionanimname = "OptionAnimator" + optList.mOptionInfo[i].optionName;
 
@@ -829,6 +834,10 @@ namespace App.Scene
                                         return this.mChrBundleHandle.LoadAssetAsync<GameObject>(optionmdlname);
                                     }, delegate(object wat)
                                     {
+                                        if (this.tmpChrObj == false)
+                                        {
+                                            return new CoroutineManager.Break(null);
+                                        }
                                         AssetBundleAssetObject optionAsset = wat as AssetBundleAssetObject;
                                         
                                         if (optionAsset != null)
@@ -851,7 +860,7 @@ namespace App.Scene
                                                 Quaternion Dstrot = go.transform.localRotation;
                                                 Vector3 Dstscale = go.transform.localScale;
 
-                                                Transform parent = this.tmpChrObj.transform.Find(ChrDefine.JointTbl ( optList.mOptionInfo[count].joint).jpath );
+                                                Transform parent = this.tmpChrObj.transform.Find(ChrDefine.JointTbl ( optList.mOptionInfo[optIndex].joint).jpath );
                                                 if (parent != null)
                                                 {
                                                     go.transform.parent = parent;
@@ -873,7 +882,7 @@ namespace App.Scene
                                                     SkinnedMeshRenderer weaponRenderer = defWeapon.GetComponent<SkinnedMeshRenderer>();
                                                     // The default weapon mesh is shown or hidden by the
                                                     // option's disp flag.
-                                                    weaponRenderer.enabled = optList.mOptionInfo[count].disp;
+                                                    weaponRenderer.enabled = optList.mOptionInfo[optIndex].disp;
                                                 }
                                                 else
                                                 {
