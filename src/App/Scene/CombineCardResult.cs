@@ -387,6 +387,7 @@ namespace App.Scene
 		/// </summary>
 		private void EndScene()
 		{
+			_step = eSCENE_STEP.NONE;
 			SingletonGO<UserDataManager>.Instance.SetNeedUpdateF(5u);
 			CoroutineManager.BeginSerializer().Add(LocalSystem<FadeCtrl>.Instance.FadeToBlack(true), (Func<object, object>)null).Add(SingletonGO<UserDataManager>.Instance.GetDataSerializer(5u))
 				.Add(delegate
