@@ -1061,16 +1061,32 @@ namespace App.Scene {
 					//　デッキAPIのリザルトは使わない
 					AfterFade(animator, index);
 				},
-				ChangeDeckError);
+				delegate(string result_info, int result_code) {
+					EnhancedEnumerator e = ChangeDeckError(result_info, result_code);
+					if(e == null) {
+						return null;//既定のエラー処理(リトライ)に任せる
+					}
+					// 保存できなかったので編集内容を残し、現在のパーティのまま表示を戻す
+					needChangeAPI = true;
+					this.AsStart(
+						CoroutineManager.BeginSerializer()
+						.Add(FreeUtil.SetTriggerAndWait(animator, "Display"))//アニメーション開始
+						.Add(delegate() {
+							_disableDeckChange = false;
+							return null;
+						})
+					);
+					return e;
+				});
 			
 			//デッキ情報が編集されていて、api投げてないときだけ投げる
 			this.AsStart(
 				CoroutineManager.BeginSerializer()
 				.Add(FreeUtil.SetTriggerAndWaitPlus(animator, "Fade_OUT"))//アニメーション開始
 				.Add(delegate() {
-					// needChangeAPI is cleared before the call, so a failed save does not repeat
-					// on the next switch. On success the callback runs AfterFade and this
-					// serializer stops at the Break; with no save, the next step runs AfterFade.
+					// needChangeAPI is cleared before the call and set again if the save is refused
+					// here (a retried save ends in AfterFade). On success the callback runs AfterFade
+					// and this serializer stops at the Break; with no save, the next step runs AfterFade.
 					if(needChangeAPI) {//API投げるかどうか
 						needChangeAPI = false;
 						setDeck.CallCoroutine();
