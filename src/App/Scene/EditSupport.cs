@@ -257,13 +257,13 @@ namespace App.Scene
 
 
 		/// <summary>
-		/// Returns the first slot whose cardId matches, or INVALID_PARAM (-1) if none does.
+		/// Returns the first slot whose card index matches, or INVALID_PARAM (-1) if none does.
 		/// </summary>
 		private int CheckEquippedSlot(int index)
 		{
 			for (int i = 0; i < _slotDataList.Count; ++i)
 			{
-				if (_slotDataList[i].cardData.cardId == index)
+				if (_slotDataList[i].cardData != null && _slotDataList[i].cardData.index == index)
 				{
 					return i;
 				}
@@ -372,7 +372,7 @@ namespace App.Scene
 
 			foreach (var cardData in cardDataList)
 			{
-				// Keeps only cards whose index does not match any slot's cardId.
+				// Keeps only cards whose index does not match any slot's card index.
 				if (CheckEquippedSlot(cardData.index) == INVALID_PARAM)
 				{
 					ret.Add(cardData);
