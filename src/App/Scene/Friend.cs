@@ -1528,8 +1528,10 @@ namespace App.Scene
             }
 
             // Both IDs are parsed as integers, so leading zeros do not stop a match against the
-            // player's own ID. Text that is not a number throws here.
-            if (int.Parse(_userData.viewUserUid) != int.Parse(id))
+            // player's own ID. Text that is not a number is passed to the search as typed.
+            int myUid;
+            int inputUid;
+            if (!int.TryParse(_userData.viewUserUid, out myUid) || !int.TryParse(id, out inputUid) || myUid != inputUid)
             {
                 CallSearchUserFromUidAPI(id);
             }
