@@ -219,10 +219,13 @@ namespace App.Scene
 		// 閉じるボタン
 		public object OnCloseButtonClick(GameObject target, object[] param)
 		{
-			_animator.SetTrigger("Close");
+			if (_animator)
+			{
+				_animator.SetTrigger("Close");
+			}
 
-			// The scene is destroyed only after the close animation has reached its hidden state,
-			// in WaitClose.
+			// The scene is destroyed in WaitClose, after the close animation (if any) has reached
+			// its hidden state.
 			SingletonGO<CoroutineManager>.Instance.StartCoroutine(WaitClose());
 
 			SoundPlayer.CANCEL();
@@ -252,6 +255,8 @@ namespace App.Scene
 		/// </summary>
 		bool waitAnim()
 		{
+			if (!_animator)
+				return false;
 			if (_animator.GetCurrentAnimatorStateInfo(0).fullPathHash != Animator.StringToHash("Base Layer.Hide"))
 				return true;
 			// wait
