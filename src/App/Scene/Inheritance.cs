@@ -447,12 +447,18 @@ namespace App.Scene
         
         if( !string.IsNullOrEmpty(id) )
         {
+          var opening = cbStartTakeoverEnd == (Action)OpenWindow;
           SingletonGO<CommonWindow>.Instance.SetUp(null, getText(id), getText("Inheritance_Pop_Close"), ()=>
           {
               m_OkButton.interactable = true;
               m_CancelButton.interactable = true;
             
             SoundPlayer.OK();
+            if (opening)
+            {
+              if (m_InheritanceSave == null) m_InheritanceSave = new InheritanceSave();
+              OpenWindow();
+            }
           }, true, false, true, true);
           // NOP tells the caller the error has been handled here.
           return EnhancedEnumerator.NOP();
