@@ -213,6 +213,7 @@ namespace App.Scene
 				if( !CommonUtility.BinaryFormatterSerialize( memstm, ad ) ) 
 				{
 					yield return new EndEnumerator(false);
+					yield break;
 				}
 				
 				//暗号化して保存
