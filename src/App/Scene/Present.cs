@@ -1502,11 +1502,12 @@ namespace App.Scene
             {
                 return;
             }
-            // An empty result returns without touching mDataSrc or calling
-            // ApiCallAfter_PresentList. The list view and the loading indicator are then left as
-            // they were.
+            // An empty result is handled like the "no presents" error: mDataSrc is nulled and
+            // ApiCallAfter_PresentList shows the single "Nothing" row.
             if (result.dataList == null || result.dataList.Length < 1) //1コもない時もここで
             {
+                mDataSrc = null;
+                ApiCallAfter_PresentList();
                 return;
             }
             mDataSrc = result;
