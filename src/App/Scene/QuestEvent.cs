@@ -399,7 +399,9 @@ namespace App.Scene
 			}
 			
 			// 一番上のステージID取得
-			_listTopQuestId = stageDataList[0].questId;
+			if (stageDataList.Count > 0) {
+				_listTopQuestId = stageDataList[0].questId;
+			}
 			
 			for (int i = 0; i < stageDataList.Count; i++)
 			{
@@ -480,7 +482,7 @@ namespace App.Scene
 			
 			_stageListView.RepositionItem();
 			float pos = 0.0f;
-			if(stageDataList.Count - 1 != 0) {
+			if(stageDataList.Count > 1) {
 				// Scroll position is the selected stage's index over the last index, so with 5
 				// stages and the third selected, pos is 2 / 4 = 0.5. A single-stage list skips the
 				// division and stays at 0.
@@ -724,7 +726,7 @@ namespace App.Scene
 				var def = nwe as DefaultNetworkErrorHandler;
 				// When Home is present, backing out of the network error turns the menu title
 				// button on again and lifts the touch block.
-				if(_home) {
+				if(_home && def != null) {
 					def.OnErrorBack = () => {
 						_home.SetMenuTitleButtonInteractable(true);
 						LocalSystem<FadeCtrl>.Instance.SetDontTouch(false);
