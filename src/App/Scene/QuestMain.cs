@@ -233,6 +233,9 @@ namespace App.Scene {
 				return null;
 			}
 			if(null != questUI.activeListView) {
+				if(null != uiMainMenu) {
+					uiMainMenu.SetButtonHandler(null, null, null);
+				}
 				easeOutRequest(
 					true,
 					questUI.activeListView,
