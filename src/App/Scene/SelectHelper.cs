@@ -146,7 +146,7 @@ namespace App.Scene
 
 				//選択情報にヘルパーIDをセット
 				questSelectInfo.helperId = helper.helperId;
-				Exit(null);
+				Exit(questSelectInfo);
 			});
 
 			return null;

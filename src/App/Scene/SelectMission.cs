@@ -72,8 +72,8 @@ namespace App.Scene
 				return;
 			}
 
-			// Null from the helper screen means back or done with no result: the list slides back
-			// in and the back button is set again.
+			// Null from the helper screen means back: the list slides back in and the back button
+			// is set again.
 			if(null == resultParam)
 			{
 				easeInRequest(true, listView, 0.25f, null);
