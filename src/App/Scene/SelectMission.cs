@@ -40,7 +40,7 @@ namespace App.Scene
 			//選択情報参照取得
 			questSelectInfo = parent.questSelectInfo;
 			//引数としてクエストIDを受け取る
-			questId = Argument as string;
+			questId = (null != Argument) ? Argument.ToString() : null;
 			questUI = parent.questUI;
 
 

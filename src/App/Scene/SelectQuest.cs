@@ -134,8 +134,8 @@ namespace App.Scene
             //先にボタンOFFフェード
             uiMainMenu.navigationBar.SetButtonHandler(null, null);
 
-			// The quest ID is stored as a string, but the raw questId is passed as the argument;
-			// the mission screen reads it with "as string".
+			// The quest ID is stored as a string, and the raw questId is passed as the argument;
+			// the mission screen turns it into a string.
 			easeOutRequest(false, listView, 0.25f, () => {
 				//選択情報に指定されたクエストidをセット
 				questSelectInfo.questId = quest.questId.ToString();
