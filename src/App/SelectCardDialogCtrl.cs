@@ -364,6 +364,11 @@ namespace App
 			else if (data.locked == 1)
 			{
 				item.ui.SetStatus(UIPartsCardChild.StatusType.NOW_LOCK);
+
+				if ( !item.ui.button.interactable )
+				{
+					item.ui.button.interactable = true;
+				}
 			}
 			else
 			{
