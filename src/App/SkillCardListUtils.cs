@@ -41,9 +41,14 @@ namespace App
         // おすすめカードの表示順位を決める
         public static int RecommendOrder(CardData a, CardData b)
         {
-            // Only categories 1 and 2 are ordered. Any other category of a gives 0, so it keeps no
-            // defined place against its neighbours. The order reads b's category only through a's
-            // branch.
+            // Cards of different categories are ordered by category first. Within one category
+            // only categories 1 and 2 are ordered; any other category gives 0 against its own
+            // kind.
+            if (a.category != b.category)
+            {
+                return a.category.CompareTo(b.category);
+            }
+
             if (a.category == 1)
             {
                 CardSpatk.CardSpatkInfo aInfo = Singleton<MasterDataManager>.GetInstance(true).GetAccessObject<CardSpatk>(null).GetSpAtkInfoFromIDNew(a.cardId);
