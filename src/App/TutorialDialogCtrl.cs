@@ -273,9 +273,10 @@ namespace App
 						var temp = handle_ as Zenlavan.AssetBundleHandleBase;
 						if (temp == null)
 						{
-							// A missing bundle breaks the chain, so LoadCompleteCallBack may never
-							// run and SetUpTypeLoad waits forever.
-							return new Zenlavan.CoroutineManager.Break(null);
+							// A missing bundle leaves this page without a sprite and the chain
+							// carries on, so LoadCompleteCallBack still runs.
+							index++;
+							return null;
 						}
 
 						// The handle is kept on the entry; the bundle is not unloaded here.
