@@ -271,12 +271,12 @@ namespace App
         /// <param name="result"></param>
         private void ApiCardCBComplete(string result_info, int result_code, API_GetCardUserData.ResultData result)
         {
-            // Replaces the entry with the same cardId in the list for its category. Remove of a
+            // Replaces the entry with the same index in the list for its category. Remove of a
             // null match does nothing, so a new card is simply added. A card whose category
             // changed stays in its old list as well.
             if (result.cardData.category == 1)
             {
-                CardData card = this.mSpAtkCardList.Find(x => x.cardId == result.cardData.cardId);
+                CardData card = this.mSpAtkCardList.Find(x => x.index == result.cardData.index);
                 this.mSpAtkCardList.Remove(card);
                 this.mSpAtkCardList.Add(result.cardData);
                 // Re-sorts by cardId after the append; the subtraction comparer relies on ids
@@ -285,21 +285,21 @@ namespace App
             }
             else if (result.cardData.category == 2)
             {
-                CardData card = this.mExAtkCardList.Find(x => x.cardId == result.cardData.cardId);
+                CardData card = this.mExAtkCardList.Find(x => x.index == result.cardData.index);
                 this.mExAtkCardList.Remove(card);
                 this.mExAtkCardList.Add(result.cardData);
                 this.mExAtkCardList.Sort((a, b) => (a.cardId - b.cardId));
             }
             else if (result.cardData.category == 3)
             {
-                CardData card = this.mSupportCardList.Find(x => x.cardId == result.cardData.cardId);
+                CardData card = this.mSupportCardList.Find(x => x.index == result.cardData.index);
                 this.mSupportCardList.Remove(card);
                 this.mSupportCardList.Add(result.cardData);
                 this.mSupportCardList.Sort((a, b) => (a.cardId - b.cardId));
             }
             else if (result.cardData.category == 4)
             {
-                CardData card = this.mOrnamentCardList.Find(x => x.cardId == result.cardData.cardId);
+                CardData card = this.mOrnamentCardList.Find(x => x.index == result.cardData.index);
                 this.mOrnamentCardList.Remove(card);
                 this.mOrnamentCardList.Add(result.cardData);
                 this.mOrnamentCardList.Sort((a, b) => (a.cardId - b.cardId));
