@@ -207,14 +207,18 @@ namespace App
 		{
 			// The incoming flags are copied rather than stored, so later edits to the caller's
 			// lists do not change this view's filter.
+			var category = flgCategory.ToList();
+			var action = flgAction.ToList();
+			var type = flgType.ToList();
+
 			m_FilterFlgCategory.Clear();
-			m_FilterFlgCategory.AddRange( flgCategory );
+			m_FilterFlgCategory.AddRange( category );
 
 			m_FilterFlgAction.Clear();
-			m_FilterFlgAction.AddRange( flgAction );
+			m_FilterFlgAction.AddRange( action );
 
 			m_FilterFlgType.Clear();
-			m_FilterFlgType.AddRange( flgType );
+			m_FilterFlgType.AddRange( type );
 
 			AppDbg.Debug.Log( string.Format( "m_FilterFlgCategory = {0}", string.Join(",", m_FilterFlgCategory.Select(c => c.ToString()).ToArray()) ) );
 
@@ -245,10 +249,9 @@ namespace App
 			// フィルタ適応
 			if( !m_FilterFlgCategory.TrueForAll(c => !c) )
 			{
-				// Once any category flag is set, the filter chain starts again from the full
-				// _cardDataList. Entries with cardId 0 can therefore come back, because all three
-				// filters return true for them. Line 275 then puts them first.
-				cardData = _cardDataList.Where(c => CalcCategoryFilter(c));
+				// Once any category flag is set, the filter chain narrows the list above, which
+				// already excludes entries with cardId 0.
+				cardData = cardData.Where(c => CalcCategoryFilter(c));
 				// Action and type filters only run when a category flag is set. With all category
 				// flags off, action and type flags have no effect.
 				cardData = cardData.Where(c => CalcActionFilter(c));
