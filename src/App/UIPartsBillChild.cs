@@ -23,6 +23,7 @@ namespace App {
         public GameObject outStateObject;
         public Image outStateImage;
         private Zenlavan.EnhancedEnumerator _enhanced;
+        private string _loadingId;
 
         public CardData cardData = new CardData();
         public ChrDefine.eKENGEKI_STATUS[] inState = new ChrDefine.eKENGEKI_STATUS[3];
@@ -268,7 +269,10 @@ namespace App {
             // Any icon load still running from an earlier card is ended, so a late texture cannot
             // overwrite the new card's art.
             if (_enhanced != null)
+            {
+                ReleaseLoadingMarker();
                 _enhanced.End();
+            }
             // When icon loading is turned off through SetIconLoad(false), cardImage keeps whatever
             // sprite it already had.
             if (this.isIconLoad){
@@ -454,6 +458,7 @@ namespace App {
                 // The null entry marks the id as loading. Other entries that ask for the same id
                 // skip the load and wait in the loop below until the handle is stored.
                 dict[id] = null;
+                _loadingId = id;
                 EnhancedEnumerator coroutine = ResourceLoader.LoadAssetBundlePPF(null, "textures/card_bill/" + assetName + ".assetbundle");
                 while (coroutine.MoveNext())
                 {
@@ -461,18 +466,32 @@ namespace App {
                     // and stops before touching the images.
                     if (gameObject == null)
                     {
+                        ReleaseLoadingMarker();
                         yield break;
                     }
                     yield return coroutine.Current;
                 }
-                dict[id] = coroutine.Current as AssetBundleHandleBase;
+                AssetBundleHandleBase loaded = coroutine.Current as AssetBundleHandleBase;
+                if (loaded == null)
+                {
+                    ReleaseLoadingMarker();
+                    yield break;
+                }
+                dict[id] = loaded;
+                _loadingId = null;
             }
 
             //ハンドルができるまで確認
-            while (dict[id] == null)
+            while (dict.ContainsKey(id) == false || dict[id] == null)
             {
                 if (gameObject == null)
                 {
+                    yield break;
+                }
+                // The entry that was loading this id stopped or failed, so this one loads it.
+                if (dict.ContainsKey(id) == false)
+                {
+                    yield return LoadIcon(id);
                     yield break;
                 }
                 yield return null;
@@ -494,6 +513,17 @@ namespace App {
             Texture2D tex = asset.Asset as Texture2D;
 
             cardImage.sprite = Utility.CreateSpriteFromTex2D(tex);
+        }
+
+        private void ReleaseLoadingMarker()
+        {
+            Dictionary<string, AssetBundleHandleBase> dict = CardABManager.GetInstance().dict;
+            AssetBundleHandleBase handle;
+            if (_loadingId != null && dict.TryGetValue(_loadingId, out handle) && handle == null)
+            {
+                dict.Remove(_loadingId);
+            }
+            _loadingId = null;
         }
         #endregion
         #region Text
@@ -529,7 +559,10 @@ namespace App {
                 {
                     // The keys are copied first so the dictionary is not enumerated while it is
                     // being used.
-                    dict[key].UnloadAssets();
+                    if (dict[key] != null)
+                    {
+                        dict[key].UnloadAssets();
+                    }
                 }
                 dict.Clear();
             }
