@@ -45,7 +45,7 @@ namespace App
 			{
 				foreach (var obj in dict)
 				{
-					if (obj.Value.Handle != null)
+					if (obj.Value != null && obj.Value.Handle != null)
 					{
 						obj.Value.Handle.UnloadAssets();
 					}
@@ -101,6 +101,7 @@ namespace App
 						// Dropping the registration means a later LoadCardIcon call for this id is
 						// not stopped by the registration check.
 						_registerIdList.Remove(id);
+						dict.Remove(id);
 						AppDbg.Debug.LogError("UIPartsCardChild LoadIcon : AssetBundle LoadError {0}", fileName);
 						yield break;
 					}
@@ -267,12 +268,16 @@ namespace App
 
 			IEnumerator SaveDone()
 			{
-				while (_saveProc.MoveNext())
+				var proc = _saveProc;
+				while (proc.MoveNext())
 				{
-					yield return _saveProc.Current;
+					yield return proc.Current;
 				}
 				// Clearing the handle tells Update that no save is running.
-				_saveProc = null;
+				if (_saveProc == proc)
+				{
+					_saveProc = null;
+				}
 			}
 			
 		}
@@ -467,7 +472,7 @@ namespace App
 		public void SetButtonEnnble(bool flag)
 		{
 			if(button != null) {
-				button.enabled = false;
+				button.enabled = flag;
 			}
 		}
 		
@@ -822,8 +827,9 @@ namespace App
 		void Setting(CardContainer container)
 		{
 			SingletonGO<CardABManager>.GetInstance().ClearCheck();
-			// The callback is added on every Setting call, including repeats for the same view.
+			// The callback is registered once per view; a repeat Setting call replaces the earlier entry.
 			// ClearCheck on the line above prunes dead entries every 51 calls.
+			SingletonGO<CardABManager>.GetInstance().callBackList.Remove(RefreshNewIcon);
 			SingletonGO<CardABManager>.GetInstance().callBackList.Add(RefreshNewIcon);
 			SetHide(false);
 			// A container with card id 0 clears the view and skips all sprite work.
@@ -1049,7 +1055,7 @@ namespace App
 			while (dict[id] == null)
 			{
 				yield return null;
-				if (gameObject == null)
+				if (gameObject == null || !dict.ContainsKey(id))
 				{
 					yield break;
 				}
