@@ -191,7 +191,7 @@ namespace App
                 }
                 else
                 {
-                    _bossImage.sprite = _bossSpriteList.Get(string.Format("UI_Quest_{0, 0:0000}", charaInfo.typeId));
+                    _bossImage.sprite = _bossSpriteList.Get(string.Format("UI_Quest_{0, 0:0000}", int.Parse(charaInfo.typeId)));
                 }
                 // The boss name stays hidden as question marks until the stage has been cleared at
                 // least once.
