@@ -48,9 +48,9 @@ namespace App.WebAPI
             {
                 List<string> List = new List<string>(mSendStartQuestInfo.helper_data);
                 // Only the first three entries are sent, for example "a*b*c". A helper_data array
-                // with fewer than three entries makes GetRange throw, and any entries past the
+                // with fewer than three entries sends all of them, and any entries past the
                 // third are dropped.
-                request.SetParam("helper_data", string.Join("*", List.GetRange(0,3).ToArray()), false);
+                request.SetParam("helper_data", string.Join("*", List.GetRange(0, Math.Min(3, List.Count)).ToArray()), false);
             }
         }
 
