@@ -384,7 +384,7 @@ public class AppDebug : App.LocalSystem<AppDebug>
 
 		Vector3	up	= Vector3.up;
 		float	aa	= Vector3.Angle( v, up );
-		if ( v.x < 0.0f )
+		if ( v.x > 0.0f )
 		{
 			aa	*= -1;
 		}
@@ -644,7 +644,7 @@ public class AppDebug : App.LocalSystem<AppDebug>
 			meshTexMaterial	= AppSystem.loadResource( "Debug/Materials/SimpleSolidAlpha" ) as Material;
 		}
 		Material clone	= new Material( meshTexMaterial );
-		clone.SetTexture( 0, tex );
+		clone.mainTexture	= tex;
 
 		return clone;
 	}

@@ -34,6 +34,12 @@ namespace UnityEngine
 			m_floats = new Dictionary<int, float>(source.m_floats);
 		}
 
+		public Texture mainTexture
+		{
+			get { Texture value; m_textures.TryGetValue(Animator.Hash("_MainTex"), out value); return value; }
+			set { m_textures[Animator.Hash("_MainTex")] = value; }
+		}
+
 		public void SetTexture(int nameID, Texture value)
 		{
 			m_textures[nameID] = value;
