@@ -234,8 +234,11 @@ public partial class AtkCtrl : UnityEngine.MonoBehaviour
 			return;
 		}
 
-		Utility.clrFLAG(ref mFlag, FLAG_DELAY);
-		Utility.orFLAG(ref mFlag, FLAG_ENABLE);
+		if (Utility.tstFLAG(mFlag, FLAG_DELAY))
+		{
+			Utility.clrFLAG(ref mFlag, FLAG_DELAY);
+			Utility.orFLAG(ref mFlag, FLAG_ENABLE);
+		}
 
 		// Hit timers only run after the delay, so the per-target interval check in setTarget
 		// counts from when the attack became active.
@@ -581,8 +584,7 @@ public partial class AtkCtrl : UnityEngine.MonoBehaviour
 	}
 
 	/// <summary>
-	/// Only clears ENABLE and leaves END unset; once the delay has passed, any later Execute tick
-	/// clears ENABLE again anyway.
+	/// Only clears ENABLE and leaves END unset; later Execute ticks do not set it again.
 	/// </summary>
 	public void ForceDisable()
 	{
