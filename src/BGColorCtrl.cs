@@ -26,6 +26,10 @@ public class BGColorCtrl : MonoBehaviour
 		// シェーダーに反映
 		UpdateGlobalColor(1.0f, true);
 		UpdateSkybox(1.0f, true);
+		if (mChanging || mChanged)
+		{
+			UpdateFogColor(1.0f, true);
+		}
 
 		// 経過時間リセット
 		mElapsedSecond = 0;
