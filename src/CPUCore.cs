@@ -2267,7 +2267,7 @@ public class CPUCore : MonoBehaviour
 	{
 		float cripDir = Utility.changeAngle(mCtrl.transform.rotation.eulerAngles.y);
 		
-		float checkDir = Mathf.Abs(mTargetDir - cripDir);
+		float checkDir = Mathf.Abs(Utility.changeAngle(mTargetDir - cripDir));
 		
 		if(checkDir >= 135.0f){
 			return true;
@@ -2282,7 +2282,7 @@ public class CPUCore : MonoBehaviour
 		{
 			float cripDir = Utility.changeAngle(mTCtrl.transform.rotation.eulerAngles.y);
 			
-			float checkDir = Mathf.Abs(mTargetDir - cripDir);
+			float checkDir = Mathf.Abs(Utility.changeAngle(mTargetDir - cripDir));
 			
 			if(checkDir <= 45.0f){
 				return true;
