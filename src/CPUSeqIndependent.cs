@@ -669,6 +669,7 @@ public class CPUSeqIndependent : CPUSeq
             if (this.ChargeAttack(false))
             {
                 this.Dat = this.mCore.Dat;
+                this.waitTimer = this.waitTimeList[2];
             }
             else
             {
