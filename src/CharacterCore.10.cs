@@ -663,6 +663,9 @@ public partial class CharacterCore : MonoBehaviour
 
 	public void OPTION_PLAY_NEXTMOTION_ALL()
     {
+		if (mOptionList == null)
+			return;
+
 		foreach (OptionList.OptionInfo option in mOptionList.mOptionInfo)
 		{
 			ClearStringWork();
