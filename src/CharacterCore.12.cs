@@ -515,7 +515,7 @@ public partial class CharacterCore : MonoBehaviour
             ChrT.mDmgHitCount = 0;
 
             ChrT.mWeakStart = false;
-            Utility.clrFLAG(ref ChrT.mEt2F,(uint)ePR2.WEAK_END);
+            Utility.clrFLAG(ref ChrT.mPr2F,(uint)ePR2.WEAK_END);
         }
 
         mKengekiCount = 0;
@@ -1098,8 +1098,12 @@ public partial class CharacterCore : MonoBehaviour
         // 宝箱やフラスコを候補者に設定
         int maxLockonValue2 = 0;
         // The treasure list is added after the enemy loop, so its objects come after the enemies
-        // and have no matching entry in lockonTargetLockonValue.
+        // and get a lockon value of 0 in lockonTargetLockonValue.
         App.LocalSystem<StgObjSystem>.Instance.GetTreasureList(ref lockonTargetCandidateGameObject);
+        while (lockonTargetLockonValue.Count < lockonTargetCandidateGameObject.Count)
+        {
+            lockonTargetLockonValue.Add(0);
+        }
 
         int lockonTargetCandidateGameObjectCount = lockonTargetCandidateGameObject.Count;
         for (int i = 0; i < lockonTargetCandidateGameObjectCount;i++)
