@@ -283,11 +283,12 @@ public partial class CharacterCore : MonoBehaviour
             foreach (SkinnedMeshRenderer s in smr)
             {
                 Mesh mesh = s.sharedMesh;
+                if (mesh == null) continue;
                 Bounds b = mesh.bounds;
                 if (isReset)
                 {
                     // Reset goes back to the mesh's own bounds, so any earlier offset or scale is
-                    // dropped. This overload does not check for a null sharedMesh.
+                    // dropped. This overload skips a renderer with no sharedMesh.
                     s.localBounds = new Bounds(b.center, b.size);
                 }
                 else
@@ -594,8 +595,8 @@ public partial class CharacterCore : MonoBehaviour
         if (rac == null)
             return false;
         // Controllers are compared by name, so a different asset with the same name is not
-        // applied. This reads runtimeAnimatorController.name without checking for null.
-        if (anim.runtimeAnimatorController.name == rac.name)
+        // applied. An animator with no controller yet always takes the new one.
+        if (anim.runtimeAnimatorController != null && anim.runtimeAnimatorController.name == rac.name)
             return false;
         anim.runtimeAnimatorController = rac;
         return true;
@@ -881,7 +882,7 @@ public partial class CharacterCore : MonoBehaviour
         buff.mIsPassiveBuff = isPassive;
         // The attribute check comes after the buff is built but before any override or eviction,
         // so a mismatched ability changes nothing.
-        if (abilityParam.targetAttribute != 0 && abilityParam.targetAttribute != (int)mStatus.ChracterMaterial)
+        if (abilityParam.targetAttribute != 0 && abilityParam.targetAttribute != 4 && abilityParam.targetAttribute != (int)mStatus.ChracterMaterial)
         {
             return false;
         }
@@ -898,8 +899,8 @@ public partial class CharacterCore : MonoBehaviour
                 for (int i = 0; i < mStatus.mBuffDrawer.Count; i++)
                 {
                     if (mStatus.mBuffDrawer[i].mCardId == buff.mCardId &&
-                        mStatus.mBuffDrawer[i].mAbilityParam.skillCategory != buff.mAbilityParam.skillCategory &&
-                        mStatus.mBuffDrawer[i].mAbilityParam.enemyCategory != buff.mAbilityParam.enemyCategory)
+                        mStatus.mBuffDrawer[i].mAbilityParam.skillCategory == buff.mAbilityParam.skillCategory &&
+                        mStatus.mBuffDrawer[i].mAbilityParam.enemyCategory == buff.mAbilityParam.enemyCategory)
                     {
                         mStatus.mBuffDrawer[i].mBuffFrame = buff.mBuffFrame;
                         mStatus.mBuffDrawer[i].mBuffCount = buff.mBuffCount;
@@ -1108,6 +1109,11 @@ public partial class CharacterCore : MonoBehaviour
                         if (list == null) list = new List<ChrParam.BuffElement>();
                         list.Add(b);
                     }
+                }
+                else if (b.mBuffCount == 0 || b.mBuffCount < -1)
+                {
+                    if (list == null) list = new List<ChrParam.BuffElement>();
+                    list.Add(b);
                 }
             }
 
