@@ -530,9 +530,9 @@ public partial class CharacterCore : MonoBehaviour
                                     if ( Utility.tstFLAG( LeadersList[ loop ].mChrF , (uint)CharacterCore.eChrF.LEADER ) )
                                     {
                                         // Only the first LEADER-flagged character in the list is
-                                        // examined; if that one is not a CPU, the loop still
+                                        // examined; if that one is a CPU, the loop still
                                         // breaks and no one is buffed.
-                                        if ( Utility.tstFLAG( LeadersList[ loop ].mChrF , (uint)CharacterCore.eChrF.CPU ) )
+                                        if ( !Utility.tstFLAG( LeadersList[ loop ].mChrF , (uint)CharacterCore.eChrF.CPU ) )
                                         {
                                             LeadersList[ loop ].GiveBuff(ctrl.mCardData.mAbilityData[abilityLoop], false, SupportSkillCount, true);
                                             targetChrList.Add( LeadersList[ loop ] );
@@ -546,16 +546,11 @@ public partial class CharacterCore : MonoBehaviour
                                 List< CharacterCore > CPUList = App.LocalSystem<CharacterSystem>.Instance.Team1P_List;
                                 for ( int loop = 0; loop < CPUList.Count; loop++ )
                                 {
-                                    if ( Utility.tstFLAG( CPUList[ loop ].mChrF , (uint)CharacterCore.eChrF.LEADER ) )
+                                    // Every party member flagged CPU receives the buff.
+                                    if ( Utility.tstFLAG( CPUList[ loop ].mChrF , (uint)CharacterCore.eChrF.CPU ) )
                                     {
-                                        // Same first-leader rule as case 7 but inverted: the buff
-                                        // lands only when that leader is not flagged CPU.
-                                        if ( !Utility.tstFLAG( CPUList[ loop ].mChrF , (uint)CharacterCore.eChrF.CPU ) )
-                                        {
-                                            CPUList[ loop ].GiveBuff(ctrl.mCardData.mAbilityData[abilityLoop], false, SupportSkillCount, true);
-                                            targetChrList.Add( CPUList[ loop ] );
-                                        }
-                                        break;
+                                        CPUList[ loop ].GiveBuff(ctrl.mCardData.mAbilityData[abilityLoop], false, SupportSkillCount, true);
+                                        targetChrList.Add( CPUList[ loop ] );
                                     }
                                 }
                                 break;
