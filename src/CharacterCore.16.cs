@@ -371,7 +371,7 @@ public partial class CharacterCore : MonoBehaviour
 					if( time < mInterTime )
 					{
 						float _inter = time / mInterTime;
-						_rate = Mathf.Lerp( mTransRate, Define.File.DEFAULT_THROT_RATE, _inter );
+						_rate = Mathf.Lerp( mTransRate, 1.0f, _inter );
 					}
 					else
 					{
