@@ -104,8 +104,8 @@ public partial class CharacterCore : MonoBehaviour
             }
 
             // プログラム側での発動禁止条件
-            if (Utility.tstFLAG(this.mPrgF, 80u) || 
-                Utility.tstFLAG(this.mEtcF, 32u))
+            if (Utility.tstFLAG(this.mPrgF, 80u) && 
+                !Utility.tstFLAG(this.mEtcF, 32u))
             {
                 return true;
             }
@@ -745,11 +745,11 @@ public partial class CharacterCore : MonoBehaviour
         }
         else
         {
-            atkData = this.mAtkList.getAtkParam(enemyChr.mAtkCtrl.AtkInfoName);
+            atkData = enemyChr.mAtkList.getAtkParam(enemyChr.mAtkCtrl.AtkInfoName);
         }
         if (atkData == null)
         {
-            List<CharacterSkillCtrl> ctrl_list = this.getSkillCtrlList();
+            List<CharacterSkillCtrl> ctrl_list = enemyChr.getSkillCtrlList();
 
             for (int i = 0; i < ctrl_list.Count; i++)
             {
