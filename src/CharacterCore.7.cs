@@ -326,7 +326,7 @@ public partial class CharacterCore : MonoBehaviour
 
 
                 mStiffDown   = (float)atkParam.getAtkParamList(0).StiffDown + DEFSTIFF_DOWN;
-                mStiffDown  /= THROWFLOAT_LIMITHEIGHT;
+                mStiffDown  /= App.LocalSystem<AppSystem>.Instance.fps;
             break;
             case ChrDefine.eSTIFF.GUARD:
                 mStiffGuard  = (float)atkParam.getAtkParamList(0).StiffGuard / App.LocalSystem<AppSystem>.Instance.fps;
