@@ -374,7 +374,7 @@ public partial class CharacterCore : MonoBehaviour
 
     private void Awake()
     {        
-        if (mInformation != null)
+        if (mInformation == null)
         {
             mInformation = new Information();
         }
@@ -808,7 +808,7 @@ public partial class CharacterCore : MonoBehaviour
 
                     // Hip height follows the vertical scale: HipRate 0.9 on a character scaled 1.2
                     // gives 1.08.
-                    _shawdw.HipHeight = mCmnAnimDirects.mCmnMotionParam.HipRate * gameObject.transform.localScale.y;
+                    _shawdw.HipHeight = (mCmnAnimDirects != null ? mCmnAnimDirects.mCmnMotionParam.HipRate : 1.0f) * gameObject.transform.localScale.y;
                     // The prefab's own scale is stored before ShadowRate is applied, so later code
                     // can scale from the unmodified value.
                     _shawdw.scaleOrgLocal = _gameObj.transform.localScale;
@@ -816,7 +816,7 @@ public partial class CharacterCore : MonoBehaviour
                     // The shadow is parented to the character so it follows it and is destroyed
                     // with it.
                     _gameObj.transform.parent = gameObject.transform;
-                    _gameObj.transform.localScale = _shawdw.scaleOrgLocal * mCmnAnimDirects.mCmnMotionParam.ShadowRate;
+                    _gameObj.transform.localScale = _shawdw.scaleOrgLocal * (mCmnAnimDirects != null ? mCmnAnimDirects.mCmnMotionParam.ShadowRate : 1.0f);
                 }
             }
         }
@@ -1059,15 +1059,15 @@ public partial class CharacterCore : MonoBehaviour
             // with the slot number and skill data.
             _actionList = (ActionList)Instantiate(_skillActionList);
             _actionList.transform.parent = this.transform;
-            _actionList.setSkillEquip(skillno, anim.runtimeAnimatorController);
+            RuntimeAnimatorController _rac = anim ? anim.runtimeAnimatorController : null;
             switch (skilltype)
             {
                 case 1:
-                    _actionList.setExSkillEquip(skillno, anim.runtimeAnimatorController);
+                    _actionList.setExSkillEquip(skillno, _rac);
                     _actionList.setExSkillMastarDate(skillno, mExSkillInfo);
                     break;
                 default:
-                    _actionList.setSkillEquip(skillno, anim.runtimeAnimatorController);
+                    _actionList.setSkillEquip(skillno, _rac);
                     _actionList.setSkillMastarDate(skillno, spatkinfoList);
                     break;
             }
@@ -1227,7 +1227,7 @@ public partial class CharacterCore : MonoBehaviour
         if (mGuardEftRequest != -1)
         {
             CmnAnimDirects.Substance _subAnimDirects = null;
-            if (App.LocalSystem<EffectSystem>.Instance != null)
+            if (App.LocalSystem<EffectSystem>.Instance != null && mCmnAnimDirects != null)
             {
                 // A common animation-direct entry from EffectSystem with the same name takes
                 // priority over the character's own guard effect.
@@ -1238,7 +1238,7 @@ public partial class CharacterCore : MonoBehaviour
             {
                 requestEftFromParam(_subAnimDirects.mEftGuard);
             }
-            else
+            else if (mCmnAnimDirects != null)
             {
                 requestEftFromParam(mCmnAnimDirects.mEftGuard);
             }
