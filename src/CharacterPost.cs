@@ -459,8 +459,8 @@ public class CharacterPost : MonoBehaviour
     }
 
     /// <summary>
-    /// The team ids tried for each side are fixed per team; CHARLIE tries team 0 twice and never
-    /// team 3, so it can store two identical results for team 0.
+    /// The team ids tried for each side are fixed per team; CHARLIE tries teams 0 to 3 once each,
+    /// so it stores at most one result per team.
     /// </summary>
     private void CalculatePushResult()
     {
@@ -553,7 +553,7 @@ public class CharacterPost : MonoBehaviour
                         chrA.Result.Add(new PushResult(result));
                     }
 
-                    this.PushCalculateTeamLength(chrA.Chara, 0, ref result);
+                    this.PushCalculateTeamLength(chrA.Chara, 3, ref result);
                     if (result.chr != null)
                     {
                         chrA.Result.Add(new PushResult(result));
