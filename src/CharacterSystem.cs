@@ -175,7 +175,8 @@ public class CharacterSystem : LocalSystem<CharacterSystem> {
 		{
 			gameObject.AddComponent<CharacterPre>();
 		}
-		if( gameObject.GetComponent<CharacterPost>() == null )
+		mChrPost = gameObject.GetComponent<CharacterPost>();
+		if( mChrPost == null )
 		{
 			mChrPost = gameObject.AddComponent<CharacterPost>();
 		}
@@ -1464,11 +1465,15 @@ public class CharacterSystem : LocalSystem<CharacterSystem> {
 	public void getCurrentChar(int uniqueId , ref GameObject Result)
 	{
 		//IDからキャラクター取得
-		if(mChrList.Count > uniqueId)
+		Result = null;
+		for( int i = 0 ; i < mChrCtrlList.Count && i < mChrList.Count ; ++i )
 		{
-			Result = mChrList[uniqueId];
-		}else{
-			Result = null;
+			CharacterCore core = mChrCtrlList[i];
+			if( !ReferenceEquals(core, null) && core.mUniqueId == uniqueId )
+			{
+				Result = mChrList[i];
+				break;
+			}
 		}
 	}
 	
