@@ -1036,7 +1036,7 @@ public class ChrStatus : MonoBehaviour
 					// With count set, each lookup consumes one use from a counted buff (mCount -1
 					// means unlimited). A timer whose count reaches 0 is still returned for this
 					// lookup, then marked -999 so later searches skip it.
-					if( count && miru.mBuffInfo.mCount != -1 ) {
+					if( count && miru.mBuffInfo != null && miru.mBuffInfo.mCount != -1 ) {
 						miru.mBuffInfo.mCount -= 1;
 						//0という処理があるので
 						//There is a process called 0
