@@ -100,8 +100,8 @@ public class CmdCombo : CmdBuffer
 
 			//コンボデータのタイミングチェック
 			if( isCheckData( Combo.mList[step].param, (mCore.mCurrentAnim !=null ? (mCore.mCurrentAnim.AnimFrame >= App.LocalSystem<ActionSystem>.Instance.mGameParameter.mComboDatInputStart) : true) ) && 
-				mCore.mCurrentAnim.AnimFrame >= Combo.mList[step].param.InputFrameS && 
-				mCore.mCurrentAnim.AnimFrame <= Combo.mList[step].param.InputFrameE )
+				(mCore.mCurrentAnim == null || (mCore.mCurrentAnim.AnimFrame >= Combo.mList[step].param.InputFrameS && 
+				mCore.mCurrentAnim.AnimFrame <= Combo.mList[step].param.InputFrameE)) )
 			{
 				setSuccess( Combo.mList[step] );
 				mComboStepInfoList[no].mStep = step + 1;
