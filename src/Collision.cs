@@ -180,7 +180,8 @@ public class Collision
                 if (this.jointS != ChrDefine.eJoint.J_NULL)
                 {
                     // ジョイント位置から乗算
-                    offsetS = mParent.transform.Find(ChrDefine.JointTbl(this.jointS).jpath).localToWorldMatrix;
+                    Transform jS = mParent.transform.Find(ChrDefine.JointTbl(this.jointS).jpath);
+                    offsetS = (jS != null) ? jS.localToWorldMatrix : mParent.transform.localToWorldMatrix;
                 }
                 else
                 {
@@ -190,7 +191,8 @@ public class Collision
                 if (this.jointE != ChrDefine.eJoint.J_NULL)
                 {
                     // ジョイント位置から乗算
-                    offsetE = mParent.transform.Find(ChrDefine.JointTbl(this.jointE).jpath).localToWorldMatrix;
+                    Transform jE = mParent.transform.Find(ChrDefine.JointTbl(this.jointE).jpath);
+                    offsetE = (jE != null) ? jE.localToWorldMatrix : mParent.transform.localToWorldMatrix;
                 }
                 else
                 {
@@ -358,9 +360,9 @@ public class Collision
         bP = bC_s + vec;
         ret.pos = Vector3.Lerp(aP, bP, 0.5f);
         vec = aP - bP;    // 最短ベクトル
-        // This is the squared distance, which is then subtracted from the summed radii, so the
-        // threshold mixes squared and linear units.
-        float s = Vector3.Dot(vec, vec); // 最短距離
+        // This is the distance between the closest points, which is then subtracted from the
+        // summed radii.
+        float s = Mathf.Sqrt(Vector3.Dot(vec, vec)); // 最短距離
 
         ret.hitRange = (aR + bR) - s;
 
