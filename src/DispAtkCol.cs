@@ -112,10 +112,10 @@ public class DispAtkCol : MonoBehaviour {
 		for( int j = 0; j < collisions.Count; ++j ){
 			for( int k = 0; k < collisions[j].paramlist.Count; ++k ){
 				var collisinfo = collisions[j].paramlist[k];
-				bool bChange = false;
-				// Assumes ColList and ColOldList have equal length; the comparison is by exact
-				// float equality.
-				for( int i = 0; i < collisinfo.ColList.Count; ++i ){
+				bool bChange = collisinfo.ColList.Count != collisinfo.ColOldList.Count;
+				// A length difference between ColList and ColOldList counts as a change; the
+				// comparison is by exact float equality.
+				for( int i = 0; !bChange && i < collisinfo.ColList.Count; ++i ){
 					// ColOldList is not updated here, so once edited the list is rewritten on
 					// every later call.
 					if( collisinfo.ColList[i].ofs.x != collisinfo.ColOldList[i].ofs.x ||
