@@ -172,8 +172,8 @@ public class DispPower : MonoBehaviour {
 				AtkList.AtkData atkdata = Owner.getAtkList().mList[i];
 				powers[count].ApplyName = atkdata.ApplyName;
 				powers[count].paramlist[0].Name = atkdata.param.Name;
-				powers[count].paramlist[0].atkParam.mAtkParamList.Power = atkdata.param.mAtkParamList.Power;
-				powers[count].paramlist[0].atkParam.mAtkParamList.PowerGuardRate = atkdata.param.mAtkParamList.PowerGuardRate;
+				powers[count].paramlist[0].Power = powers[count].paramlist[0].PowerOld = atkdata.param.mAtkParamList.Power;
+				powers[count].paramlist[0].PowerGuardRate = powers[count].paramlist[0].PowerGuardRateOld = atkdata.param.mAtkParamList.PowerGuardRate;
 				powers[count].paramlist[0].atkParam = atkdata.param;
 				count++;
 			}
@@ -187,8 +187,8 @@ public class DispPower : MonoBehaviour {
 				for(int j = 0; j < sdata.paramList.Count ; j++){
 					ChrParam.ShotParam shotparam = sdata.paramList[j];
 					powers[count].paramlist[chargecount].Name = shotparam.atkParam.Name;
-					powers[count].paramlist[chargecount].atkParam.mAtkParamList.Power = shotparam.atkParam.mAtkParamList.Power;
-					powers[count].paramlist[chargecount].atkParam.mAtkParamList.PowerGuardRate = shotparam.atkParam.mAtkParamList.PowerGuardRate;
+					powers[count].paramlist[chargecount].Power = powers[count].paramlist[chargecount].PowerOld = shotparam.atkParam.mAtkParamList.Power;
+					powers[count].paramlist[chargecount].PowerGuardRate = powers[count].paramlist[chargecount].PowerGuardRateOld = shotparam.atkParam.mAtkParamList.PowerGuardRate;
 					powers[count].paramlist[chargecount].atkParam = shotparam.atkParam;
 					chargecount++;
 				}
