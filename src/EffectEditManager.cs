@@ -267,14 +267,14 @@ public class EffectEditManager : MonoBehaviour
 				if ( child.name.Equals("base") ) continue;
 				
 				// For "Fire(Clone)" the search name is "Fire", matched exactly against registered
-				// names.
+				// names or against a base copy such as "Fire(Base)".
 				int		a		= child.name.IndexOf("(Clone)");
 				if ( 0 <= a ) {
 					search			= child.name.Substring(0, a);
 					
 					particle		= null;
 					foreach( ParticleSystem Ps in mParticleList ) {
-						if ( search.Equals(Ps.name) ) {
+						if ( search.Equals(Ps.name) || (search + BaseName).Equals(Ps.name) ) {
 							particle		= Ps;
 							break;
 						}
