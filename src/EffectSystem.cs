@@ -318,9 +318,10 @@ public class EffectSystem : App.LocalSystem<EffectSystem>
 			// released, since that is the key it looks up in the preload list.
 			string instName = hitEft.mEftName + "KenkiColor";
 			
-			// Instantiate is handed whatever getPreloadEffect returns, so the base effect must
-			// already be preloaded before this runs; a missing base is logged by getPreloadEffect.
-			GameObject eftInstance = Instantiate<GameObject>(getPreloadEffect(hitEft.mEftName,true));
+			// The base effect must already be preloaded before this runs; a missing base is logged
+			// by getPreloadEffect and the entry is skipped.
+			GameObject eftBase = getPreloadEffect(hitEft.mEftName,true);
+			GameObject eftInstance = eftBase != null ? Instantiate<GameObject>(eftBase) : null;
 			if(eftInstance == null){
 				Debug.LogError("addPreloadEffect No GameObject : " + hitEft.mName);
 				continue;
@@ -695,7 +696,8 @@ public class EffectSystem : App.LocalSystem<EffectSystem>
 	 */
 	public GameObject CreateEffectBase(string effPath, GameObject parent, ChrDefine.eJoint joint, bool isChild = true, bool bViewport = false)
 	{
-		GameObject effInstance = Instantiate<GameObject>(getPreloadEffect(effPath, true));
+		GameObject eftBase = getPreloadEffect(effPath, true);
+		GameObject effInstance = eftBase != null ? Instantiate<GameObject>(eftBase) : null;
 		if(effInstance == null){
 			return null;
 		}
@@ -853,9 +855,12 @@ public class EffectSystem : App.LocalSystem<EffectSystem>
 
 	public GameObject CreateEffect(string effPath, GameObject parent, ChrDefine.eJoint joint , string jointName, Vector3 pos, Quaternion rot, string name = "" , bool isNoChild = false, bool is2D = false)
 	{
-		// Instantiate is called on the preload result before the null check below, so an effect
-		// that was not preloaded fails here rather than returning null.
-		GameObject effInstance = Instantiate<GameObject>(getPreloadEffect(effPath, true));
+		// An effect that was not preloaded returns null here.
+		GameObject eftBase = getPreloadEffect(effPath, true);
+		GameObject effInstance = eftBase != null ? Instantiate<GameObject>(eftBase) : null;
+		if(effInstance == null){
+			return null;
+		}
 		Vector3 tmpPos       = effInstance.transform.localPosition;
 		Quaternion tmpRot    = effInstance.transform.localRotation;
 
