@@ -136,12 +136,12 @@ public class EftController : MonoBehaviour {
                     var anim = myParticle.gameObject.GetComponent<Animator>();
                     if (anim != null)
                     {
-						anim.speed = owner.TotalSpeed;
+						anim.speed = hitStopRate;
                     }
 					
 					var uvScroll = myParticle.gameObject.GetComponentInChildren<EffectUVScroll>();
 					if( (bool)uvScroll ){
-						uvScroll.SetTime( owner.TotalSpeed );
+						uvScroll.SetTime( hitStopRate );
 					}
 				}
 			}
@@ -313,7 +313,7 @@ public class EftController : MonoBehaviour {
 				_destroy = isIgnore;
             }
 
-			if (Utility.tstFLAG( destroyF, DESTROYF.FRAME_ANM ) && owner.mCurrentAnim.AnimFramePass >= checkAnimFrame ){
+			if (Utility.tstFLAG( destroyF, DESTROYF.FRAME_ANM ) && owner.mCurrentAnim != null && owner.mCurrentAnim.AnimFramePass >= checkAnimFrame ){
 				//<!キャラクターに紐づけされたアニメーション再生中、指定フレーム経過で消す(落下ビーム的な)
 				_destroy = true;
 			}
@@ -431,7 +431,7 @@ public class EftController : MonoBehaviour {
 						_tmpEffect.gameObject.transform.localScale = destroyScale;
 					}
 
-					if ( destroyEffect.RequestList[i].bPostionFloor && owner.mCurrentFloor != ChrDefine.eFLOORTYPE.NONE)
+					if ( destroyEffect.RequestList[i].bPostionFloor && owner != null && owner.mCurrentFloor != ChrDefine.eFLOORTYPE.NONE)
 					{
 						App.LocalSystem<EffectSystem>.Instance.SetFloorHeight( _tmpEffect, true, owner.mFloorY);
 					}
