@@ -538,10 +538,11 @@ public class ItemCore : MonoBehaviour {
 			
 			// Turn toward the target by at most 2 degrees per frame. The second test handles the
 			// wrap at 0/360, so 359 to 1 counts as a 2 degree gap and not 358. Steering is skipped
-			// within 0.1 of the target, so the arrival check below can fire.
+			// within the turning radius (0.1 step over 2 degrees) of the target, so the item heads
+			// straight in and the arrival check below can fire.
 			if (Mathf.Abs(angle - mBeforeAngle) > 2.0f
 			    && (360 - Mathf.Abs(angle - mBeforeAngle)) > 2.0f
-			    && moveVec.magnitude > 0.1f) {
+			    && moveVec.magnitude > 0.1f / (2.0f * Mathf.Deg2Rad)) {
 				// A positive difference under 180 means the shorter way is clockwise (+2). Over
 				// 180 the short way crosses 0/360, so the sign flips. Example: before 350, target
 				// 10 gives a difference of -340, so the angle becomes 352.
