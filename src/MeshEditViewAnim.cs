@@ -55,6 +55,8 @@ public class MeshEditViewAnim : MonoBehaviour
 		if ( !Application.isPlaying ) {
 			if ( null != TimeCtrl )	TimeCtrl.Destroy();
 			TimeCtrl				= new TimeControl( 0f, 1f, (float)(Fps), true, true, false );
+			TimeCtrl.Speed			= Speed;
+			TimeCtrl.isPlayReset	= isPlayReset;
 			mPositionLog			= new Utility.SimpleRingBuffer<Vector3>( 60 );
 			
 			mScene					= UnityEngine.SceneManagement.SceneManager.GetActiveScene();
@@ -83,6 +85,8 @@ public class MeshEditViewAnim : MonoBehaviour
 		if ( Application.isPlaying ) {
 			if ( null != TimeCtrl )	TimeCtrl.Destroy();
 			TimeCtrl				= new TimeControl( 0f, 1f, (float)(Fps), true, true, false );
+			TimeCtrl.Speed			= Speed;
+			TimeCtrl.isPlayReset	= isPlayReset;
 			mPositionLog			= new Utility.SimpleRingBuffer<Vector3>( 60 );
 			
 			mScene					= UnityEngine.SceneManagement.SceneManager.GetActiveScene();
