@@ -86,6 +86,7 @@ public class MultiPurposeTimer{
 	/// </summary>
 	public float mTime;					// 目的時間
 	public GameObject mEft;				// 再生済みのエフェクト
+	[NonSerialized] GameObject mEftSub;	// 再生済みの補助エフェクト
 
 	public TimerParts_DamageControl mDmgControl;
 	public TimerParts_BuffInfo mBuffInfo;
@@ -209,8 +210,9 @@ public class MultiPurposeTimer{
 			break;
 
 		case eBUFFSERIAL.CHARM:
-			// The back effect is not kept in mEft, so End_Buff never destroys it.
-			LocalSystem<EffectSystem>.Instance.CreateEffectBase( "eff_cm_0804_00", gameObject, ChrDefine.eJoint.J_X ); // 背中
+			// The back effect is kept in mEftSub, and End_Buff destroys it, as does a Setup again.
+			if( mEftSub != null ) GameObject.Destroy( mEftSub );
+			mEftSub = LocalSystem<EffectSystem>.Instance.CreateEffectBase( "eff_cm_0804_00", gameObject, ChrDefine.eJoint.J_X ); // 背中
 			eft = LocalSystem<EffectSystem>.Instance.CreateEffectBase( "eff_cm_0804_01", gameObject, ChrDefine.eJoint.J_HEAD ); // 頭上
 			break;
 		}
@@ -308,6 +310,10 @@ public class MultiPurposeTimer{
 				GameObject.Destroy( mEft );
 				mEft = null;
 			}
+		}
+		if( mEftSub != null ){
+			GameObject.Destroy( mEftSub );
+			mEftSub = null;
 		}
 		mbEndRemove = true;
 	}
