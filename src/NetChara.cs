@@ -132,9 +132,9 @@ public class NetChara : MonoBehaviour {
 	/// </summary>
 	void receiveDatePool( int PlayerNum , int AnimNo , Vector3 Pos , Quaternion Rot , int Life ) {
 
-		// The flag is raised when the incoming anim number equals the last one stored; it stays
+		// The flag is raised when the incoming anim number differs from the last one stored; it stays
 		// set until ClearAnimChange_Id is called.
-		if( mBeforeActionNo[PlayerNum] == (AnimBase.eANIMNO)AnimNo ) {
+		if( mBeforeActionNo[PlayerNum] != (AnimBase.eANIMNO)AnimNo ) {
 			mAnimChange[PlayerNum] = true;
 		}
 
