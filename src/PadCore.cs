@@ -638,15 +638,15 @@ public class PadCore : MonoBehaviour
     }
 
     /// <summary>
-    /// Fills random values for the input slot. Players 2 to 4 get local random values. The local
+    /// Fills random values for the input slot. Players 2 to 4 not in the match get local random values. The local
     /// player's slot is then taken from SendRand at GameCount % 32, which is not the slot written
     /// just above.
     /// </summary>
     private void Pool_Pos(int PlayerNum)
     {
-        mRandValue_2P[InputNo] = UnityEngine.Random.value;
-        mRandValue_3P[InputNo] = UnityEngine.Random.value;
-        mRandValue_4P[InputNo] = UnityEngine.Random.value;
+        if (ActionSystem.GetJoinChrNum() <= 1) mRandValue_2P[InputNo] = UnityEngine.Random.value;
+        if (ActionSystem.GetJoinChrNum() <= 2) mRandValue_3P[InputNo] = UnityEngine.Random.value;
+        if (ActionSystem.GetJoinChrNum() <= 3) mRandValue_4P[InputNo] = UnityEngine.Random.value;
 
         SendRand[InputNo] = UnityEngine.Random.value;
 
