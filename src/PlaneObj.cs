@@ -24,8 +24,9 @@ public class PlaneObj
             if (mc != null)
             {
                 Mesh planeMesh = mc.sharedMesh;
-                foreach (Vector3 v in planeMesh.vertices)
+                foreach (Vector3 lv in planeMesh.vertices)
                 {
+                    Vector3 v = obj.transform.TransformPoint(lv);
                     if (XMinMax.x > v.x) XMinMax.x = v.x;
                     if (XMinMax.y < v.x) XMinMax.y = v.x;
                     if (ZMinMax.x > v.z) ZMinMax.x = v.z;
