@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using LuaInterface;
 
 
@@ -8,6 +9,10 @@ namespace SLua
 	[DoNotToLua]
     public class LuaTools 
     {
+		// Tables already entered during the current TableizeObject call, so shared or cyclic
+		// tables are walked once.
+		static private HashSet<IntPtr> tableizeVisited = new HashSet<IntPtr>();
+
 		/// <summary>
 		/// Value types and strings already cross the script boundary as copies, so they are
 		/// returned unchanged and never wrapped.
@@ -164,6 +169,16 @@ namespace SLua
 				// value still on the stack.
 				if (LuaDLL.lua_istable(l, -1) == false)
 					return obj;
+				IntPtr tablePtr = LuaDLL.lua_topointer(l, -1);
+				if (tableizeVisited.Contains(tablePtr))
+				{
+					LuaDLL.lua_pop(l, 1);
+					return obj;
+				}
+				bool isOuterTable = tableizeVisited.Count == 0;
+				tableizeVisited.Add(tablePtr);
+				try
+				{
 				LuaDLL.lua_pushnil(l);
 				// Stack during iteration: table at -3, key at -2, value at -1. Only table and
 				// userdata values can need conversion.
@@ -194,6 +209,12 @@ namespace SLua
 				}
 				// Pops the table pushed by lua_getref, leaving the stack as it was.
 				LuaDLL.lua_pop(l, 1);
+				}
+				finally
+				{
+					if (isOuterTable)
+						tableizeVisited.Clear();
+				}
 				
 				return obj;
 			}

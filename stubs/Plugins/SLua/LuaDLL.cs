@@ -30,6 +30,11 @@ namespace LuaInterface
 			return null;
 		}
 
+		public static IntPtr lua_topointer(IntPtr l, int index)
+		{
+			return IntPtr.Zero;
+		}
+
 		public static void lua_pushnil(IntPtr l)
 		{
 		}
