@@ -244,13 +244,16 @@ namespace Settings
             var returnValue = text;
             bool isHit = true;
             int nest = nestCount;
+            bool keepEscape = true;
             var st = new System.Text.StringBuilder();
             // Each pass rewrites the whole text and runs again only if the previous pass
-            // substituted something, up to MaxNest. Counting starts at nestCount, so deeper
+            // substituted something, up to MaxNest, plus one last pass that resolves escapes.
+            // Counting starts at nestCount, so deeper
             // recursive calls get fewer passes.
             for (; nest < MaxNest && isHit; ++nest)
             {
                 isHit = false;
+                if (nest + 1 >= MaxNest) keepEscape = false;
                 int i;
                 int searchBegin = 0;
                 st.Clear();
@@ -279,12 +282,13 @@ namespace Settings
                             }
                         }
                         // A '<' at index 0 cannot be escaped. A '<' after a backslash is literal:
-                        // the backslash is dropped and addEscape is written before the '<'. Only
+                        // the backslash is kept until the last pass, which drops it and writes
+                        // addEscape before the '<'. Only
                         // '<' can be escaped, so a '>' always closes.
                         if (0 >= endIdx || returnValue[endIdx - 1] != '\\') break;
 
                         st.Append(returnValue.Substring(i, endIdx - i - 1));
-                        st.Append(addEscape);
+                        st.Append(keepEscape ? "\\" : addEscape);
                         st.Append('<');
                         i = endIdx + 1;
                     }
@@ -366,6 +370,7 @@ namespace Settings
                     searchBegin = curEndIdx + 1;
                 }
                 returnValue = st.ToString();
+                if (!isHit && keepEscape) { keepEscape = false; isHit = true; --nest; }
             }
             // Printed when the pass count reaches MaxNest.
             if (nest >= MaxNest) DebugLog.PrintWarning("Settings", "Has exceeded the upper limit of the replace nest. {0}", text);
