@@ -171,8 +171,8 @@ public class Shadow : MonoBehaviour {
 
 
         } else {
-			// Here chr is null, so reading mFloorY throws.
-			transform.position = new Vector3(basemObj.transform.position.x,chr.mFloorY + YOffset,basemObj.transform.position.z);
+			// Here chr is null, so the base object's own height stands in for the floor.
+			transform.position = new Vector3(basemObj.transform.position.x,basemObj.transform.position.y + YOffset,basemObj.transform.position.z);
         }
 	}
 
