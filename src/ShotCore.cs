@@ -1072,8 +1072,8 @@ public class ShotCore : MonoBehaviour
 
 	/// <summary>
 	/// The coefficient multiplies the global shot rate, the owner's speed when flag bit 24 is set,
-	/// and the owner's system rate when flag bit 7 is set. The bit-7 path reads mOwner without a
-	/// null check.
+	/// and the owner's system rate when flag bit 7 is set. The bit-7 path is skipped when there is
+	/// no owner.
 	/// </summary>
 	public virtual void UpdateDeltaTime()
 	{
@@ -1083,7 +1083,7 @@ public class ShotCore : MonoBehaviour
 		{
 			coef *= mNowOwner.TotalSpeed;
 		}
-		if (Utility.tstFLAG(mFlag, 1 << 7))
+		if (Utility.tstFLAG(mFlag, 1 << 7) && mOwner != null)
 		{
 			coef *= App.LocalSystem<ActionSystem>.Instance.getSystemRate(mOwner.mUniqueId);
 		}
@@ -1356,8 +1356,8 @@ public class ShotCore : MonoBehaviour
 				SousaiCheck(shotList);
 				if (Utility.tstFLAG(mFlag, 1 << 0))
 				{
-					// On this branch mOwner is null, so this access needs flag bit 0 to be clear.
-					if (mOwner.mTargetList.Count > 0)
+					// On this branch mOwner is null, so the owner's target list is skipped.
+					if (mOwner != null && mOwner.mTargetList.Count > 0)
 					{
 						SousaiCheck(mOwner.mTargetList);
 					}
@@ -1911,7 +1911,7 @@ public class ShotCore : MonoBehaviour
 					Utility.orFLAG(ref mSystemFlag, (1 << 24));
 					if (Utility.tstFLAG(mFlag, (1 << 20)))
 					{
-						EvHitDestroy();
+						target.EvHitDestroy();
 					}
 				}
 				if (!Utility.tstFLAG(mNotFlag, (1 << 18)) &&
