@@ -476,7 +476,7 @@ public class ShotSystem : App.LocalSystem<ShotSystem>
                     }
 				}
 
-				// This target is computed but never passed to the new shot below.
+				// This target is passed to the new shot below.
 				CharacterCore target = shotCore.mTarget;
 				if( Utility.tstFLAG(setting, (uint)ShotDefine.eSHOT_SPREAD_FLAG.HIT_ATTACK ) )
 				{ 
@@ -519,6 +519,7 @@ public class ShotSystem : App.LocalSystem<ShotSystem>
 					addShot.SetOwner( shotCore.mOwner );                        
 					addShot.SetNowOwner( shotCore.mOwner );
 					addShot.SetShotParam( param );
+					addShot.mTarget = target;
 		                        
 					// The attack animation number is copied so the child shot's hits take on the
 					// parent's attack.
