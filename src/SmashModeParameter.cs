@@ -768,14 +768,15 @@ public class SmashModeParameter : MonoBehaviour
 						EnemyGroupData groupData = mSubstance.EnemyGroupDataList[enqData.GroupID];
 						if (enqData.bRare)
 						{
-							// The loop does not stop on a match, so data ends up as the last rare
-							// entry; drop rates, money and EnemyID below come from that entry.
+							// The loop stops on the first match, so drop rates, money and EnemyID
+							// below come from the matching rare entry.
 							for (int r = 0; r < mSubstance.RareEnemyDataList.Count; r++)
 							{
 								data = mSubstance.RareEnemyDataList[r];
 								if (data.ChrData.mChrID == enqData.ChrData.mChrID)
 								{
 									App.LocalSystem<ActionSystem>.Instance.setupEnemySkill(enemyC, data.SkillData, null);
+									break;
 								}
 							}
 
