@@ -125,8 +125,11 @@ public class Utility
 
         T Xor( byte[] n )
         {
-            // Copies only m_ParamCopy.Length bytes, so the scratch buffer's length decides how
-            // many bytes are decoded.
+            // The scratch buffer follows the encoded length, so every byte is decoded.
+            if ( m_ParamCopy.Length != n.Length )
+            {
+                m_ParamCopy = new byte[ n.Length ];
+            }
             Array.Copy(n, m_ParamCopy, m_ParamCopy.Length);
             PackUtility.CryptXOR(m_ParamCopy, 0, m_ParamCopy.Length, m_Seed);
             return BytesToObject(m_ParamCopy);
@@ -153,7 +156,7 @@ public class Utility
             {
                 // Snapshots the current encoded bytes before replacing them. This lets
                 // CheckIllegal fall back to the previous value.
-                Array.Copy( m_Param, m_ParamOld, m_ParamOld.Length );
+                m_ParamOld = m_Param.Clone() as byte[];
                 m_Param = Xor(value);
                 // Marks this write as legitimate for the next CheckIllegal.
                 m_IsChangeFlag = true;
@@ -206,7 +209,7 @@ public class Utility
             // followed by a CheckIllegal call before the next unflagged comparison.
             if( m_IsChangeFlag == true )
             {
-                Array.Copy( m_Param, m_ParamOld, m_ParamOld.Length );
+                m_ParamOld = m_Param.Clone() as byte[];
                 m_IsChangeFlag = false;
             }
 
@@ -216,9 +219,13 @@ public class Utility
         /// clone
         public object Clone()
         {
-            // MemberwiseClone is shallow. The clone shares m_Param, m_ParamOld and m_ParamCopy
-            // arrays with the original.
-            return MemberwiseClone();
+            // MemberwiseClone is shallow, so the clone gets its own copies of m_Param, m_ParamOld
+            // and m_ParamCopy.
+            var clone = (CryptValue<T>)MemberwiseClone();
+            clone.m_Param = m_Param != null ? m_Param.Clone() as byte[] : null;
+            clone.m_ParamOld = m_ParamOld != null ? m_ParamOld.Clone() as byte[] : null;
+            clone.m_ParamCopy = m_ParamCopy != null ? m_ParamCopy.Clone() as byte[] : null;
+            return clone;
         }
 
         /// <summary>
@@ -1354,7 +1361,7 @@ public class Utility
             get { return mMode; }
             set
             {
-                if (mModeOld != mMode)
+                if (mModeOld != value)
                 {
                     isChange = true;
                 }
@@ -1466,7 +1473,7 @@ public class Utility
                 {
                     // Closing loop: the first user point is appended again. The ghosts then wrap
                     // to the neighbouring points on the other side so the spline joins smoothly.
-                    Add(mPointList[0]);
+                    Add(mPointList[1]);
 
                     mPointList[0] = mPointList[mPointList.Count - 3];
                     mPointList[mPointList.Count - 1] = mPointList[2];
