@@ -84,9 +84,9 @@ public class ViewportEFT : MonoBehaviour {
 			Vector3 rDown;
 			GetViewportToWorldPoint(out lTop, out rDown);
 
-			// lTop is viewport (0,0) and rDown is (1,1), so the arguments are swapped to flip the
-			// horizontal axis.
-			float posX = Mathf.Lerp(rDown.x, lTop.x, screenPos.x);
+			// lTop is viewport (0,0) and rDown is (1,1), so both axes interpolate from lTop to
+			// rDown.
+			float posX = Mathf.Lerp(lTop.x, rDown.x, screenPos.x);
 			float posY = Mathf.Lerp(lTop.y, rDown.y, screenPos.y);
 			
 			this.transform.position = new Vector3(posX, posY, rDown.z);
