@@ -23,9 +23,9 @@ public class XmlUtility
 	/// </summary>
 	public static XmlSerializer CanDeserialize<T> (string filename, out XmlReader reader)
 	{
-		using (var stream = new FileStream(filename, FileMode.Open))
+		var stream = new FileStream(filename, FileMode.Open);
 		{
-			reader = XmlReader.Create(stream);
+			reader = XmlReader.Create(stream, new XmlReaderSettings { CloseInput = true });
 			var s = new XmlSerializer(typeof(T));
 			if (s.CanDeserialize(reader))
 				return s;
