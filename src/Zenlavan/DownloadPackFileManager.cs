@@ -310,8 +310,14 @@ namespace Zenlavan
 					yield break;
 				}
 
-				// int.Parse throws on a size that is not a number.
-				DownloadFileData filedata = new DownloadFileData( column[0], int.Parse( column[1] ), column[2] );
+				// A size that is not a number stops the parse with no result.
+				int fileSize;
+				if( !int.TryParse( column[1], out fileSize ) )
+				{
+					DebugLog.PrintWarningZenlavan( "Error Filelist Size: {0}", column[1] );
+					yield break;
+				}
+				DownloadFileData filedata = new DownloadFileData( column[0], fileSize, column[2] );
 				// Names that are rooted or contain a ".." part stop the whole parse, so no file
 				// can land outside the cache folder.
 				if( !isRelativeSubPath( filedata.Name ) )
