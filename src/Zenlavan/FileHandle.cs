@@ -178,6 +178,7 @@ namespace Zenlavan
 			if ( _wwwRes != null || _file == null )
 			{
 				yield return new EndEnumerator( Open( access ) );
+				yield break;
 			}
 			// Polls the queued job each step until it completes, then ends with its success flag.
 			JobManager.FileTaskOpen task = Singleton<JobManager>.GetInstance().AddCreateFileTaskOpen( this, access );
@@ -245,7 +246,17 @@ namespace Zenlavan
 			{
 				if ( _file == null )
 					return(null);
-				_stream = _file.OpenRead();
+				try
+				{
+					_stream = _file.OpenRead();
+				}
+				catch ( Exception e )
+				{
+					DebugLog.PrintErrorZenlavan( "FileRead:{0}", e.ToString() );
+					if ( throwException )
+						throw e;
+					return(null);
+				}
 			}
 			if ( size == 0 )
 				size = (int)_stream.Length;
@@ -385,6 +396,7 @@ namespace Zenlavan
 			if ( _wwwRes != null || ( _stream == null && _file == null ) )
 			{
 				yield return new EndEnumerator( CloseRemove() );
+				yield break;
 			}
 			JobManager.FileTaskCloseRemove task = Singleton<JobManager>.GetInstance().AddCreateFileTaskCloseRemove( this );
 			while ( ! task.IsCompleted )
