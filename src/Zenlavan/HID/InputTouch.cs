@@ -78,8 +78,15 @@ namespace Zenlavan.HID
 					break;
 				}
 			}
-			else if(2 > cnt && _pinchInfo.state == PinchState.Doing)
-				_pinchInfo.state		= PinchState.End;
+			else {
+				for(int i=0; i<cnt; i++) {
+					var t				= Input.GetTouch(i);
+					if (TouchPhase.Canceled == t.phase)
+						removePointInfo(t.fingerId);
+				}
+				if (_pinchInfo.state == PinchState.Doing)
+					_pinchInfo.state	= PinchState.End;
+			}
 		}
 	}
 }
