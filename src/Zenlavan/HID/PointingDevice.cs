@@ -73,9 +73,12 @@ namespace Zenlavan.HID
 				return new Vector3(float.NaN, float.NaN, float.NaN);
 			}
 
-			// currentPos has z = 0, so with a perspective camera the world point lies on the near
-			// plane.
-			Vector3	ret		= _camera.ScreenToWorldPoint(_points[index].currentPos);
+			// With a perspective camera the depth is set to the near clip distance, so the world point
+			// lies on the near plane.
+			Vector3	screenPos	= _points[index].currentPos;
+			if (!_camera.orthographic)
+				screenPos.z		= _camera.nearClipPlane;
+			Vector3	ret		= _camera.ScreenToWorldPoint(screenPos);
 			if (null != coordinate)
 				ret			= coordinate.InverseTransformPoint(ret);
 
