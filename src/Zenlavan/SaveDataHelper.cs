@@ -218,9 +218,8 @@ namespace Zenlavan
                     if (false == (result.HasValue ? result.Value : false))
                     {
                         DebugLog.PrintErrorZenlavan("SaveDataHelper error save: {0}", filename);
-                        // This yield does not stop the coroutine. Execution continues to EndOfFile
-                        // and sets succeeded to true.
-                        yield return new EndEnumerator(false);
+                        // Skips EndOfFile and leaves succeeded false.
+                        goto Exit;
                     }
                 }
 
