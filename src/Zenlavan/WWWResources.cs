@@ -97,6 +97,9 @@ namespace Zenlavan
 			get {
 				// This is checked before _resources, so a failed Resources load reports an error
 				// even though it is a Resources request.
+				if (_resources) {
+					getResourcesTextAsset();
+				}
 				if (_nullTextAsset) {
 					return "TextAsset is null";
 				} else if (_resources) {
