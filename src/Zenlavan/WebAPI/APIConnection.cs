@@ -349,6 +349,8 @@ namespace Zenlavan.WebAPI
 				yield return null;
 			}
 
+			APIResponse response = null;
+			try {
 			// 接続
 			var www = startConnect(request);
 			if (www == null)
@@ -391,13 +393,16 @@ namespace Zenlavan.WebAPI
 				yield return enumerator.Current;
 			}
 
-			var response = enumerator.Current as APIResponse;
+			response = enumerator.Current as APIResponse;
 
 			// 通信解放
 			www = null;
 			// The mutex is released after makeResult, so the session fields from this reply are
 			// stored before the next connection builds its form.
 			releaseMutex();
+			} finally {
+				releaseMutex();
+			}
 
 			endConnect(context, response);
 			yield return new EndEnumerator(response);
