@@ -44,7 +44,7 @@ public partial class ActionSystemUI
 		/// </summary>
 		public Dictionary<int, string> mTexDic = new Dictionary<int, string>();
 		/// <summary>
-		/// One LoadCheck per special-attack icon request, so each request is waited for.
+		/// One LoadCheck per card icon request, so each request is waited for.
 		/// </summary>
 		private List<ActionUI_SpriteLoadSystem.LoadCheck> mSpAtkTexLoad = new List<ActionUI_SpriteLoadSystem.LoadCheck>();
 
@@ -128,7 +128,9 @@ public partial class ActionSystemUI
 
 					var tSupportTexBundleName = string.Format(UI_BUNDLE_NAME, exAtkInfo.baseData.iconId);
 					var tSupportTexName = string.Format(UI_TEX_NAME, exAtkInfo.baseData.iconId);
+					mTexLoad[3] = new ActionUI_SpriteLoadSystem.LoadCheck();
 					mTexLoad[3].isLoadDone = true;
+					mSpAtkTexLoad.Add(mTexLoad[3]);
 					mSpriteLoadSys.LoadSupportIcon(tSupportTexName, tSupportTexBundleName, mTexLoad[3] );
 					mTexDic.Add(App.LocalSystem<ActionSystem>.Instance.mParameter.mExAtkCardList[playerNo].mExAtkCardData.mCardID, tSupportTexName);
 				}
