@@ -179,6 +179,23 @@ namespace Game.Tests
 			Assert.Contains(hit.Values, l => l[0] - l[1] == 40);
 		}
 
+		// An attack cancelled by a clash (setSousai, as when it meets a Grunt's of the same priority) can hit
+		// nothing for the rest of its window.
+		[Fact]
+		public void ClashedAttackStaysDisabled()
+		{
+			CharacterCore player = StartBattle();
+			World.Until(() => Enemies().Any(e => Vector3.Distance(e.transform.position, player.transform.position) < 2.5f));
+			Type("press " + Attack);
+			World.Until(() => player.mAtkCtrl.isEnable());
+			player.mAtkCtrl.setSousai();
+			World.Until(() =>
+			{
+				Assert.False(player.mAtkCtrl.isEnable());
+				return player.mAtkCtrl.isEnd() || !player.mAtkCtrl.AtkStart;
+			});
+		}
+
 		// B9: a dead enemy's roll 1..10000 is taken against rainbow, then rainbow+gold, and so on; no box gives its
 		// money. Each kill counts. The first Grunt drops copper always, the second has no rates.
 		[Fact]
