@@ -44,8 +44,7 @@ public class AnimDAMAGE_CMN_BOUND : AnimBase
 		switch ((AnimDAMAGE_CMN_BOUND.STEP)AnimStep)
 		{
 			case AnimDAMAGE_CMN_BOUND.STEP.START:
-				// Unlike the other states, START has no cachedAnimator check and advances even
-				// without one.
+				if (cachedAnimator == null) break;
 				startAnimator(motName, 0.0f, (int)ChrCmnDef.eChrCmnID.Damage_Cmn_Butt);
 
 				NextStep(AnimStep + 1);
