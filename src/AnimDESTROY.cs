@@ -128,6 +128,10 @@ public class AnimENTRY : AnimBase
 			case STEP.START:
 				{
 					Animator animator = cachedAnimator;
+					if (animator == null)
+					{
+						break;
+					}
 
 					startAnimator(MotName, 0, ChrMotionDefine.CHRMOT_NORMAL_4001);
 					NextStep(AnimStep + 1);
