@@ -158,6 +158,19 @@ namespace Game.Tests
 			Assert.IsType<AnimSKILL_BASE>(player.mCurrentAnim);
 		}
 
+		// B3: the helper's support card fired again refreshes its defence buff on the player; it adds no second one.
+		[Fact]
+		public void SupportCardAgainRefreshesItsBuff()
+		{
+			CharacterCore player = StartBattle(helper: true);
+			World.Until(() =>
+			{
+				Type("press UI_Layout_Battle/Null_Btn_Support/Button_Support1");
+				return Tree("UI_Layout_Battle/Null_Btn_Support").Contains("Count [Text: 1]");
+			});
+			Assert.Single(player.mStatus.mBuffList, b => b.mBuffType == ChrParam.BuffElement.eBuffType.DEF_UP);
+		}
+
 		// B5: 100 atk on 50 def at power 1000 gives 100 × √2 × 10 / 100 = 14.1, rounded; no fluctuation or critical
 		// here. The ratio is capped at 2 and the type table doubles power on skilful.
 		[Fact]
