@@ -282,5 +282,18 @@ namespace Game.Tests
 			cpu.CheckReaction();
 			Assert.Equal(CPUSystem.eSEQ.NONE, cpu.mReqSeqNo);
 		}
+
+		// B12: a Grunt facing 170° sees a target at -170° ahead of it, across the turn at ±180°, and one at 10° behind it.
+		[Fact]
+		public void CpuSeesTheTargetAheadAcrossTheHalfTurn()
+		{
+			StartBattle();
+			CPUCore cpu = Enemies()[0].mCPU;
+			cpu.mCtrl.transform.rotation = Quaternion.Euler(0, 170, 0);
+			cpu.mTargetDir = -170;
+			Assert.False(cpu.checkTargetBack());
+			cpu.mTargetDir = 10;
+			Assert.True(cpu.checkTargetBack());
+		}
 	}
 }
