@@ -1481,12 +1481,7 @@ public class CharacterSystem : LocalSystem<CharacterSystem> {
 	public void getCurrentCharCore(int uniqueId , ref CharacterCore Result)
 	{
 		//IDからキャラクター取得
-		if(mChrCtrlList.Count > uniqueId)
-		{
-			Result = mChrCtrlList[uniqueId];
-		}else{
-			Result = null;
-		}
+		Result = mChrCtrlList.Find( core => core.mUniqueId == uniqueId );
 	}
 	
 	//指定したチームに含まれるキャラクターのリストを返す
