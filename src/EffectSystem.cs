@@ -746,7 +746,8 @@ public class EffectSystem : App.LocalSystem<EffectSystem>
 
 	public GameObject CreateEffectBase2D(string effPath, bool isChild = true)
 	{
-		GameObject effInstance = Instantiate<GameObject>(getPreloadEffect(effPath, true));
+		GameObject eftBase = getPreloadEffect(effPath, true);
+		GameObject effInstance = eftBase != null ? Instantiate<GameObject>(eftBase) : null;
 		if(effInstance == null){
 			return null;
 		}
