@@ -347,7 +347,7 @@ public class EftController : MonoBehaviour {
 				else
 				{
 					//<!連鎖的に次のアニメが始まった時に指定して消す(溜ビームの霧が残っていると美しくないので)
-					if (owner.mCurrentAnim.AnimFramePass >= checkAnimFrame_NextAnm)
+					if (owner.mCurrentAnim != null && owner.mCurrentAnim.AnimFramePass >= checkAnimFrame_NextAnm)
 						_destroy = true;
 				}
 
