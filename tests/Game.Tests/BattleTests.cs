@@ -261,6 +261,18 @@ namespace Game.Tests
 			Assert.Equal(0, ActionSystem.Instance.GetBattleTimerRate());
 		}
 
+		// Two ranged attacks' capsules clash when the distance between their segments is under the summed radii:
+		// 1.5 apart with radii of 1 they overlap by 0.5.
+		[Fact]
+		public void CapsulesClashWithinTheirSummedRadii()
+		{
+			Collision.GeomCapsule a = new Collision.GeomCapsule(null) { mWPosS = Vector3.zero, mWPosE = new Vector3(0, 2, 0), radius = 1 };
+			Collision.GeomCapsule b = new Collision.GeomCapsule(null) { mWPosS = new Vector3(1.5f, 0, 0), mWPosE = new Vector3(1.5f, 2, 0), radius = 1 };
+			Collision.HIT_RESULT ret = new Collision.HIT_RESULT();
+			Assert.True(Collision.CheckCapsule(ref ret, a, b));
+			Assert.Equal(0.5f, ret.hitRange, 3);
+		}
+
 		// B12: of the queued reactions the highest priority is taken (Damage over EnemyAttack and PathMove);
 		// a running sequence of higher priority keeps its place.
 		[Fact]
