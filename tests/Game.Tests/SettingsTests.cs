@@ -18,6 +18,7 @@ namespace Game.Tests
 			Assert.Equal("xy/env/<D>", setting.replace("<A>/<C>/<D>", env, null, 0, ""));
 			Assert.Equal("cb", setting.replace("<E>", env, key => key == "E" ? "cb" : null, 0, ""));
 			Assert.Equal("<A>", setting.replace("\\<A>", env, null, 0, ""));
+			Assert.Equal("<A>/env", setting.replace("\\<A>/<C>", env, null, 0, ""));
 		}
 	}
 }
