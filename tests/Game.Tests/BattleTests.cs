@@ -246,6 +246,22 @@ namespace Game.Tests
 			Assert.Equal(2, smash.DestroyCount);
 		}
 
+		// A rare Grunt takes its drops and money from the rare entry that spawned it, the first of two of its kind.
+		[Fact]
+		public void RareEnemyTakesItsOwnEntry()
+		{
+			StartBattle(r =>
+			{
+				r.enemySetting.rare = r.enemySetting.groupData[0].enemyList;
+				r.enemySetting.rareAppendRate = 100;
+				r.enemySetting.rare[0].dropMoney = 7;
+				r.enemySetting.rare[1].dropMoney = 9;
+			});
+			SmashModeParameter.CurrentEnemyInfo rare = ActionSystem.Instance.mSmashModeParameter.CurrentEnemyList[0];
+			Assert.True(Utility.tstFLAG(rare.ChrCore.mEnemyF, ChrDefine.ECND_ENEMY.ENEMY_FLAG_RARE));
+			Assert.Equal(new int[] { 1, 7 }, new int[] { rare.Index, rare.money });
+		}
+
 		// B2: the team down ends the fight in the continue step, and so does the timer running out.
 		[Fact]
 		public void TeamDeadOrTimeOutGoesToContinue()
