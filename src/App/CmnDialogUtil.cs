@@ -308,7 +308,7 @@ namespace App
 			// Same wait pattern as the one-button variant: the flag is set in the callback and
 			// polled once per frame.
 			bool isEnd = false;
-			CmnDialogUtil.Create(textSetting, buttonSetting,
+			DialogBase created = CmnDialogUtil.Create(textSetting, buttonSetting,
 				(dlg, cbType, param)=>{
 					isEnd = true;
 					if(callback != null){
@@ -317,6 +317,9 @@ namespace App
 					return null;
 				}
 			);
+			if(null == created){
+				isEnd = true;
+			}
 			
 			do {
 				yield return null;
