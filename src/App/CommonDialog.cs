@@ -242,11 +242,15 @@ namespace App
 		/// <returns>アニメーションのコルーチン</returns>
 		protected override IEnumerator endDisplayAnimation( float duration )
 		{
+			int openStateHash = _animator.GetCurrentAnimatorStateInfo(0).fullPathHash;
 			_animator.SetTrigger( "Close" );
 			
 			yield return null;
+			while( _animator.GetCurrentAnimatorStateInfo(0).fullPathHash == openStateHash ){
+				yield return null;
+			}
 
-			// One frame after Close, waits until the current layer-0 state has run through once.
+			// Once the state has changed, waits until the current layer-0 state has run through once.
 			while( _animator.GetCurrentAnimatorStateInfo(0).normalizedTime < 1.0f ){
 				yield return null;
 			}
