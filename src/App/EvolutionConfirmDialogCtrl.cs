@@ -99,10 +99,14 @@ namespace App
 
 		protected override IEnumerator endDisplayAnimation(float duration)
 		{
+			int openStateHash = _animator.GetCurrentAnimatorStateInfo(0).fullPathHash;
 			_animator.SetTrigger("Close");
-			// The one-frame wait is needed so the check below reads the Close state; without it
-			// the previous state's finished time would end the wait at once.
+			// The state read stays the one before "Close" until its transition is over, so the
+			// wait first lets it change.
 			yield return null;
+			while (_animator.GetCurrentAnimatorStateInfo(0).fullPathHash == openStateHash) {
+				yield return null;
+			}
 			while (_animator.GetCurrentAnimatorStateInfo(0).normalizedTime < 1.0) {
 				yield return null;
 			}
