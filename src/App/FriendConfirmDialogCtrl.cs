@@ -79,12 +79,17 @@ namespace App
 		/// <param name="duration">Duration.</param>
 		protected override System.Collections.IEnumerator endDisplayAnimation(float duration)
 		{
+			int openStateHash = _animator.GetCurrentAnimatorStateInfo( 0 ).fullPathHash;
 			_animator.SetTrigger( "Close" );
 
 			//演出終了まで待つ
 			yield return null;
-			// The one-frame yield above lets the "Close" trigger take effect before the state is
-			// read; without it normalizedTime would still belong to the previous state.
+			// The state read stays the previous one until the "Close" transition is over, so the
+			// wait first lets it change.
+			while( _animator.GetCurrentAnimatorStateInfo( 0 ).fullPathHash == openStateHash )
+			{
+				yield return null;
+			}
 			while( _animator.GetCurrentAnimatorStateInfo( 0 ).normalizedTime < 1 )
 			{
 				yield return null;
