@@ -105,10 +105,15 @@ namespace App
 
 		protected override IEnumerator endDisplayAnimation(float duration)
 		{
+			int openStateHash = _animator.GetCurrentAnimatorStateInfo (0).fullPathHash;
 			_animator.SetTrigger ("Close");
-			// One frame is skipped so the state read below is the Close state the trigger starts,
-			// not the state that was running before it.
+			// The state read stays the one before "Close" until its transition is over, so the
+			// wait first lets it change.
 			yield return null;
+			while(_animator.GetCurrentAnimatorStateInfo (0).fullPathHash == openStateHash)
+			{
+				yield return null;
+			}
 			while(_animator.GetCurrentAnimatorStateInfo (0).normalizedTime < 1.0f)
 			{
 				yield return null;
