@@ -266,9 +266,14 @@ namespace App
         /// <param name="duration">Duration.</param>
         protected override IEnumerator endDisplayAnimation(float duration)
 		{
+			int openStateHash = _animator.GetCurrentAnimatorStateInfo(0).fullPathHash;
 			_animator.SetTrigger("Close");
 
 			yield return null;
+			while (_animator.GetCurrentAnimatorStateInfo(0).fullPathHash == openStateHash)
+			{
+				yield return null;
+			}
 
 			// Same wait for the close animation before the close action runs.
 			while (_animator.GetCurrentAnimatorStateInfo(0).normalizedTime < 1.0f)
