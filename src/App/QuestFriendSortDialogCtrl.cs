@@ -231,9 +231,14 @@ namespace App
 		
 		protected override IEnumerator endDisplayAnimation( float duration )
 		{
+			int openStateHash = _animator.GetCurrentAnimatorStateInfo(0).fullPathHash;
 			_animator.SetTrigger("Close");
 			yield return null;
-			// Waits until the Close animation on layer 0 has played through once. The yield before
+			while( _animator.GetCurrentAnimatorStateInfo(0).fullPathHash == openStateHash )
+			{
+				yield return null;
+			}
+			// Waits until the Close animation on layer 0 has played through once. The loop before
 			// it lets the trigger change the state first.
 			while( _animator.GetCurrentAnimatorStateInfo(0).normalizedTime < 1.0f )
 			{
