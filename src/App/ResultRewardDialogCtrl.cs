@@ -122,8 +122,13 @@ namespace App
 		}
         protected override IEnumerator endDisplayAnimation(float duration)
         {
+            int openStateHash = _animator.GetCurrentAnimatorStateInfo(0).fullPathHash;
             _animator.SetTrigger("Close");
             yield return null;
+            while (_animator.GetCurrentAnimatorStateInfo(0).fullPathHash == openStateHash)
+            {
+                yield return null;
+            }
             while (_animator.GetCurrentAnimatorStateInfo(0).normalizedTime < 1)
             {
                 yield return null;
