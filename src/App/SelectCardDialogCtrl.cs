@@ -183,10 +183,16 @@ namespace App
 		/// <param name="duration">時間</param>
 		protected override IEnumerator endDisplayAnimation (float duration)
 		{
+			int openStateHash = _animator.GetCurrentAnimatorStateInfo(0).fullPathHash;
 			_animator.SetTrigger ("Close");
 
-			// Same one-frame wait as when opening, so the Close state is the one being measured.
+			// The state read stays the one before "Close" until its transition is over, so the
+			// wait first lets it change.
 			yield return null;
+			while (_animator.GetCurrentAnimatorStateInfo(0).fullPathHash == openStateHash)
+			{
+				yield return null;
+			}
 			while (_animator.GetCurrentAnimatorStateInfo(0).normalizedTime < 1.0f)
 			{
 				yield return null;
