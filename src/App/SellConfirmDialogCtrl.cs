@@ -92,10 +92,13 @@ namespace App
 
         protected override IEnumerator endDisplayAnimation(float duration)
         {
+            int openStateHash = _animator.GetCurrentAnimatorStateInfo(0).fullPathHash;
             _animator.SetTrigger("Close");
-            // Skips a frame before polling so the state from before "Close" is not read as already
-            // finished.
+            // The state read stays the one before "Close" until its transition is over, so the
+            // wait first lets it change.
             yield return null;
+            while (_animator.GetCurrentAnimatorStateInfo(0).fullPathHash == openStateHash)
+                yield return null;
             while (_animator.GetCurrentAnimatorStateInfo(0).normalizedTime < 1f)
                 yield return null;
 
