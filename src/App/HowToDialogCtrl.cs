@@ -82,7 +82,7 @@ public class HowToDialogCtrl : MonoBehaviour {
 	{
 		// An existing instance is reused: the callback fires at once and nothing is loaded again.
 		if ( m_instance != null ){
-			callback();
+			if ( callback != null ){ callback(); }
 			return;
 		}
 
