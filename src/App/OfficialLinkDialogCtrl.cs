@@ -98,7 +98,7 @@ namespace App
             // nothing is loaded again. A later call only reloads after CloseDialogCo has cleared
             // m_instance.
             if (null != m_instance) {
-                callback();
+                if (null != callback) { callback(); }
                 return;
             }
 
