@@ -66,7 +66,7 @@ namespace App
 			// When a dialog already exists, no second prefab is loaded. The callback runs at once,
 			// so callers never need to check isCreateInstance first.
 			if (m_instance != null) {
-				callback();
+				if(null != callback){ callback(); }
 				return;
 			}
 
