@@ -307,6 +307,12 @@ namespace App.Scene
 					yield return ABcoroutine.Current;
 				}
 				dict[id] = (ABcoroutine.Current as AssetBundleHandleBase);
+				if (dict[id] == null)
+				{
+					// A failed load takes its loading mark out, so the id is loaded again later.
+					dict.Remove(id);
+					yield break;
+				}
 			}
 			while (dict[id] == null)
 			{
