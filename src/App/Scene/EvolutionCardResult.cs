@@ -179,6 +179,12 @@ namespace App.Scene
                     yield return abCoroutine.Current;
                 }
                 dict[id] = abCoroutine.Current as AssetBundleHandleBase;
+                if (dict[id] == null)
+                {
+                    // A failed load takes its loading mark out, so the id is loaded again later.
+                    dict.Remove(id);
+                    yield break;
+                }
             }
 
             while (dict[id] == null) yield break;
