@@ -1422,6 +1422,7 @@ namespace App.Scene
 							int Count = 0;
 							for (int Op = 0; Op < optlist.mOptionInfo.Count; ++Op)
 							{
+								int optIndex = Op;
 								string optionmdlname = "mdl" + optlist.mOptionInfo[Op].optionName + string.Format("_{0:D2}", int.Parse(chrInfo.bodyId));
 								string optionRoot = "OptionAnimator" + optlist.mOptionInfo[Op].optionName;
 
@@ -1446,11 +1447,7 @@ namespace App.Scene
 													UnityEngine.Vector3 pos = tmpOpObj.transform.localPosition;
 													UnityEngine.Quaternion rot = tmpOpObj.transform.localRotation;
 													UnityEngine.Vector3 scale = tmpOpObj.transform.localScale;
-													// This uses mOptionInfo[Count], not the entry for
-													// optionmdlname. If two option loads finish out of
-													// order, a model can take another option's joint and
-													// disp flag.
-													UnityEngine.Transform Joint = tmpChrObj.transform.Find(ChrDefine.JointTbl(optlist.mOptionInfo[Count].joint).jpath);
+													UnityEngine.Transform Joint = tmpChrObj.transform.Find(ChrDefine.JointTbl(optlist.mOptionInfo[optIndex].joint).jpath);
 													if (Joint != null)
 													{
 														tmpOpObj.transform.parent = Joint;
@@ -1468,7 +1465,7 @@ namespace App.Scene
 													if (weaponObj != null)
 													{
 														UnityEngine.SkinnedMeshRenderer Render = weaponObj.GetComponent<UnityEngine.SkinnedMeshRenderer>();
-														Render.enabled = optlist.mOptionInfo[Count].disp;
+														Render.enabled = optlist.mOptionInfo[optIndex].disp;
 													}
 													else
 													{
