@@ -40,12 +40,15 @@ namespace App.Scene
       m_ContentRoot = (Zenlavan.SingletonGO<UIManager>.GetInstance(true).GetRootContent()) as RectTransform;
 
       // Runs once the help dialog closes: puts the home footer and menu back, removes the tutorial
-      // dialog, then exits. It uses m_HomeScene without a null check, so it needs the home scene
-      // found above.
+      // dialog, then exits. The footer and menu are only put back when the home scene was found
+      // above.
       System.Action finalizeScene = () => {
-        m_HomeScene.InFooterMenu();
-        m_HomeScene.SetInteractableFooterMenu(true);
-        m_HomeScene.MenuListSetDisp(true);
+        if (m_HomeScene)
+        {
+          m_HomeScene.InFooterMenu();
+          m_HomeScene.SetInteractableFooterMenu(true);
+          m_HomeScene.MenuListSetDisp(true);
+        }
         SingletonGO<TutorialManager>.Instance.DestroyDialog();
         
         Exit();
