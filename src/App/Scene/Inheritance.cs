@@ -299,10 +299,12 @@ namespace App.Scene
         )
         .Add(WaitClose(()=>
         {
-            m_HomeScene.InFooterMenu();
+            if(m_HomeScene){
+              m_HomeScene.InFooterMenu();
     
-            m_HomeScene.SetInteractableFooterMenu(true);
-            m_HomeScene.MenuListSetDisp(true);
+              m_HomeScene.SetInteractableFooterMenu(true);
+              m_HomeScene.MenuListSetDisp(true);
+            }
             // エクジット.
             Exit();
         }))
