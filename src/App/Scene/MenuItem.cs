@@ -156,16 +156,19 @@ namespace App.Scene
 
 		void SetUpExit()
 		{
-			// Home is looked up again to clear the handler, but the footer calls below use
-			// m_HomeScene, which must be set when this runs.
+			// Home is looked up again to clear the handler; the footer is only restored when a Home
+			// sub scene was found at start.
 			Home homeScene = SceneManager.Instance.RootScene.GetSubScene<Home>();
 			if( homeScene ){
 				homeScene.ClearBackBtnCB();
 			}
 
-			m_HomeScene.InFooterMenu();
-			m_HomeScene.SetInteractableFooterMenu(true);
-			m_HomeScene.MenuListSetDisp(true);
+			if (m_HomeScene)
+			{
+				m_HomeScene.InFooterMenu();
+				m_HomeScene.SetInteractableFooterMenu(true);
+				m_HomeScene.MenuListSetDisp(true);
+			}
 
 			Exit();
 		}
