@@ -32,9 +32,12 @@ namespace App.Scene
 
 			//変数にデリゲートをセット
 			Action finalizeScene = ()=>{
-				m_HomeScene.InFooterMenu();
-				m_HomeScene.SetInteractableFooterMenu(true);
-				m_HomeScene.MenuListSetDisp(true);
+				if (m_HomeScene)
+				{
+					m_HomeScene.InFooterMenu();
+					m_HomeScene.SetInteractableFooterMenu(true);
+					m_HomeScene.MenuListSetDisp(true);
+				}
 				
 				Exit();
 			};
@@ -42,8 +45,6 @@ namespace App.Scene
 			Action isFinish = ()=>{
 				m_SettingDialog = SettingDialogCtrl.getInstance();
 				m_SettingDialog.setParent(SingletonGO<UIManager>.GetInstance().GetRootContent("UIRootMain").parent);
-				// finalizeScene needs m_HomeScene; without Home it would fail when the dialog
-				// closes.
 				m_SettingDialog.OpenDialog(finalizeScene);
 			};
 
