@@ -30,9 +30,12 @@ namespace App.Scene
 
 			//変数にデリゲートをセット
 			Action finalizeScene = ()=>{
-				m_HomeScene.InFooterMenu();
-				m_HomeScene.SetInteractableFooterMenu(true);
-				m_HomeScene.MenuListSetDisp(true);
+				if (m_HomeScene)
+				{
+					m_HomeScene.InFooterMenu();
+					m_HomeScene.SetInteractableFooterMenu(true);
+					m_HomeScene.MenuListSetDisp(true);
+				}
 				Exit();
 			};
 			// The dialog is placed under the main UI root's parent and closes through
