@@ -130,7 +130,7 @@ namespace App
 			{
 				// Face sprites are looked up by name from typeId, e.g. typeId 7 gives "mdl0007";
 				// resourceCount is not used for the lookup.
-				this.iconImage.sprite = charaFace.Get(string.Format("mdl{0:D4}", this.charaInfo.typeId));
+				this.iconImage.sprite = charaFace.Get(string.Format("mdl{0:D4}", int.Parse(this.charaInfo.typeId)));
 			}
 
 			var attributeIcon = Zenlavan.SingletonGO<SpriteManager>.Instance.GetData(SpriteManager.SPRITE_TYPE.BATTLE_ICON);
