@@ -952,7 +952,7 @@ namespace App.Scene
 						{
 							// The sprite name comes from typeId with four digits, for example 12
 							// gives "mdl0012".
-							image.sprite = sprData.Get(string.Format("mdl{0:D4}", chrData.typeId));
+							image.sprite = sprData.Get(string.Format("mdl{0:D4}", int.Parse(chrData.typeId)));
 						}
 					}
 				}
