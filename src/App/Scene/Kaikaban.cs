@@ -505,7 +505,7 @@ namespace App.Scene
             KaikaBaseCtrl.ChrLevel.text = "Lv" + KaikaBaseCtrl.CharaData.level;
             // The face sprite name pads typeId to four digits. For example, typeId 7 becomes
             // "mdl0007".
-            KaikaBaseCtrl.ChrFaceImage.sprite = ChrFaceSpriteList.Get(string.Format("mdl{0:D4}", KaikaBaseCtrl.MstChrInfo.typeId));
+            KaikaBaseCtrl.ChrFaceImage.sprite = ChrFaceSpriteList.Get(string.Format("mdl{0:D4}", int.Parse(KaikaBaseCtrl.MstChrInfo.typeId)));
             KaikaBaseCtrl.ChrTypeImage.sprite = ChrAttrSpriteList.Get(string.Format("UI_BattleIcon_16_{0}", KaikaBaseCtrl.MstChrInfo.attribute));
 
             // The shown stat is the character's growth plus the master base value. A preview adds
