@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using App;
@@ -102,6 +103,24 @@ namespace Game.Tests
 			World.Until(() => window.mResult != null && window.mResultObj.activeSelf);
 			Assert.Equal("S", window.mResult.rank);
 			Assert.Equal(100, window.mResult.rewardMoney);
+		}
+
+		// B1: the StartQuest answer's positions are read alike on a device whose locale writes a decimal comma.
+		[Fact]
+		public void PositionsReadAlikeInACommaLocale()
+		{
+			CultureInfo culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			try
+			{
+				CharacterCore player = StartBattle(r => r.playerPos = "1.5,0,-2");
+				Assert.InRange(player.transform.position.x, 1f, 2f);
+				Assert.InRange(player.transform.position.z, -2.5f, -1.5f);
+			}
+			finally
+			{
+				CultureInfo.CurrentCulture = culture;
+			}
 		}
 
 		// B3, B4, B6, B7, B12: the support card's shot hits a Grunt, the pad's drag walks the player, guard and
