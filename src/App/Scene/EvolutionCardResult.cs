@@ -273,6 +273,7 @@ namespace App.Scene
 
         private void EndScene()
         {
+            this._step = eSCENE_STEP.NONE;
             // Marks data set 21 as needing a refresh and fetches it before returning, so the
             // parent scene reads current values.
             SingletonGO<UserDataManager>.Instance.SetNeedUpdateF(21u);
