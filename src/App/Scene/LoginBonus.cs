@@ -158,7 +158,7 @@ namespace App.Scene
 		{
 			if(_loginBonusInfo == null)
 			{
-				_step = eStep.END;
+				_step = eStep.TODAY_STAMP;
 				return;
 			}
 
