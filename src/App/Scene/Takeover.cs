@@ -359,12 +359,12 @@ namespace App.Scene
 		{
 			using (MemoryStream memstm = new MemoryStream())
 			{
-				// On serialize failure EndEnumerator(false) is yielded, yet execution goes on to
-				// the save below if the caller keeps iterating.
+				// On serialize failure EndEnumerator(false) is yielded and nothing is saved.
 				if (false == CommonUtility.BinaryFormatterSerialize(memstm, ad))
 				{
 					// アカウント情報のシリアライズに失敗したら終了.
 					yield return new EndEnumerator(false);
+					yield break;
 				}
 
 				string filename = Login.GetAccountDataFileName();
