@@ -733,7 +733,7 @@ public class QuestStory : SceneBase
 			DefaultNetworkErrorHandler handler = responseNotify as DefaultNetworkErrorHandler;
 			// When the Home sub-scene is present, its menu buttons and touch input are restored
 			// after the error is shown.
-			if(_home){
+			if(_home && handler != null){
 				handler.OnErrorBack = ()=>{
 					//ホームのボタンを有効にしてDontTouch解除
 					_home.SetMenuTitleButtonInteractable(true);
