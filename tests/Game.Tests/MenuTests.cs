@@ -1,8 +1,16 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Text;
 using System.Text.RegularExpressions;
+using System.Threading.Tasks;
+using App;
+using App.Scene;
+using Settings;
+using UnityEngine;
 using Xunit;
+using Zenlavan;
 
 namespace Game.Tests
 {
@@ -27,6 +35,25 @@ namespace Game.Tests
 				player = player.Replace(changes[i], changes[i + 1]);
 			File.WriteAllText(Path.Combine(run, "server-player.json"), player);
 			return run;
+		}
+
+		// In the test process: the start to the title, the player's data, then the menu T entered from Root.
+		static T Enter<T>() where T : SceneBase
+		{
+			World.Start();
+			bool user = false;
+			SingletonGO<UserDataManager>.Instance.GetDataSerializer(1u, true).Add(() => { user = true; return null; }).AsStart();
+			World.Until(() => user);
+			((Root)Singleton<Zenlavan.SceneManager>.Instance.RootScene).EntrySubScene<T>(null);
+			World.Until(() => Singleton<Zenlavan.SceneManager>.Instance.RootScene.GetSubScene<T>() != null);
+			return Singleton<Zenlavan.SceneManager>.Instance.RootScene.GetSubScene<T>();
+		}
+
+		static string Command(string line)
+		{
+			StringWriter output = new StringWriter();
+			PlayerLoop.Command(line, output);
+			return output.ToString();
 		}
 
 		// M2, M3: a player past the tutorial, due both bonuses, closes the news and gets the day's stamp of the server's
@@ -105,6 +132,41 @@ namespace Game.Tests
 			Assert.Contains("Btn_One [Button: ]", output);
 			Assert.Contains("Text [Text: Coins]", output);
 			Assert.Contains("Text_Num [Text: ×100]", output);
+		}
+
+		// M11: a reload that the server answers with an empty list (the last presents received) shows the "nothing" row
+		// in place of the old ones and ends the loading.
+		[Fact]
+		public void PresentReloadOfEmptyListShowsNothing()
+		{
+			Present present = Enter<Present>();
+			World.Until(() => Command("wait Display/Content/Btn_Receive_Child 0").Trim() == "ok");
+			HttpListener listener = new HttpListener();
+			listener.Prefixes.Add("http://127.0.0.1:" + (World.Port + 1) + "/");
+			listener.Start();
+			Task.Run(async () =>
+			{
+				while (true)
+				{
+					HttpListenerContext c = await listener.GetContextAsync();
+					byte[] b = Encoding.UTF8.GetBytes("{\"result\":\"1\",\"result_info\":\"\",\"result_code\":0,\"result_data\":\"{\\\"dataList\\\":[]}\"}");
+					c.Response.OutputStream.Write(b, 0, b.Length);
+					c.Response.Close();
+				}
+			});
+			try
+			{
+				SettingObject.GetInstance().Current.NetworkSetting.ServerURL = "http://127.0.0.1:" + (World.Port + 1);
+				SettingObject.GetInstance().Current.NetworkSetting.ServerURL_SSL = "http://127.0.0.1:" + (World.Port + 1);
+				present.ListReloadApi();
+				World.Until(() => Command("wait Viewport/Content/9999/UI_Layout_Btn_Pretent/Nothing 0").Trim() == "ok");
+				Assert.StartsWith("not found", Command("tree Viewport/Content/0"));
+				Assert.Equal(NowLoading.eType.NONE, LocalSystem<NowLoading>.Instance.UIType);
+			}
+			finally
+			{
+				listener.Close();
+			}
 		}
 
 		// M12: the list shows the server's mission; one is claimed (the claim-all button comes back), then all (the
