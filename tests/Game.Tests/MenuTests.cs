@@ -213,6 +213,23 @@ namespace Game.Tests
 			Assert.Contains("not found: item_200003", output);
 		}
 
+		// M13: a search of the player's own ID is answered at once; one of an ID too long for a number isn't the
+		// player's own: the server is asked, and finds no one.
+		[Fact]
+		public void FriendSearchOfLongIdAsksServer()
+		{
+			const string Search = "Search/Content/";
+			Enter<Friend>();
+			World.Until(() => Command("wait " + Search + "Btn_Search_User_Child 0").Trim() == "ok");
+			Command("toggle top/Toggle/Search");
+			foreach (string[] t in new[] { new[] { "123456789", "That is your own ID." }, new[] { "12345678901", "No player found." } })
+			{
+				Command("set " + Search + "Form/InputField " + t[0]);
+				Command("press " + Search + "Btn_Search_User_Child");
+				World.Until(() => Command("tree Nothing/Content/Text").Contains("Text [Text: " + t[1] + "]"));
+			}
+		}
+
 		// M4: a tap on a banner of the server routes by its State: to the gacha, and to the quest choice.
 		[Theory]
 		[InlineData("1", "UI_Canvas_Gasha/BG_Banner")]
