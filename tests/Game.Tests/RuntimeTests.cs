@@ -12,7 +12,7 @@ using Chara = App.MasterData.Character;
 
 namespace Game.Tests
 {
-	// Issue 6, the framework runtime: save data (D4), account file (D3), the master data cache (D7), each run
+	// The framework runtime: save data, the account file, the master data cache, each run
 	// by the engine stand-in's player loop.
 	public class RuntimeTests
 	{
@@ -33,7 +33,7 @@ namespace Game.Tests
 			return Path.Combine(FileManager.DocumentPath, CommonUtility.MakeMD5String(Encoding.Unicode.GetBytes(name), 0));
 		}
 
-		// D4: a save class saved over a longer earlier save and loaded again, from its "DC" file.
+		// A save class saved over a longer earlier save and loaded again, from its "DC" file.
 		[Fact]
 		public void SaveDataRoundTrip()
 		{
@@ -74,7 +74,7 @@ namespace Game.Tests
 			Assert.Equal(10, SingletonGO<SaveDataManager>.Instance.GetData<ConfigSave>().bgm_volume);
 		}
 
-		// D3: the account file, written as Login saves it (SaveDataHelper, its key, BinaryFormatter), is found
+		// The account file, written as Login saves it (SaveDataHelper, its key, BinaryFormatter), is found
 		// under the MD5 of the boot settings' file name and becomes the API account.
 		[Fact]
 		public void AccountFileLoads()
@@ -89,7 +89,7 @@ namespace Game.Tests
 			Assert.Equal("u1", APIEnvironment.AccountData.gameuser_id);
 		}
 
-		// D7: a table fetched from the server stand-in through the manager, its records wrapped as GetMasterData
+		// A table fetched from the server stand-in through the manager, its records wrapped as GetMasterData
 		// wraps them, is kept in its cache file; a fresh manager loads the same version and records from it.
 		[Fact]
 		public void MasterDataCacheLoadsInFreshManager()

@@ -8,7 +8,7 @@ using Zenlavan;
 
 namespace Game.Tests
 {
-	// Issue 7, the scene and UI framework: the Root scene chain and a dialog's callback, run by the engine
+	// The scene and UI framework: the Root scene chain and a dialog's callback, run by the engine
 	// stand-in's player loop.
 	public class SceneTests
 	{

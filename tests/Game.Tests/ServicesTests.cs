@@ -6,8 +6,8 @@ using Zenlavan.WebAPI.Response;
 
 namespace Game.Tests
 {
-	// Services of the menus (issue 10): tutorial progress (O3). The shop's spending limit (M10) and the card sale's
-	// selection (M18) are run through their screens in MenuTests.
+	// Services of the menus: tutorial progress. The shop's spending limit and the card sale's
+	// selection are run through their screens in MenuTests.
 	public class ServicesTests
 	{
 		[Fact]

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// D2: keyword replacement in the settings (Settings/Model.cs Keyword_Setting.replace).
+	// Keyword replacement in the settings (Settings/Model.cs Keyword_Setting.replace).
 	public class SettingsTests
 	{
 		[Fact]

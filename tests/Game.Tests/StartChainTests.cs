@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// Issue 11, the start chain, with the Download scene (issue 8): the program from App.Bootstrap to the title and
+	// The start chain, with the Download scene: the program from App.Bootstrap to the title and
 	// on to Home, as a player runs it.
 	public class StartChainTests
 	{
