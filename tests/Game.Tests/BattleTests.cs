@@ -12,7 +12,7 @@ using Zenlavan;
 
 namespace Game.Tests
 {
-	// B1-B12: a battle set up from the StartQuest answer (Hero 1000 hp, 100 atk against Grunts 300 hp, 50 def,
+	// A battle set up from the StartQuest answer (Hero 1000 hp, 100 atk against Grunts 300 hp, 50 def,
 	// one kill to clear), fought with the battle screen's pad and buttons, and the rules it rests on.
 	public class BattleTests : IDisposable
 	{
@@ -105,7 +105,7 @@ namespace Game.Tests
 			Assert.Equal(100, window.mResult.rewardMoney);
 		}
 
-		// B1: the StartQuest answer's positions are read alike on a device whose locale writes a decimal comma.
+		// The StartQuest answer's positions are read alike on a device whose locale writes a decimal comma.
 		[Fact]
 		public void PositionsReadAlikeInACommaLocale()
 		{
@@ -123,7 +123,7 @@ namespace Game.Tests
 			}
 		}
 
-		// B3, B4, B6, B7, B12: the support card's shot hits a Grunt, the pad's drag walks the player, guard and
+		// The support card's shot hits a Grunt, the pad's drag walks the player, guard and
 		// skill play from their buttons, a held guard stays in its loop and ends with the touch, the Grunts hit the
 		// player on their own (he plays his damage) and a held guard lessens their hit, and the pause holds the clock
 		// and the Grunts until the window's Back.
@@ -177,7 +177,7 @@ namespace Game.Tests
 			Assert.IsType<AnimSKILL_BASE>(player.mCurrentAnim);
 		}
 
-		// B3: the helper's support card fired again refreshes its defence buff on the player; it adds no second one.
+		// The helper's support card fired again refreshes its defence buff on the player; it adds no second one.
 		[Fact]
 		public void SupportCardAgainRefreshesItsBuff()
 		{
@@ -190,7 +190,7 @@ namespace Game.Tests
 			Assert.Single(player.mStatus.mBuffList, b => b.mBuffType == ChrParam.BuffElement.eBuffType.DEF_UP);
 		}
 
-		// B5: 100 atk on 50 def at power 1000 gives 100 × √2 × 10 / 100 = 14.1, rounded; no fluctuation or critical
+		// 100 atk on 50 def at power 1000 gives 100 × √2 × 10 / 100 = 14.1, rounded; no fluctuation or critical
 		// here. The ratio is capped at 2 and the type table doubles power on skilful.
 		[Fact]
 		public void DamageFollowsTheFormula()
@@ -228,7 +228,7 @@ namespace Game.Tests
 			});
 		}
 
-		// B9: a dead enemy's roll 1..10000 is taken against rainbow, then rainbow+gold, and so on; no box gives its
+		// A dead enemy's roll 1..10000 is taken against rainbow, then rainbow+gold, and so on; no box gives its
 		// money. Each kill counts. The first Grunt drops copper always, the second has no rates.
 		[Fact]
 		public void DropRollTakesTheRatesInTurnElseMoney()
@@ -281,7 +281,7 @@ namespace Game.Tests
 			Assert.Equal(new int[] { 1, 7 }, new int[] { rare.Index, rare.money });
 		}
 
-		// B2: the team down ends the fight in the continue step, and so does the timer running out.
+		// The team down ends the fight in the continue step, and so does the timer running out.
 		[Fact]
 		public void TeamDeadOrTimeOutGoesToContinue()
 		{
@@ -308,7 +308,7 @@ namespace Game.Tests
 			Assert.Equal(0.5f, ret.hitRange, 3);
 		}
 
-		// B12: of the queued reactions the highest priority is taken (Damage over EnemyAttack and PathMove);
+		// Of the queued reactions the highest priority is taken (Damage over EnemyAttack and PathMove);
 		// a running sequence of higher priority keeps its place.
 		[Fact]
 		public void CpuTakesTheHighestPriorityReaction()
@@ -330,7 +330,7 @@ namespace Game.Tests
 			Assert.Equal(CPUSystem.eSEQ.NONE, cpu.mReqSeqNo);
 		}
 
-		// B12: a Grunt facing 170° sees a target at -170° ahead of it, across the turn at ±180°, and one at 10° behind it.
+		// A Grunt facing 170° sees a target at -170° ahead of it, across the turn at ±180°, and one at 10° behind it.
 		[Fact]
 		public void CpuSeesTheTargetAheadAcrossTheHalfTurn()
 		{
