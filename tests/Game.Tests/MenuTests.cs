@@ -56,7 +56,7 @@ namespace Game.Tests
 			return output.ToString();
 		}
 
-		// M2, M3: a player past the tutorial, due both bonuses, closes the news and gets the day's stamp of the server's
+		// A player past the tutorial, due both bonuses, closes the news and gets the day's stamp of the server's
 		// login bonus; a tap closes it for the event bonus (its period shown), and closing that leads on to the notice of
 		// the support history with the server's counts. Back on Home from the quest screen, the bonus doesn't come again.
 		[Fact]
@@ -78,7 +78,7 @@ namespace Game.Tests
 			Assert.Contains("not found: UI_Canvas_LoginBonus/UI_Layout_LoginBonus", output);
 		}
 
-		// M10: the shop lists the server's product; after the birthday is given, the purchase fails as unpaid. A player
+		// The shop lists the server's product; after the birthday is given, the purchase fails as unpaid. A player
 		// whose paid points and the pack's 100 reach the cap of 1000 is refused before paying.
 		[Theory]
 		[InlineData("0", "The purchase failed.")]
@@ -97,7 +97,7 @@ namespace Game.Tests
 			Assert.Contains("Text [Text: " + message + "]", output);
 		}
 
-		// M10: a birthday under the age limit opens the terms for minors, with their message and buttons. The shop is the
+		// A birthday under the age limit opens the terms for minors, with their message and buttons. The shop is the
 		// gacha's, whose draw the player's 90 gems can't pay, after a battle's retire (bundles opened for a prefab are released
 		// from then on): its products show.
 		[Fact]
@@ -119,7 +119,7 @@ namespace Game.Tests
 			Assert.Contains("consent to buy", output);
 		}
 
-		// M11: the present list shows the server's present; receiving it shows the result dialog, and receiving all
+		// The present list shows the server's present; receiving it shows the result dialog, and receiving all
 		// lists what was received in the result window.
 		[Fact]
 		public void PresentReceiveShowsResult()
@@ -134,7 +134,7 @@ namespace Game.Tests
 			Assert.Contains("Text_Num [Text: ×100]", output);
 		}
 
-		// M11: a reload that the server answers with an empty list (the last presents received) shows the "nothing" row
+		// A reload that the server answers with an empty list (the last presents received) shows the "nothing" row
 		// in place of the old ones and ends the loading.
 		[Fact]
 		public void PresentReloadOfEmptyListShowsNothing()
@@ -169,7 +169,7 @@ namespace Game.Tests
 			}
 		}
 
-		// M12: the list shows the server's mission; one is claimed (the claim-all button comes back), then all (the
+		// The list shows the server's mission; one is claimed (the claim-all button comes back), then all (the
 		// prizes' window lists the server's prize); the filter turns to the missions not cleared, and the list closes.
 		[Fact]
 		public void MissionsClaimFilterAndClose()
@@ -187,7 +187,7 @@ namespace Game.Tests
 			Assert.Contains("not found: UI_Canvas_SubMenu_Mission_Child", output);
 		}
 
-		// M13: the friend list shows the server's friend and a friend's support card; releasing the friend empties the
+		// The friend list shows the server's friend and a friend's support card; releasing the friend empties the
 		// list, the pending request is accepted, and a search finds no one for an unknown uid and the server's other
 		// player for its uid, who is sent a request.
 		[Fact]
@@ -213,7 +213,7 @@ namespace Game.Tests
 			Assert.Contains("not found: item_200003", output);
 		}
 
-		// M13: a search of the player's own ID is answered at once; one of an ID too long for a number isn't the
+		// A search of the player's own ID is answered at once; one of an ID too long for a number isn't the
 		// player's own: the server is asked, and finds no one.
 		[Fact]
 		public void FriendSearchOfLongIdAsksServer()
@@ -230,7 +230,7 @@ namespace Game.Tests
 			}
 		}
 
-		// M4: a tap on a banner of the server routes by its State: to the gacha, and to the quest choice.
+		// A tap on a banner of the server routes by its State: to the gacha, and to the quest choice.
 		[Theory]
 		[InlineData("1", "UI_Canvas_Gasha/BG_Banner")]
 		[InlineData("2", "UI_Canvas_Quest_Category/UI_Layout_Quest_Category")]
@@ -241,7 +241,7 @@ namespace Game.Tests
 			Assert.DoesNotContain("not found", output);
 		}
 
-		// M9: the draw sends GachaMain and plays its reveal; a tap skips it to the results, which show the drawn card.
+		// The draw sends GachaMain and plays its reveal; a tap skips it to the results, which show the drawn card.
 		[Fact]
 		public void GachaDrawShowsResults()
 		{
@@ -252,7 +252,7 @@ namespace Game.Tests
 			Assert.Contains("Card [Image: Card_1_i]", output);
 		}
 
-		// M18: the cards of the party (main, extra, support, ornament) are refused, a free card's second tap takes it out
+		// The cards of the party (main, extra, support, ornament) are refused, a free card's second tap takes it out
 		// and a third in again; with the other free card the two are sold, and the server's answer clears the choice. Its tips open
 		// from their data (no IndexOutOfRangeException).
 		[Fact]
