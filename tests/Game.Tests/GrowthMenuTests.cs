@@ -16,7 +16,7 @@ namespace Game.Tests
 			return HostRun.Run(HostRun.NewRunFolder(), HostRun.FirstStartToHome.Concat(dojo).Concat(commands).ToArray());
 		}
 
-		// M17: the base card picked from the evolution list shows its material and cost; the evolve button and the
+		// The base card picked from the evolution list shows its material and cost; the evolve button and the
 		// confirmation call EvolutionCardData, and the result screen shows the evolved card of the server's answer.
 		[Fact]
 		public void EvolutionCardShowsServersEvolvedCard()
@@ -29,7 +29,7 @@ namespace Game.Tests
 			Assert.Contains("Text_Name [Text: Slash+]", output);
 		}
 
-		// M16: a free card picked as the base, the other free card picked in the material dialog (its cost shown); the
+		// A free card picked as the base, the other free card picked in the material dialog (its cost shown); the
 		// combine and its confirmation call CombineCardData, and the result screen shows the card.
 		[Fact]
 		public void CombineCardWithPickedMaterial()
@@ -45,7 +45,7 @@ namespace Game.Tests
 			Assert.Contains("Text_Name [Text: Slash]", output);
 		}
 
-		// M19: the character's board from GetSphereboardInfo and the board layout; growing its open sphere with
+		// The character's board from GetSphereboardInfo and the board layout; growing its open sphere with
 		// materials calls GrowthSphereboard and leaves the sphere grown (no longer pressable).
 		[Fact]
 		public void KaikabanGrowsSphereOfServersBoard()
@@ -59,7 +59,7 @@ namespace Game.Tests
 			Assert.Contains("KaikaObj_0_4 [Button: not interactable]", output);
 		}
 
-		// M25: the shortcut menu's info pages open and close: Other's list (no text left as its key) and terms web view
+		// The shortcut menu's info pages open and close: Other's list (no text left as its key) and terms web view
 		// (blank, with its title), HowTo's list from the help_list data, OfficialLink's list.
 		[Fact]
 		public void InfoPagesOpenAndClose()
@@ -84,7 +84,7 @@ namespace Game.Tests
 			return new[] { "press Button_Menu", "frames 30", "press Button_" + row, "frames 200" }.Concat(commands).ToArray();
 		}
 
-		// M22: the items list shows the server's material; the profile's name change sends the new name, which the
+		// The items list shows the server's material; the profile's name change sends the new name, which the
 		// profile and Home's header then show.
 		[Fact]
 		public void ItemsListAndNameChange()
@@ -100,7 +100,7 @@ namespace Game.Tests
 			Assert.Equal(2, Regex.Matches(output, @"Text_Name \[Text: Ren\]").Count);
 		}
 
-		// M23, M24: the settings changed (BGM volume, push and cut-in off) are saved when they close and found again on a
+		// The settings changed (BGM volume, push and cut-in off) are saved when they close and found again on a
 		// second start; the takeover code set twice is sent and the server's code shown.
 		[Fact]
 		public void SettingsKeptAndTakeoverCodeSet()

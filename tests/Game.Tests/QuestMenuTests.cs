@@ -21,7 +21,7 @@ namespace Game.Tests
 			return HostRun.Run(HostRun.NewRunFolder(), HostRun.FirstStartToHome.Concat(HostRun.Sortie.Take(screens * 3)).Concat(commands).ToArray());
 		}
 
-		// M6: the quest categories list the server's map progress, the story tab its chapters and the other tab its
+		// The quest categories list the server's map progress, the story tab its chapters and the other tab its
 		// events; an event opens with its stages from the quest play list.
 		[Fact]
 		public void QuestCategoryListsMapsAndEventListsStages()
@@ -33,7 +33,7 @@ namespace Game.Tests
 			Assert.Contains("Text_Quest_Name [Text: Event Quest]", output);
 		}
 
-		// M7: the helper list shows the server's helper with its support card, and the empty row last.
+		// The helper list shows the server's helper with its support card, and the empty row last.
 		[Fact]
 		public void QuestFriendListsHelpers()
 		{
@@ -43,7 +43,7 @@ namespace Game.Tests
 			Assert.Contains("Text [Text: No helper]", output);
 		}
 
-		// M8: the party screen shows the main deck; its decision button starts the quest and enters the battle scene,
+		// The party screen shows the main deck; its decision button starts the quest and enters the battle scene,
 		// which loads the player's character of the server's answer.
 		[Fact]
 		public void PartySelectSortieEntersBattle()
@@ -53,7 +53,7 @@ namespace Game.Tests
 			Assert.Contains("character/ch10001.assetbundle", output);
 		}
 
-		// M8: the second stage admits only a character kind that the party lacks: the sortie is refused with a
+		// The second stage admits only a character kind that the party lacks: the sortie is refused with a
 		// dialog and no battle starts.
 		[Fact]
 		public void PartySelectRefusesPartyOutsideQuestRule()
@@ -72,7 +72,7 @@ namespace Game.Tests
 				"tree UI_Layout_BattleResult/Base_StageName", "tree UI_Layout_BattleResult/Category",
 				"press RepeatRewardDialog(Clone)/UI_Layout_Window/Content/Btn_Set/Btn_One", "press UI_Layout_BattleResult/Category/Button_Next" }).ToArray();
 
-		// B10, M27: the sortie's battle is won by the attack button; EndQuest's rank and money show in the result window,
+		// The sortie's battle is won by the attack button; EndQuest's rank and money show in the result window,
 		// whose next stage button starts the quest after it, and that one's quest choice button goes back to the quest
 		// screen through Home, which loads its character without an error.
 		[Fact]
@@ -90,7 +90,7 @@ namespace Game.Tests
 			Assert.DoesNotContain("LoadCharacter", output);
 		}
 
-		// M20: a long press on the party's card opens its details; the lock turned on is sent when they close, and
+		// A long press on the party's card opens its details; the lock turned on is sent when they close, and
 		// the card shows the lock of the server's answer. A long press on the party's character opens its details.
 		[Fact]
 		public void CardDetailsLockIsSentAndShown()
@@ -109,7 +109,7 @@ namespace Game.Tests
 			return HostRun.Run(HostRun.NewRunFolder(), HostRun.FirstStartToHome.Concat(dojo).Concat(commands).ToArray());
 		}
 
-		// M14: the party editor shows the main deck and its tabs, the first on; another tab turns it off; a new name
+		// The party editor shows the main deck and its tabs, the first on; another tab turns it off; a new name
 		// passes the server's name check, and going back saves the deck (SetDeckData) before the editor closes.
 		[Fact]
 		public void EditPartyRenamesAndSavesOnBack()
@@ -125,7 +125,7 @@ namespace Game.Tests
 			Assert.Contains("not found: UI_Canvas_Party", output);
 		}
 
-		// M14: the skill dialog of the main character's first card: Best fills the two empty slots with the cards that
+		// The skill dialog of the main character's first card: Best fills the two empty slots with the cards that
 		// follow the character's attack, Reset empties all four.
 		[Fact]
 		public void EditPartySkillDialogBestAndReset()
@@ -139,7 +139,7 @@ namespace Game.Tests
 			Assert.Equal(new[] { 2, 0, 4 }, empty);
 		}
 
-		// M15: the support deck shows the server's card in the free slot; emptying the slot and going back sends the
+		// The support deck shows the server's card in the free slot; emptying the slot and going back sends the
 		// changed deck (SetSupportCardData) before the editor closes. The menu's footer Quest then ends the Dojo for the quest screen.
 		[Fact]
 		public void EditSupportEmptiesSlotAndSavesOnBack()
@@ -155,7 +155,7 @@ namespace Game.Tests
 			Assert.Contains("Root\n  Home\n    QuestCategory\n", output.Replace("\r", ""));
 		}
 
-		// M21: the menu's library opens the card dictionary, which lists the cards of the server's library data.
+		// The menu's library opens the card dictionary, which lists the cards of the server's library data.
 		[Fact]
 		public void ArchiveListsLibraryCards()
 		{
