@@ -20,7 +20,7 @@ namespace Game.Tests
 			return HostRun.FirstStartToHome.Take(HostRun.FirstStartToHome.Length - 3).ToArray();
 		}
 
-		// O1: "No" to skipping the tutorial plays its first story: each line types out and waits for a tap, a tap while
+		// "No" to skipping the tutorial plays its first story: each line types out and waits for a tap, a tap while
 		// typing shows the whole line, the log lists the lines shown; Skip asks first, its No goes on with the story and
 		// its Skip ends it for the battle.
 		[Fact]
@@ -48,7 +48,7 @@ namespace Game.Tests
 			Assert.Contains("ok\nRoot\n  Battle\n", output);
 		}
 
-		// O1/O3 and the tips: "No" to skipping plays the tutorial story, the tutorial battle won on its tips, the next story,
+		// The tutorial's stories and steps, and the tips: "No" to skipping plays the tutorial story, the tutorial battle won on its tips, the next story,
 		// the boss battle (its tips hold the clock until closed), the last story, then from Home the story battle with its
 		// result and the gacha tutorial's draw, back to Home; the server keeps each step, and no loading screen's tips fail.
 		[Fact]
@@ -90,7 +90,7 @@ namespace Game.Tests
 			Assert.Contains("\"tutorialStep\":\"GASHA_CLEAR\"", File.ReadAllText(Path.Combine(run, "server-player.json")));
 		}
 
-		// S11: the title's Transfer button with a uid and code creates an account, takes the other one over and shows
+		// The title's Transfer button with a uid and code creates an account, takes the other one over and shows
 		// its uid on the title.
 		[Fact]
 		public void TakeoverAtTitleShowsTheTakenUid()
@@ -103,7 +103,7 @@ namespace Game.Tests
 			Assert.Contains("Text_UserID [Text: ID: 123456789]", output);
 		}
 
-		// M5: Home's back button asks, and Yes reboots the app to the title.
+		// Home's back button asks, and Yes reboots the app to the title.
 		[Fact]
 		public void BackFromHomeRebootsToTitle()
 		{
@@ -114,7 +114,7 @@ namespace Game.Tests
 			Assert.Contains("Takeover [Button: ]", output);
 		}
 
-		// M4: the news button opens the news web view, and its close button closes it.
+		// The news button opens the news web view, and its close button closes it.
 		[Fact]
 		public void NewsButtonOpensAndClosesNewsView()
 		{
@@ -125,7 +125,7 @@ namespace Game.Tests
 			Assert.Equal(new[] { "not found: UI_Canvas_Webview_PopUP_Child(Clone)" }, notFound);
 		}
 
-		// M4: a tap on Home's banner spans a frame: the banner's swipe reads the touch going down (Input) on the banner (a
+		// A tap on Home's banner spans a frame: the banner's swipe reads the touch going down (Input) on the banner (a
 		// raycast) and its going up, and opens the banner's news web view.
 		[Fact]
 		public void BannerTapOpensNewsView()

@@ -10,8 +10,8 @@ using Zenlavan.WebAPI;
 
 namespace Game.Tests
 {
-	// W1-W2: API calls through APIAccessBase/API_Base and APIConnection to the server stand-in, with
-	// AppFrame pumping APICallInterface as in the program (W3, encoded master data: RuntimeTests).
+	// API calls through APIAccessBase/API_Base and APIConnection to the server stand-in, with
+	// AppFrame pumping APICallInterface as in the program (encoded master data: RuntimeTests).
 	public class WebApiTests : IDisposable
 	{
 		public WebApiTests()
@@ -46,7 +46,7 @@ namespace Game.Tests
 			Assert.Equal("stubsessionkey", APIConnection.SessionKey);
 		}
 
-		// W2: a result_info, a non-JSON and an empty reply reach OnError; the errors that the shared
+		// A result_info, a non-JSON and an empty reply reach OnError; the errors that the shared
 		// handler takes (network_error) pass it by. None reaches OnComplete.
 		[Fact]
 		public void ErrorRepliesReachOnError()
