@@ -8,7 +8,7 @@ using Xunit;
 namespace Game.Tests
 {
 	// The story playback of the tutorial, taking over an account at the title, and Home's back-to-title, news and
-	// support-history jobs, run as a player runs them.
+	// banner taps, run as a player runs them.
 	public class StoryAndAccountTests
 	{
 		const string Two = "UI_Canvas_Window_PopUP(Clone)/UI_Layout_Window/Content/Btn_Set/Btn_Two/";
