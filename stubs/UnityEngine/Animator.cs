@@ -107,7 +107,7 @@ namespace UnityEngine
 				m_states.RemoveAt(0);
 		}
 
-		void Name(int hash)
+		void Begin(int hash)
 		{
 			string n;
 			if (s_names.TryGetValue(hash, out n))
@@ -175,7 +175,7 @@ namespace UnityEngine
 		public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity)
 		{
 			m_playing = null;
-			Name(stateNameHash);
+			Begin(stateNameHash);
 		}
 
 		public void PlayInFixedTime(string stateName, int layer = -1, float fixedTime = float.NegativeInfinity)
