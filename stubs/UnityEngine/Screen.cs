@@ -17,7 +17,7 @@ namespace UnityEngine
 
 		public static Resolution currentResolution
 		{
-			get { return new Resolution { width = 1280, height = 720 }; }
+			get { return new Resolution { width = Screen.width, height = Screen.height }; }
 		}
 	}
 }
