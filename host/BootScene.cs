@@ -31,9 +31,9 @@ namespace Host
 				Set(network, "WordPressURL", url + "/wp");
 				Set(network, "AccountFilename", "account");
 				// The keywords of the download paths (Download scene).
-				object keywords = ((dynamic)env).KeywordSetting.List;
+				System.Collections.IList keywords = ((dynamic)env).KeywordSetting.List;
 				foreach (string[] kv in new string[][] { new[] { "DL_LOCALIZE_NAME", "localize" }, new[] { "DL_SOUND_NAME", "sound" }, new[] { "DL_RESOURCE_NAME", "resource" }, new[] { "platform", "Windows" } })
-					((System.Collections.IList)keywords).Add(Activator.CreateInstance(game.GetType("Settings.KeywordData"), kv[0], kv[1]));
+					keywords.Add(Activator.CreateInstance(game.GetType("Settings.KeywordData"), kv[0], kv[1]));
 				Set(setting, "Current", env);
 			}
 			// The UI root: its Canvas child is the root content of the screens (Boot.InitUIRoot).
