@@ -27,7 +27,7 @@ namespace Game.Tests
 		}
 
 		// A run folder whose server stand-in starts with its fixed player changed (each pair: a text of its file and the new text).
-		static string RunWithPlayer(params string[] changes)
+		static string RunFolderWithPlayer(params string[] changes)
 		{
 			string run = HostRun.NewRunFolder();
 			string player = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data", "GetUserData.json"));
@@ -62,7 +62,7 @@ namespace Game.Tests
 		[Fact]
 		public void LoginBonusesThenSupportHistory()
 		{
-			string run = RunWithPlayer("\"tutorialStep\":\"NONE\"", "\"tutorialStep\":\"GASHA_CLEAR\"", "\"nickname\":\"\"", "\"nickname\":\"Aki\"");
+			string run = RunFolderWithPlayer("\"tutorialStep\":\"NONE\"", "\"tutorialStep\":\"GASHA_CLEAR\"", "\"nickname\":\"\"", "\"nickname\":\"Aki\"");
 			string[] start = HostRun.FirstStartToHome;
 			string output = HostRun.Run(run, start.Take(6).Concat(new[] { start[start.Length - 1], "frames 60",
 				"press UI_Canvas_Webview_PopUP_Child(Clone)/UI_Layout_Window/Content/UI_Parts_Btn_Close_Child",
@@ -87,7 +87,7 @@ namespace Game.Tests
 		{
 			const string Birthday = "UI_Canvas_Window_PopUP_Child/";
 			const string Product = "Viewport/Content/stub.point.100";
-			string output = HostRun.Run(RunWithPlayer("\"paidPoint\":0", "\"paidPoint\":" + paid), HostRun.FirstStartToHome.Concat(new[] {
+			string output = HostRun.Run(RunFolderWithPlayer("\"paidPoint\":0", "\"paidPoint\":" + paid), HostRun.FirstStartToHome.Concat(new[] {
 				"press UI_Layout_Home/Right_Menu/Button_Shop", "wait Shop_Menu/Btn_Purchase", "frames 30",
 				"press Shop_Menu/Btn_Purchase", "wait " + Product, "frames 30", "press " + Product, "frames 60",
 				"set " + Birthday + "Window_Year 1990", "set " + Birthday + "Window_Month 1", "set " + Birthday + "Window_Day 1",
@@ -105,7 +105,7 @@ namespace Game.Tests
 		{
 			const string Birthday = "UI_Canvas_Window_PopUP_Child/";
 			const string Product = "Viewport/Content/stub.point.100";
-			string output = HostRun.Run(RunWithPlayer("\"freePoint\":100", "\"freePoint\":90"), HostRun.FirstStartToHome.Concat(HostRun.Sortie).Concat(new[] {
+			string output = HostRun.Run(RunFolderWithPlayer("\"freePoint\":100", "\"freePoint\":90"), HostRun.FirstStartToHome.Concat(HostRun.Sortie).Concat(new[] {
 				"press UI_Layout_Battle/Button_Pause", "frames 60", "press UI_Layout_Pause/Window/Button_Retire", "wait " + Window + "Btn_Two/UI_Parts_Btn_OK_Child",
 				"press " + Window + "Btn_Two/UI_Parts_Btn_OK_Child", "wait HomeCardRoot/HomeCardImg", "press Button_All/Button_Gasya",
 				"wait Btn_Two/UI_Parts_Btn_OK_Child_R", "frames 60", "press Btn_Two/UI_Parts_Btn_OK_Child_R", "frames 100", "press " + Window + "Btn_One/UI_Parts_Btn_OK_Child",
