@@ -26,7 +26,7 @@ namespace Game.Tests
 		[Fact]
 		public void QuestCategoryListsMapsAndEventListsStages()
 		{
-			string output = Run(1, "tree Viewport/Content/0/Story", "toggle Tab_All/1", "frames 30", "tree Viewport/Content/0/Quest",
+			string output = Run(1, "tree " + Story, "toggle Tab_All/1", "frames 30", "tree Viewport/Content/0/Quest",
 				"press Viewport/Content/0/Quest", "wait UI_Layout_Quest_Event/Label", "frames 100", "tree UI_Layout_Quest_Event/Fade/Stage");
 			Assert.Contains("Text [Text: Chapter 1]", output);
 			Assert.Contains("Text [Text: Event 1]", output);
