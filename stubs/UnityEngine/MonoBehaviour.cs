@@ -11,7 +11,7 @@ namespace UnityEngine
 		[NonSerialized] internal bool m_awoken, m_started;
 		static readonly Dictionary<Type, Dictionary<string, MethodInfo>> s_methods = new Dictionary<Type, Dictionary<string, MethodInfo>>();
 
-		// The message method of this name (no parameters, or one when args is set), private ones of base classes too.
+		// The message method of this name (no parameters, or one when withArg is set), private ones of base classes too.
 		internal static MethodInfo FindMethod(Type type, string name, bool withArg)
 		{
 			Dictionary<string, MethodInfo> cache;
