@@ -24,14 +24,12 @@ public class XmlUtility
 	public static XmlSerializer CanDeserialize<T> (string filename, out XmlReader reader)
 	{
 		var stream = new FileStream(filename, FileMode.Open);
-		{
-			reader = XmlReader.Create(stream, new XmlReaderSettings { CloseInput = true });
-			var s = new XmlSerializer(typeof(T));
-			if (s.CanDeserialize(reader))
-				return s;
-			else
-				return null;
-		}
+		reader = XmlReader.Create(stream, new XmlReaderSettings { CloseInput = true });
+		var s = new XmlSerializer(typeof(T));
+		if (s.CanDeserialize(reader))
+			return s;
+		else
+			return null;
     }
     /// <summary>
     /// A missing file or a non-matching root gives false with dst set to default(T). Exceptions
