@@ -819,7 +819,6 @@ namespace App.Scene
                             if (optList != false)
                             {
 
-                                int count = 0;
                                 for(int i = 0; i < optList.mOptionInfo.Count; i++)
                                 {
                                     int optIndex = i;
@@ -894,8 +893,6 @@ namespace App.Scene
                                         {
                                             return new CoroutineManager.Break(null);
                                         }
-
-                                        count++;
 
                                         return null;
                                     }), null), null).AsStart("Optlist Load" + i);

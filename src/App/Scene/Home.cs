@@ -1419,7 +1419,6 @@ namespace App.Scene
 						OptionList optlist = optionListObj.GetComponent<OptionList>();
 						if (optlist)
 						{
-							int Count = 0;
 							for (int Op = 0; Op < optlist.mOptionInfo.Count; ++Op)
 							{
 								int optIndex = Op;
@@ -1473,7 +1472,6 @@ namespace App.Scene
 													}
 												}
 											}
-											Count++;
 											return null;
 										}))
 									), "Optlist Load" + Op);
