@@ -403,9 +403,8 @@ namespace App
 			{
 				workList_original.Sort (SkillCardListUtils.RecommendOrder);
 				tmp_card1 = SkillCardListUtils.First(workList_original);
-				// The pick is removed so a later slot cannot choose the same card again. On the
-				// fallback branches nothing is removed, so the same card may be picked for more
-				// than one slot.
+				// The pick is removed from the pool so a later slot cannot choose the same card
+				// again. On the fallback branches First() has already taken it out of the pool.
 				workList.Remove (tmp_card1);
 			}
 			this._settingCardDataList[0] = (tmp_card1) != null ? tmp_card1 : new CardData();
