@@ -306,7 +306,7 @@ public partial class ActionSystemUI
 
 				// 評価基準
 				bool isTimeSucces = false;
-				bool isNoDamageSucces = false;
+				bool isDamageSucces = false;
 				bool isComboSucces = false;
 				// Without smash mode data all three flags stay false, so every icon shows the
 				// cross sprite.
@@ -315,7 +315,7 @@ public partial class ActionSystemUI
 					// Time passes when the clear time is at or under the target. For example, a
 					// target of 120 and a clear time of 118 gives the stone icon.
 					isTimeSucces = smashModeParam.mSubstance.EvaluationTime >= info.clear_time;
-					isNoDamageSucces = smashModeParam.mSubstance.EvaluationDamage <= info.total_damage;
+					isDamageSucces = smashModeParam.mSubstance.EvaluationDamage <= info.total_damage;
 					// Combo passes when the max combo reaches the target. For example, a target of
 					// 50 and a combo of 50 passes.
 					isComboSucces = smashModeParam.mSubstance.EvaluationCombo <= info.max_kengeki;
@@ -342,7 +342,7 @@ public partial class ActionSystemUI
 				txtObj= mUiObj.transform.FindChild("Damage/Text_Damage_Num").gameObject;
 				this.setTextUI(txtObj, info.total_damage.ToString());
 				iconObj = mUiObj.transform.FindChild("Damage/Icon").gameObject;
-				iconObj.GetComponent<Image>().sprite = isNoDamageSucces ? spriteList.Get("UI_BattleResult_Icon_Rank_Stone") :
+				iconObj.GetComponent<Image>().sprite = isDamageSucces ? spriteList.Get("UI_BattleResult_Icon_Rank_Stone") :
 					spriteList.Get("UI_BattleResult_Icon_Rank_Cros");
 
 				// スコア
