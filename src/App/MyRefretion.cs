@@ -269,7 +269,7 @@ namespace App
 					p.SetValue( boxed, Enum.Parse( p.PropertyType, val ), null );
 
 				else
-					p.SetValue( boxed, p.PropertyType.IsAssignableFrom( typeof( string ) ) ? ( object )val : Convert.ChangeType( val, p.PropertyType ), null );
+					p.SetValue( boxed, p.PropertyType.IsAssignableFrom( typeof( string ) ) ? val : Convert.ChangeType( val, p.PropertyType ), null );
 
 				element = ( T )boxed;
 			}
