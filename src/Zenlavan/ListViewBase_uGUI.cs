@@ -162,7 +162,7 @@ namespace Zenlavan
 
 		private ListItemBase createItem(ListItemData data, Transform content)
 		{
-			GameObject go = Instantiate(_itemPrefab) as GameObject;
+			GameObject go = Instantiate(_itemPrefab);
 			go.name = data.Name;
 			go.transform.SetParent(content, false);
 			go.SetActive(true);

@@ -18,7 +18,7 @@ namespace Zenlavan
 		{
 			if (filename == null) return;
 			byte[] bytes = LoadBytes(filename);
-			ConstructorResult = bytes == null ? (object)new SPResult_FileNotFound() : DoAddBuffer(bytes, filename, expansion);
+			ConstructorResult = bytes == null ? new SPResult_FileNotFound() : DoAddBuffer(bytes, filename, expansion);
 		}
 
 		public object ConstructorResult { get; private set; }

@@ -155,7 +155,7 @@ namespace Zenlavan
 		public T CreateDialog<T>(GameObject prefab, Transform parent, float animationDuration = 0f, DialogBase.Callback callback = null, string name = null) where T : DialogBase
 		{
 			if (parent == null && GetRootContent() != null) parent = GetRootContent().parent;
-			GameObject go = Instantiate(prefab != null ? prefab : _dialogPrefab) as GameObject;
+			GameObject go = Instantiate(prefab != null ? prefab : _dialogPrefab);
 			if (name != null) go.name = name;
 			go.transform.SetParent(parent, false);
 			T dialog = go.GetComponent<T>();
