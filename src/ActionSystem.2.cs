@@ -118,7 +118,7 @@ public partial class ActionSystem
 			setupEnemySkill(core, mParameter.mSpAtkCardList[i].mSpAtkCardData, mParameter.mExAtkCardList[i] != null ? mParameter.mExAtkCardList[i].mExAtkCardData : null);
 			for (int s = 0; s < supports.Length; s++)
 			{
-				if (supports[s] != null && !string.IsNullOrEmpty(supports[s].mAssetBundleName)) core.setupSupportCtrl(s == 2 ? CharacterCore.eSupportCategory.FRIEND : (CharacterCore.eSupportCategory)s, supports[s]);
+				if (supports[s] != null && !string.IsNullOrEmpty(supports[s].mAssetBundleName)) core.setupSupportCtrl((CharacterCore.eSupportCategory)s, supports[s]);
 			}
 			chr.transform.localPosition = substance.PlayerPos;
 			chr.transform.localEulerAngles = substance.PlayerRotate;
