@@ -12,7 +12,8 @@ namespace UnityEngine
 		string m_folder;
 		readonly Dictionary<string, Object> m_assets = new Dictionary<string, Object>();
 
-		// A bundle file that isn't there gives null, as in Unity.
+		// Any path gives a bundle, as no bundle files ship: its assets come from the data files of its folder under
+		// Assets/Resources where there are some, else are blank placeholders (see Resources).
 		public static AssetBundle LoadFromFile(string path)
 		{
 			return new AssetBundle { m_name = Path.GetFileName(path), m_folder = Resources.BundleFolder(path) };

@@ -21,12 +21,6 @@ namespace Game.Tests
 			World.NewRun();
 		}
 
-		// BattleTests' set-up
-		internal static void NewRun()
-		{
-			World.NewRun();
-		}
-
 		// The file of a save class: <doc>/MD5(Unicode(name))
 		static string DocFile(string name)
 		{
