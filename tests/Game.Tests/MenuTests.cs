@@ -2,9 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Text;
 using System.Text.RegularExpressions;
-using System.Threading.Tasks;
 using App;
 using App.Scene;
 using Settings;
@@ -141,23 +139,9 @@ namespace Game.Tests
 		{
 			Present present = Enter<Present>();
 			World.Until(() => Command("wait Display/Content/Btn_Receive_Child 0").Trim() == "ok");
-			HttpListener listener = new HttpListener();
-			listener.Prefixes.Add("http://127.0.0.1:" + (World.Port + 1) + "/");
-			listener.Start();
-			Task.Run(async () =>
-			{
-				while (true)
-				{
-					HttpListenerContext c = await listener.GetContextAsync();
-					byte[] b = Encoding.UTF8.GetBytes("{\"result\":\"1\",\"result_info\":\"\",\"result_code\":0,\"result_data\":\"{\\\"dataList\\\":[]}\"}");
-					c.Response.OutputStream.Write(b, 0, b.Length);
-					c.Response.Close();
-				}
-			});
+			HttpListener listener = World.Answer(() => "{\"result\":\"1\",\"result_info\":\"\",\"result_code\":0,\"result_data\":\"{\\\"dataList\\\":[]}\"}");
 			try
 			{
-				SettingObject.GetInstance().Current.NetworkSetting.ServerURL = "http://127.0.0.1:" + (World.Port + 1);
-				SettingObject.GetInstance().Current.NetworkSetting.ServerURL_SSL = "http://127.0.0.1:" + (World.Port + 1);
 				present.ListReloadApi();
 				World.Until(() => Command("wait Viewport/Content/9999/UI_Layout_Btn_Pretent/Nothing 0").Trim() == "ok");
 				Assert.StartsWith("not found", Command("tree Viewport/Content/0"));

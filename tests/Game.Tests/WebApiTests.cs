@@ -1,7 +1,5 @@
 using System;
 using System.Net;
-using System.Text;
-using System.Threading.Tasks;
 using App.WebAPI;
 using Settings;
 using Xunit;
@@ -52,20 +50,7 @@ namespace Game.Tests
 		public void ErrorRepliesReachOnError()
 		{
 			string body = null;
-			HttpListener listener = new HttpListener();
-			listener.Prefixes.Add("http://127.0.0.1:" + (World.Port + 1) + "/");
-			listener.Start();
-			Task.Run(async () =>
-			{
-				while (true)
-				{
-					HttpListenerContext c = await listener.GetContextAsync();
-					byte[] b = Encoding.UTF8.GetBytes(body);
-					c.Response.OutputStream.Write(b, 0, b.Length);
-					c.Response.Close();
-				}
-			});
-			SetServer("http://127.0.0.1:" + (World.Port + 1));
+			HttpListener listener = World.Answer(() => body);
 			try
 			{
 				foreach (string[] t in new string[][] {

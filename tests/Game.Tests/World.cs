@@ -2,8 +2,12 @@ using System;
 using System.Collections;
 using System.Diagnostics;
 using System.IO;
+using System.Net;
+using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using App;
+using Settings;
 using UnityEngine;
 using Xunit;
 using Zenlavan;
@@ -65,6 +69,27 @@ namespace Game.Tests
 			CoroutineManager.ExecuteCoroutine run = e.AsStart();
 			Until(() => run.IsDone);
 			return e.Current;
+		}
+
+		// A server on the next port that answers every call with body(), the settings pointing at it; Close stops it.
+		public static HttpListener Answer(Func<string> body)
+		{
+			HttpListener listener = new HttpListener();
+			listener.Prefixes.Add("http://127.0.0.1:" + (Port + 1) + "/");
+			listener.Start();
+			Task.Run(async () =>
+			{
+				while (true)
+				{
+					HttpListenerContext c = await listener.GetContextAsync();
+					byte[] b = Encoding.UTF8.GetBytes(body());
+					c.Response.OutputStream.Write(b, 0, b.Length);
+					c.Response.Close();
+				}
+			});
+			SettingObject.GetInstance().Current.NetworkSetting.ServerURL = "http://127.0.0.1:" + (Port + 1);
+			SettingObject.GetInstance().Current.NetworkSetting.ServerURL_SSL = "http://127.0.0.1:" + (Port + 1);
+			return listener;
 		}
 	}
 }
