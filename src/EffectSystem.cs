@@ -281,6 +281,13 @@ public class EffectSystem : App.LocalSystem<EffectSystem>
 
 		return null;
 	}
+
+	// A copy of the preloaded effect, or null when it was not preloaded (getPreloadEffect logs it).
+	GameObject instantiatePreloadEffect(string path)
+	{
+		GameObject eftBase = getPreloadEffect(path, true);
+		return eftBase != null ? Instantiate<GameObject>(eftBase) : null;
+	}
 	
 	/*
 	 * キーセイカラー用プリロード
@@ -320,8 +327,7 @@ public class EffectSystem : App.LocalSystem<EffectSystem>
 			
 			// The base effect must already be preloaded before this runs; a missing base is logged
 			// by getPreloadEffect and the entry is skipped.
-			GameObject eftBase = getPreloadEffect(hitEft.mEftName,true);
-			GameObject eftInstance = eftBase != null ? Instantiate<GameObject>(eftBase) : null;
+			GameObject eftInstance = instantiatePreloadEffect(hitEft.mEftName);
 			if(eftInstance == null){
 				Debug.LogError("addPreloadEffect No GameObject : " + hitEft.mName);
 				continue;
@@ -696,8 +702,7 @@ public class EffectSystem : App.LocalSystem<EffectSystem>
 	 */
 	public GameObject CreateEffectBase(string effPath, GameObject parent, ChrDefine.eJoint joint, bool isChild = true, bool bViewport = false)
 	{
-		GameObject eftBase = getPreloadEffect(effPath, true);
-		GameObject effInstance = eftBase != null ? Instantiate<GameObject>(eftBase) : null;
+		GameObject effInstance = instantiatePreloadEffect(effPath);
 		if(effInstance == null){
 			return null;
 		}
@@ -746,8 +751,7 @@ public class EffectSystem : App.LocalSystem<EffectSystem>
 
 	public GameObject CreateEffectBase2D(string effPath, bool isChild = true)
 	{
-		GameObject eftBase = getPreloadEffect(effPath, true);
-		GameObject effInstance = eftBase != null ? Instantiate<GameObject>(eftBase) : null;
+		GameObject effInstance = instantiatePreloadEffect(effPath);
 		if(effInstance == null){
 			return null;
 		}
@@ -857,8 +861,7 @@ public class EffectSystem : App.LocalSystem<EffectSystem>
 	public GameObject CreateEffect(string effPath, GameObject parent, ChrDefine.eJoint joint , string jointName, Vector3 pos, Quaternion rot, string name = "" , bool isNoChild = false, bool is2D = false)
 	{
 		// An effect that was not preloaded returns null here.
-		GameObject eftBase = getPreloadEffect(effPath, true);
-		GameObject effInstance = eftBase != null ? Instantiate<GameObject>(eftBase) : null;
+		GameObject effInstance = instantiatePreloadEffect(effPath);
 		if(effInstance == null){
 			return null;
 		}
