@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace App.Scene
 {
@@ -748,7 +749,7 @@ namespace App.Scene
             // float.Parse uses the invariant culture, so the decimal separator is always a period
             // whatever the device locale.
             string[] playerPos = mBattleStartParam.mBattleInfo.playerPos.Split(',');
-            smashParam.mSubstance.PlayerPos = new Vector3(float.Parse(playerPos[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(playerPos[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(playerPos[2], System.Globalization.CultureInfo.InvariantCulture));
+            smashParam.mSubstance.PlayerPos = new Vector3(float.Parse(playerPos[0], CultureInfo.InvariantCulture), float.Parse(playerPos[1], CultureInfo.InvariantCulture), float.Parse(playerPos[2], CultureInfo.InvariantCulture));
             // Only a Y-axis rotation comes from the server. X and Z are always 0.
             smashParam.mSubstance.PlayerRotate = new Vector3(0, mBattleStartParam.mBattleInfo.playerRot, 0);
 
@@ -790,7 +791,7 @@ namespace App.Scene
                     smashParam.mSubstance.BossData.money = mBattleStartParam.mBattleInfo.enemySetting.boss[0].dropMoney;
                     // The boss position uses the same "x,y,z" float format as the player position.
                     string[] bosspos = mBattleStartParam.mBattleInfo.enemySetting.bossPos.Split(',');
-                    smashParam.mSubstance.BossData.Pos = new Vector3(float.Parse(bosspos[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(bosspos[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(bosspos[2], System.Globalization.CultureInfo.InvariantCulture));
+                    smashParam.mSubstance.BossData.Pos = new Vector3(float.Parse(bosspos[0], CultureInfo.InvariantCulture), float.Parse(bosspos[1], CultureInfo.InvariantCulture), float.Parse(bosspos[2], CultureInfo.InvariantCulture));
                     smashParam.mSubstance.BossData.ChrData = new ActionSystemParameter.CharacterData();
 
                     // ステータスの設定
@@ -815,7 +816,7 @@ namespace App.Scene
                         // Each group's centre uses the same "x,y,z" format. Its enemies are listed
                         // in server order.
                         string[] grouppos = mBattleStartParam.mBattleInfo.enemySetting.groupData[groupcount].pos.Split(',');
-                        enemyGroupData.Pos = new Vector3(float.Parse(grouppos[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(grouppos[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(grouppos[2], System.Globalization.CultureInfo.InvariantCulture));
+                        enemyGroupData.Pos = new Vector3(float.Parse(grouppos[0], CultureInfo.InvariantCulture), float.Parse(grouppos[1], CultureInfo.InvariantCulture), float.Parse(grouppos[2], CultureInfo.InvariantCulture));
                         enemyGroupData.Radius = mBattleStartParam.mBattleInfo.enemySetting.groupData[groupcount].radius;
                         enemyGroupData.EnemyDataList = new List<SmashModeParameter.EnemyData>();
 
