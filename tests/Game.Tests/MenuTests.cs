@@ -6,7 +6,6 @@ using System.Text.RegularExpressions;
 using App;
 using App.Scene;
 using Settings;
-using UnityEngine;
 using Xunit;
 using Zenlavan;
 
@@ -45,13 +44,6 @@ namespace Game.Tests
 			((Root)Singleton<Zenlavan.SceneManager>.Instance.RootScene).EntrySubScene<T>(null);
 			World.Until(() => Singleton<Zenlavan.SceneManager>.Instance.RootScene.GetSubScene<T>() != null);
 			return Singleton<Zenlavan.SceneManager>.Instance.RootScene.GetSubScene<T>();
-		}
-
-		static string Command(string line)
-		{
-			StringWriter output = new StringWriter();
-			PlayerLoop.Command(line, output);
-			return output.ToString();
 		}
 
 		// A player past the tutorial, due both bonuses, closes the news and gets the day's stamp of the server's
@@ -138,13 +130,13 @@ namespace Game.Tests
 		public void PresentReloadOfEmptyListShowsNothing()
 		{
 			Present present = Enter<Present>();
-			World.Until(() => Command("wait Display/Content/Btn_Receive_Child 0").Trim() == "ok");
+			World.Until(() => World.Command("wait Display/Content/Btn_Receive_Child 0") == "ok");
 			HttpListener listener = World.Answer(() => "{\"result\":\"1\",\"result_info\":\"\",\"result_code\":0,\"result_data\":\"{\\\"dataList\\\":[]}\"}");
 			try
 			{
 				present.ListReloadApi();
-				World.Until(() => Command("wait Viewport/Content/9999/UI_Layout_Btn_Pretent/Nothing 0").Trim() == "ok");
-				Assert.StartsWith("not found", Command("tree Viewport/Content/0"));
+				World.Until(() => World.Command("wait Viewport/Content/9999/UI_Layout_Btn_Pretent/Nothing 0") == "ok");
+				Assert.StartsWith("not found", World.Command("tree Viewport/Content/0"));
 				Assert.Equal(NowLoading.eType.NONE, LocalSystem<NowLoading>.Instance.UIType);
 			}
 			finally
@@ -204,13 +196,13 @@ namespace Game.Tests
 		{
 			const string Search = "Search/Content/";
 			Enter<Friend>();
-			World.Until(() => Command("wait " + Search + "Btn_Search_User_Child 0").Trim() == "ok");
-			Command("toggle top/Toggle/Search");
+			World.Until(() => World.Command("wait " + Search + "Btn_Search_User_Child 0") == "ok");
+			World.Command("toggle top/Toggle/Search");
 			foreach (string[] t in new[] { new[] { "123456789", "That is your own ID." }, new[] { "12345678901", "No player found." } })
 			{
-				Command("set " + Search + "Form/InputField " + t[0]);
-				Command("press " + Search + "Btn_Search_User_Child");
-				World.Until(() => Command("tree Nothing/Content/Text").Contains("Text [Text: " + t[1] + "]"));
+				World.Command("set " + Search + "Form/InputField " + t[0]);
+				World.Command("press " + Search + "Btn_Search_User_Child");
+				World.Until(() => World.Command("tree Nothing/Content/Text").Contains("Text [Text: " + t[1] + "]"));
 			}
 		}
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using App;
 using App.Scene;
 using UnityEngine;
@@ -15,15 +14,8 @@ namespace Game.Tests
 		// Waits for an active object at path, then presses it, as a player does.
 		static void Press(string path)
 		{
-			World.Until(() => Command("wait " + path + " 0") == "ok");
-			Assert.Equal("ok", Command("press " + path));
-		}
-
-		static string Command(string line)
-		{
-			StringWriter output = new StringWriter();
-			PlayerLoop.Command(line, output);
-			return output.ToString().Trim();
+			World.Until(() => World.Command("wait " + path + " 0") == "ok");
+			Assert.Equal("ok", World.Command("press " + path));
 		}
 
 		// A sub-scene's Exit(EntrySceneController<X>) makes Root enter X (NextBattle without its param goes Home).
@@ -47,7 +39,7 @@ namespace Game.Tests
 			Press("UI_Canvas_Title/Start");
 			Press("UI_Canvas_Contract_PopUP(Clone)/UI_Parts_Btn_OK_Child");
 			Press("UI_Canvas_Window_PopUP(Clone)/UI_Layout_Window/Content/Btn_Set/Btn_Two/UI_Parts_Btn_NO_Child");
-			World.Until(() => Command("wait UI_Canvas_Name_PopUP(Clone)/InputField 0") == "ok");
+			World.Until(() => World.Command("wait UI_Canvas_Name_PopUP(Clone)/InputField 0") == "ok");
 			Assert.False(SingletonGO<ConfigManager>.Instance.Cache.push_enable);
 			Assert.False(SingletonGO<SaveDataManager>.Instance.GetData<ConfigSave>().push_enable);
 		}

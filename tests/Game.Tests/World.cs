@@ -62,6 +62,14 @@ namespace Game.Tests
 			Assert.True(ok, "not done in time");
 		}
 
+		// What a typed command of the player loop prints, trimmed.
+		public static string Command(string line)
+		{
+			StringWriter output = new StringWriter();
+			PlayerLoop.Command(line, output);
+			return output.ToString().Trim();
+		}
+
 		// Starts the routine on the CoroutineManager, as the program does, and runs frames until it ends; gives its result.
 		public static object Run(IEnumerator routine)
 		{
