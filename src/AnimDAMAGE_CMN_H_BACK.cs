@@ -28,9 +28,7 @@ public class AnimDAMAGE_CMN_H_BACK : AnimBase
 		CmnAnimDirects.Substance eft_to = null;
 		if (App.LocalSystem<EffectSystem>.Instance != null)
 		{
-			// Looks up the directory entry by the walk-front name but applies its damage-back
-			// effect.
-			eft_to = App.LocalSystem<EffectSystem>.Instance.getCmnAnimDirect(Owner.mCmnAnimDirects.mEftWalkFront.Name);
+			eft_to = App.LocalSystem<EffectSystem>.Instance.getCmnAnimDirect(Owner.mCmnAnimDirects.mEftDamageBACK.Name);
 		}
 		if (eft_to != null)
 		{

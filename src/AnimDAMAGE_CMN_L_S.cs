@@ -33,7 +33,7 @@ public class AnimDAMAGE_CMN_L_S : AnimBase
 			cmndirect = App.LocalSystem<EffectSystem>.Instance.getCmnAnimDirect( Owner.mCmnAnimDirects.mEftDamageL_S.Name );
 		}
 		if( cmndirect != null ){
-			Owner.mEffectParam.Set( cmndirect.mEftEntry );
+			Owner.mEffectParam.Set( cmndirect.mEftDamageL_S );
 		}else{
 			Owner.mEffectParam.Set( Owner.mCmnAnimDirects.mEftDamageL_S );
 		}

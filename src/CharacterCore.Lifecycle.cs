@@ -481,7 +481,6 @@ public partial class CharacterCore : MonoBehaviour
         // Chr is assigned before mStatus.Init, which also receives this character.
         mAbility.Chr = this;
         ChrParam param = CharacterSystem.loadResource<ChrParam>(assetpath, assetname);
-        // param is used later for the camera check, so a failed load surfaces there as well.
         mStatus.Init(param, CharacterInfoData, this);
 
         // スケール
@@ -565,7 +564,7 @@ public partial class CharacterCore : MonoBehaviour
         }
 
         // カメラリスト
-        if (param.mCameraName != string.Empty)
+        if (param != null && param.mCameraName != string.Empty)
         {            
             assetname = "Camera" + string.Format("{0:D4}", mType);
 

@@ -1229,8 +1229,8 @@ public class ChrStatus : MonoBehaviour
 
 	public bool isDead(float calcDamage)
 	{
-		// Death is strict: damage equal to remaining life does not count as lethal.
-		if (mLife < calcDamage)
+		// Damage equal to the remaining life leaves it at 0, which is death.
+		if (mLife <= calcDamage)
 		{
 			return true;
 		}

@@ -474,9 +474,8 @@ public class Collision
             ve -= svs;
         }
 
-        // This is the product of the radii, and it is used as the squared radius in the quadratic
-        // below.
-        upper = aS.radius * bC.radius;  // 一番近い球がどっち？
+        // The sphere's squared radius, for the quadratic below.
+        upper = aS.radius * aS.radius;  // 一番近い球がどっち？
         svs = vs - aS.mWPos;
         sve = ve - vs;
         t = Vector3.Dot(svs, sve);

@@ -71,9 +71,9 @@ namespace App
         public uint GetCryptKey() { return 0x58368a25; }
 
         /// <summary>
-        /// Returns true when any saved field differs. Null entries on this side are skipped. The
-        /// other save's array needs at least BUTTON_MAX entries, non-null wherever this side is
-        /// non-null.
+        /// Returns true when any saved field differs. Null entries on this side are skipped; an
+        /// entry set here and still null in the other save is a difference. The other save's array
+        /// needs at least BUTTON_MAX entries.
         /// </summary>
         public bool CheckUpdate( ConfigSave save ) {
             if(bgm_volume != save.bgm_volume ) return true;
@@ -89,7 +89,7 @@ namespace App
                 {
                     continue;
                 }
-                if (atc_button_custom_info[i].checkDiff(save.atc_button_custom_info[i]))
+                if (save.atc_button_custom_info[i] == null || atc_button_custom_info[i].checkDiff(save.atc_button_custom_info[i]))
                 {
                     return  true;
                 }
@@ -100,13 +100,15 @@ namespace App
         #endregion
 
         /// <summary>
-        /// The button array and its entries are shared with the original. Changing an offset on the
-        /// clone also changes the original, so CheckUpdate between the two finds no difference.
+        /// The button array and its entries are copied, so an offset changed on the clone leaves
+        /// the original as it was and CheckUpdate between the two finds the difference.
         /// </summary>
         public object Clone()
         {
             // 浅いコピー
-            return MemberwiseClone();
+            var clone = (ConfigSave)MemberwiseClone();
+            clone.atc_button_custom_info = Array.ConvertAll(atc_button_custom_info, info => info == null ? null : new actBtnCustomInfo { offsetX = info.offsetX, offsetY = info.offsetY });
+            return clone;
         }
     }
 }

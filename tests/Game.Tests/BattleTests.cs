@@ -297,7 +297,7 @@ namespace Game.Tests
 		}
 
 		// Two ranged attacks' capsules clash when the distance between their segments is under the summed radii:
-		// 1.5 apart with radii of 1 they overlap by 0.5.
+		// 1.5 apart with radii of 1 they overlap by 0.5. A sphere hit by a thinner capsule is hit on its own surface.
 		[Fact]
 		public void CapsulesClashWithinTheirSummedRadii()
 		{
@@ -306,6 +306,11 @@ namespace Game.Tests
 			Collision.HIT_RESULT ret = new Collision.HIT_RESULT();
 			Assert.True(Collision.CheckCapsule(ref ret, a, b));
 			Assert.Equal(0.5f, ret.hitRange, 3);
+
+			Collision.GeomSphere s = new Collision.GeomSphere(null) { mWPos = new Vector3(0.6f, 1, 0), radius = 1 };
+			a.radius = 0.5f;
+			Assert.True(Collision.CheckSphereCapsule(ref ret, s, a));
+			Assert.Equal(1f, (ret.pos - s.mWPos).magnitude, 3);
 		}
 
 		// Of the queued reactions the highest priority is taken (Damage over EnemyAttack and PathMove);

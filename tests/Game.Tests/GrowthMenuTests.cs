@@ -118,5 +118,18 @@ namespace Game.Tests
 			Assert.Contains("Slider [Slider: 0.3]", second);
 			Assert.Equal(2, Regex.Matches(second, @"Tab_OFF \[Toggle: on\]").Count);
 		}
+
+		// A button placed or moved on a copy of the settings is an update against the settings it was copied from.
+		[Fact]
+		public void ButtonMovedOnACopyIsAnUpdate()
+		{
+			App.ConfigSave saved = new App.ConfigSave();
+			App.ConfigSave edited = (App.ConfigSave)saved.Clone();
+			edited.atc_button_custom_info[0] = new App.ConfigSave.actBtnCustomInfo { offsetX = 10 };
+			Assert.True(edited.CheckUpdate(saved));
+			saved = (App.ConfigSave)edited.Clone();
+			edited.atc_button_custom_info[0].offsetX = 20;
+			Assert.True(edited.CheckUpdate(saved));
+		}
 	}
 }

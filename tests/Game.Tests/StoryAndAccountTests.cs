@@ -20,7 +20,7 @@ namespace Game.Tests
 			return HostRun.FirstStartToHome.Take(HostRun.FirstStartToHome.Length - 3).ToArray();
 		}
 
-		// "No" to skipping the tutorial plays its first story: each line types out and waits for a tap, a tap while
+		// "No" to skipping the tutorial plays its first story under the scene's UI root: each line types out and waits for a tap, a tap while
 		// typing shows the whole line, the log lists the lines shown; Skip asks first, its No goes on with the story and
 		// its Skip ends it for the battle.
 		[Fact]
@@ -29,7 +29,7 @@ namespace Game.Tests
 			const string Adv = "UI_Layout_ADV/";
 			string output = HostRun.Run(HostRun.NewRunFolder(), UpToTutorial().Concat(new[] {
 				"wait Root/Initialize", "wait " + Two + "UI_Parts_Btn_NO_Child", "press " + Two + "UI_Parts_Btn_NO_Child",
-				"wait " + Adv + "Window/Btn_Send", "frames 100", "tree " + Adv + "Window/Window_Message",
+				"wait AdvUIRootMain/UI_Canvas_ADV/" + Adv + "Window/Btn_Send", "frames 100", "tree " + Adv + "Window/Window_Message",
 				"press " + Adv + "Raycast_Target", "frames 20", "tree " + Adv + "Window/Window_Message",
 				"press " + Adv + "Raycast_Target", "frames 2", "tree " + Adv + "Window/Window_Message",
 				"press " + Adv + "Window/Btn_Log", "tree Viewport/Content/Log", "press " + Adv + "Window_Log/Position/Btn_Close",
@@ -38,6 +38,7 @@ namespace Game.Tests
 				"press " + Two + "UI_Parts_Btn_OK_Child", "wait Root/Battle", "tree Root" }).ToArray()).Replace("\r", "");
 			string[] shown = output.Split('\n').Where(l => l.Contains("Text_Message")).Select(l => l.Trim()).ToArray();
 			const string Line2 = "Text_Message [Text: I am ready. I will drive them back.]";
+			Assert.DoesNotContain("not found: AdvUIRootMain", output);	// the story's canvas stands under the scene's UI root
 			Assert.Equal(3, shown.Length);
 			Assert.Equal("Text_Message [Text: Wake up! Grunts are at the village gate.]", shown[0]);
 			Assert.True(shown[1].Length < Line2.Length - 1 && Line2.StartsWith(shown[1].TrimEnd(']')), shown[1]);

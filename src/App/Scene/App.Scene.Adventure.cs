@@ -72,7 +72,7 @@ namespace App.Scene
 					return null;
 				})
 			// canvasプレハブ取得
-			.Add(ResourceLoader.LoadPrefab(ADV_PATH, "UI_Canvas_ADV", uiRoot, true), (obj)=>{
+			.Add(CoroutineManager.Coroutine(() => ResourceLoader.LoadPrefab(ADV_PATH, "UI_Canvas_ADV", uiRoot, true)), (obj)=>{
 				_top = obj as GameObject;
 				UILayoutADV = _top.transform.FindChild("UI_Layout_ADV").gameObject;
 				return null;
